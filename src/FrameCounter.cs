@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class FrameCounter : StateMachineBehaviour
+{
+    private int frame;
+    private AnimationClip animClip;
+
+    /// <summary>
+    /// Start is not a StateMachineBehaviour message, so frame keeps its default of 0 until
+    /// OnStateExit.
+    /// </summary>
+    void Start()
+    {
+        frame = 0;
+    }
+
+    public void OnStateUpdate()
+    {
+    }
+
+
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {       
+        animClip = animator.GetCurrentAnimatorClipInfo(0)[0].clip;
+    }
+
+    public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        frame = 0;
+    }
+
+    public int GetTotalFrames()
+    {
+        return frame;
+    }
+
+    public int GetCurrentFrame()
+    {
+        return frame;
+    }
+
+    /// <summary>
+    /// Divides the frame count by the frames in one clip loop, length times frame rate; 30 frames
+    /// of a 0.5 s clip at 20 fps gives 3 cycles.
+    /// </summary>
+    public int GetCycles()
+    {
+        return (int)(frame / (animClip.length * animClip.frameRate));
+    }
+}

@@ -1,0 +1,63 @@
+using Retro;
+using UnityEngine;
+
+/// <summary>
+/// Physics body driven by animation frame properties.
+/// </summary>
+public class GenericActor : MonoBehaviour
+{
+	private void Start()
+	{
+		this.rigidBody = base.transform.GetComponent<Rigidbody2D>();
+		this.reader = base.transform.GetComponent<TelnorixAnimator>();
+		this.reader.Play(this.reader.GetSheet());
+	}
+
+	private void Update()
+	{
+		// Horizontal velocity decays by 30% per frame and snaps to zero below 0.05.
+		if (Mathf.Abs(this.rigidBody.velocity.x) > 0.05)
+		{
+			this.rigidBody.velocity = new Vector2(this.rigidBody.velocity.x * 0.7f, this.rigidBody.velocity.y);
+			return;
+		}
+		this.rigidBody.velocity = new Vector2(0f, this.rigidBody.velocity.y);
+	}
+
+	public void ApplyFrameProperties(Properties props)
+	{
+		Vector3 vector = new Vector3(props.force.x, props.force.y);
+		if (this.rigidBody != null)
+		{
+			// Force is authored facing right and mirrored when facing left.
+			if (!this.facingRight)
+			{
+				vector.x = -vector.x;
+			}
+			// Unset axes keep current velocity, so setAbsolute changes only the flagged axis.
+			if (props.x || props.y)
+			{
+				if (!props.x)
+				{
+					vector.x = this.rigidBody.velocity.x;
+				}
+				if (!props.y)
+				{
+					vector.y = this.rigidBody.velocity.y;
+				}
+				if (props.setAbsolute)
+				{
+					this.rigidBody.velocity = vector;
+					return;
+				}
+				this.rigidBody.AddForce(vector);
+			}
+		}
+	}
+
+	private Rigidbody2D rigidBody;
+
+	public bool facingRight;
+
+	private TelnorixAnimator reader;
+}
