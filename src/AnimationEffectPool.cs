@@ -42,7 +42,7 @@ public class AnimationEffectPool : MonoBehaviour
                 {
                     // Only the current frame's hitbox is read; this assumes every effect layer has
                     // an entry for each sprite frame.
-                    if(layer.hitboxes[anim.GetCurrentFrame()].type == Retro.BoxType.BOX)
+                    if(layer.hitboxes[anim.GetCurrentFrame()].type == Retro.Hitbox.FrameType.Keyframe)
                     {
                         foreach(Retro.BoxProperty prop in layer.hitboxes[anim.GetCurrentFrame()].properties)
                         {

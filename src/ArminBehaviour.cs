@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Helpers;
+using static Helpers;
 
 public class ArminBehaviour : MonoBehaviour
 {

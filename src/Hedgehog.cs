@@ -99,12 +99,12 @@ public class Hedgehog : MonoBehaviour
 
         // Nothing runs while dying or while the Liftable is held or thrown; the lift state is
         // still recorded below so landing can be detected.
-        if (!dying && liftable.state == Liftable.LiftState.Nothing)
+        if (!dying && liftable.state == Liftable.LiftState.Grounded)
         {
 
             // Just back from a lift or throw, so restart from Patrol rather than resume whatever
             // was interrupted.
-            if (oldLiftableState != liftable.state && liftable.state == Liftable.LiftState.Nothing)
+            if (oldLiftableState != liftable.state && liftable.state == Liftable.LiftState.Grounded)
             {
                 SetState(HedgehogState.Patrol);
             }
@@ -759,7 +759,7 @@ public class Hedgehog : MonoBehaviour
         // lifted it takes no damage.
         if (transform.gameObject.layer == 12 && col.transform.gameObject.layer == 15 || transform.gameObject.layer == 14 && col.transform.gameObject.layer == 13)
         {
-            if (liftable.state == Liftable.LiftState.Nothing)
+            if (liftable.state == Liftable.LiftState.Grounded)
             {
                 gameObject.GetComponent<Life>().GetHurt(col);
             }

@@ -28,7 +28,7 @@ public class Shade : MonoBehaviour
 		// The authored alpha becomes the fully shaded value to fade back to.
 		opacValue = sprite.color.a;
 
-		opacity = new SimpleAnimation(opacValue, 0, duration, SimpleAnimation.AnimationFunction.Linear, true, false, Animator.Context.Game);
+		opacity = new SimpleAnimation(opacValue, 0, duration, SimpleAnimation.AnimationFunction.Linear, true, false);
 
 	}
 

@@ -73,6 +73,10 @@ public class SimpleAnimation {
     {
         Animate(startValue, targetValue, overRide);
     }
+    public void Animate(float startValue_, float targetValue_)
+    {
+        Animate(startValue_, targetValue_, false);
+    }
 	public void Animate(float startValue_, float targetValue_, bool overRide){
 		if(overRide || (!animating && targetValue_ != value)){
 			//reset the animation

@@ -785,11 +785,11 @@ public class Wolverine : MonoBehaviour
 
 			// The Liftable may sit on the collider or a parent; only free ones are taken, and the
 			// first found wins.
-			if (prop == null && colliders[i].GetComponent<Liftable>() != null &&		colliders[i].GetComponent<Liftable>().state == Liftable.LState.Free) {
+			if (prop == null && colliders[i].GetComponent<Liftable>() != null &&		colliders[i].GetComponent<Liftable>().state == Liftable.LiftState.Grounded) {
 				prop = colliders[i].GetComponent<Liftable>();
 			}
 
-			if (prop == null && colliders[i].GetComponentInParent<Liftable>() != null && colliders[i].GetComponentInParent<Liftable>().state == Liftable.LState.Free) {
+			if (prop == null && colliders[i].GetComponentInParent<Liftable>() != null && colliders[i].GetComponentInParent<Liftable>().state == Liftable.LiftState.Grounded) {
 				prop = colliders[i].GetComponentInParent<Liftable>();
 			}
 		}
