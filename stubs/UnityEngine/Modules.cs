@@ -95,6 +95,7 @@ namespace UnityEngine
 {
 	public class Canvas : Behaviour
 	{
+		public Camera worldCamera;
 		public static void ForceUpdateCanvases() { }
 	}
 }

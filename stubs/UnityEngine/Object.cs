@@ -105,6 +105,7 @@ namespace UnityEngine
 			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
 					if (need != null && GetComponent(need) == null) AddComponent(need);
+			if (t == typeof(RectTransform)) return ((Transform)components[0]).BecomeRect();
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.gameObject = this;
 			components.Add(c);
@@ -216,6 +217,7 @@ namespace UnityEngine
 		public void BroadcastMessage(string method) => gameObject.BroadcastMessage(method);
 		public void BroadcastMessage(string method, object value) => gameObject.BroadcastMessage(method, value);
 		public void BroadcastMessage(string method, SendMessageOptions options) => gameObject.BroadcastMessage(method, options);
+		public void BroadcastMessage(string method, object value, SendMessageOptions options) => gameObject.BroadcastMessage(method, value, options);
 	}
 
 	public class Behaviour : Component

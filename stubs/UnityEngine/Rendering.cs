@@ -136,6 +136,18 @@ namespace UnityEngine
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
 		public bool isVisible => enabled && gameObject.activeInHierarchy;
+		/// <summary>The drawn area in the world: a sprite's size by the transform's scale, centred on its pivot.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				Sprite s = (this as SpriteRenderer)?.sprite;
+				if (s == null) return new Bounds(transform.position, Vector3.zero);
+				Vector3 scale = transform.lossyScale;
+				Bounds local = s.bounds;
+				return new Bounds(transform.position + Vector3.Scale(local.center, scale), new Vector3(Mathf.Abs(local.size.x * scale.x), Mathf.Abs(local.size.y * scale.y)));
+			}
+		}
 		public void SetPropertyBlock(MaterialPropertyBlock properties) => properties.CopyTo(block);
 		public void GetPropertyBlock(MaterialPropertyBlock properties) => block.CopyTo(properties);
 	}

@@ -86,5 +86,25 @@ namespace UnityEngine
 		}
 
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
+
+		/// <summary>AddComponent&lt;RectTransform&gt; turns the object's Transform into a RectTransform, as a UI object has.</summary>
+		internal RectTransform BecomeRect()
+		{
+			if (this is RectTransform r) return r;
+			r = new RectTransform { gameObject = gameObject, parentTransform = parentTransform };
+			r.localPosition = localPosition; r.localRotation = localRotation; r.localScale = localScale;
+			r.children.AddRange(children);
+			foreach (Transform c in children) c.parentTransform = r;
+			if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = r;
+			gameObject.components[0] = r;
+			return r;
+		}
+	}
+
+	/// <summary>A UI object's transform: its size in pixels, centred on its position.</summary>
+	public class RectTransform : Transform
+	{
+		public Vector2 sizeDelta = new Vector2(100, 100);
+		public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
 	}
 }
