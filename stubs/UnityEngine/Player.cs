@@ -97,6 +97,7 @@ namespace UnityEngine
 				Time.BeginFixedStep();
 				Each("FixedUpdate");
 				Physics2D.Step(Time.fixedDeltaTime);
+				Physics.Step(Time.fixedDeltaTime);
 				Time.EndFixedStep();
 			}
 			StartPending();
