@@ -64,6 +64,7 @@ namespace UnityEngine
 			Object asset = placeholderTypes.Contains(t) ? Placeholder(t, path) : (Object)Activator.CreateInstance(t, true);
 			asset.name = Path.GetFileName(path);
 			loaded[path] = asset;
+			JsonUtility.FillDefaults(asset);
 			JsonUtility.Populate(asset, node, true);
 			return asset;
 		}
@@ -110,6 +111,27 @@ namespace UnityEngine
 			Populate(objectToOverwrite, node, false);
 		}
 
+		/// <summary>
+		/// What the engine's serializer gives a new script or asset: empty strings and lists, and an
+		/// instance of each serializable class field, where the code left them null.
+		/// </summary>
+		internal static void FillDefaults(object target, int depth = 0)
+		{
+			if (depth > 7) return;
+			foreach (FieldInfo f in Fields(target.GetType()))
+			{
+				if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+				if (f.FieldType == typeof(string)) f.SetValue(target, "");
+				else if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType.IsClass)
+				{
+					object value = Create(f.FieldType);
+					if (!(value is IList)) FillDefaults(value, depth + 1);
+					f.SetValue(target, value);
+				}
+			}
+		}
+
 		internal static Type FindType(string name) =>
 			AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 
@@ -131,7 +153,7 @@ namespace UnityEngine
 			if (t.IsPrimitive || t == typeof(string) || t.IsEnum || typeof(Object).IsAssignableFrom(t) || t == typeof(LayerMask)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && Element(t).IsSerializableElement();
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Element(t).IsSerializableElement();
-			return !t.IsGenericType && !t.IsAbstract && !t.IsInterface && t.IsSerializable && !typeof(IDictionary).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t);
+			return !t.IsGenericType && !t.IsAbstract && !t.IsInterface && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t);
 		}
 		static bool IsSerializableElement(this Type t) => !t.IsArray && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && Serializable(t);
 		static Type Element(Type t) => t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];

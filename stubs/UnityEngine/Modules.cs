@@ -35,6 +35,7 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0, T1>(T0 a, T1 b);
 
+	[Serializable]
 	public class UnityEvent
 	{
 		internal readonly List<UnityAction> persistent = new List<UnityAction>();

@@ -108,6 +108,7 @@ namespace UnityEngine
 			if (t == typeof(RectTransform)) return ((Transform)components[0]).BecomeRect();
 			Component c = (Component)Activator.CreateInstance(t, true);
 			c.gameObject = this;
+			JsonUtility.FillDefaults(c);
 			components.Add(c);
 			Player.ComponentAdded(c);
 			return c;
@@ -251,7 +252,12 @@ namespace UnityEngine
 	public class ScriptableObject : Object
 	{
 		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-		public static ScriptableObject CreateInstance(Type t) => (ScriptableObject)Activator.CreateInstance(t, true);
+		public static ScriptableObject CreateInstance(Type t)
+		{
+			ScriptableObject o = (ScriptableObject)Activator.CreateInstance(t, true);
+			JsonUtility.FillDefaults(o);
+			return o;
+		}
 	}
 
 	/// <summary>Finds and calls the engine's messages (Update, OnTriggerEnter2D, SendMessage's methods) by reflection.</summary>
