@@ -94,15 +94,17 @@ namespace UnityEngine
 		public Vector2 normal;
 	}
 
+	/// <summary>What a collision message receives: the incoming collider, the receiver's own one, and where they touch
+	/// (normals point from the incoming collider towards the receiver; none on Exit).</summary>
 	public class Collision2D
 	{
 		internal ContactPoint2D[] contactPoints;
 		public Collider2D collider { get; internal set; }
 		public Collider2D otherCollider { get; internal set; }
 		public Rigidbody2D rigidbody => collider.attachedRigidbody;
-		public Transform transform => collider.transform;
-		public GameObject gameObject => collider.gameObject;
-		public Vector2 relativeVelocity { get; internal set; }
+		/// <summary>The incoming body's transform when the collider has one, as the engine reports it; else the collider's.</summary>
+		public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
+		public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
 		public ContactPoint2D[] contacts => contactPoints;
 		public ContactPoint2D GetContact(int i) => contactPoints[i];
 		public int contactCount => contactPoints.Length;
@@ -115,7 +117,8 @@ namespace UnityEngine
 		public Vector2 normal { get; internal set; }
 		public float distance { get; internal set; }
 		public float fraction { get; internal set; }
-		public Transform transform => collider?.transform;
+		/// <summary>The hit collider's body's transform when it has one, as the engine reports it; else the collider's.</summary>
+		public Transform transform { get { Rigidbody2D body = rigidbody; return body != null ? body.transform : collider?.transform; } }
 		public Rigidbody2D rigidbody => collider?.attachedRigidbody;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
@@ -156,11 +159,11 @@ namespace UnityEngine
 
 		internal static bool Overlaps(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
 
-		static bool Queryable(Collider2D c, int layerMask) =>
-			!c.destroyed && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger);
+		static bool Queryable(Collider2D c, int layerMask) => (layerMask & (1 << c.gameObject.layer)) != 0 && (queriesHitTriggers || !c.isTrigger);
 
+		/// <summary>The colliders that take part in physics: enabled, on active objects, and not on a body that is not simulated.</summary>
 		internal static IEnumerable<Collider2D> Colliders() =>
-			Object.FindObjectsOfType<Collider2D>().Where(c => c.gameObject.activeInHierarchy);
+			Object.FindObjectsOfType<Collider2D>().Where(c => { Rigidbody2D body = c.attachedRigidbody; return body == null || body.simulated; });
 
 		/// <summary>Every collider whose box meets the rectangle between the two corners.</summary>
 		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB) => OverlapAreaAll(pointA, pointB, DefaultRaycastLayers);
@@ -210,6 +213,8 @@ namespace UnityEngine
 					if (tMin > tMax) miss = true;
 				}
 				if (miss || tMin >= bestT) continue;
+				// A ray that starts inside the box reports the reverse of its direction as the normal.
+				if (normal == Vector2.zero) normal = -d;
 				bestT = tMin;
 				best = new RaycastHit2D { collider = c, point = origin + d * tMin, normal = normal, distance = tMin, fraction = distance > 0 && !float.IsInfinity(distance) ? tMin / distance : 0 };
 			}
