@@ -112,9 +112,8 @@ public class GameSystem : MonoBehaviour
                 SceneManager.LoadScene(data.scene);
             }
             timeSinceSave = Time.unscaledTime;
+            data.PopulateGameData();
         }
-
-        data.PopulateGameData();
     }
 
     public static void SetBackgroundColour(Color b)

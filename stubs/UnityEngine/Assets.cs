@@ -215,7 +215,12 @@ namespace UnityEngine
 					items.CopyTo(arr, 0);
 					return arr;
 				}
-				object target = current ?? Create(type);
+				object target = current;
+				if (target == null)
+				{
+					target = Create(type);
+					FillDefaults(target);
+				}
 				Populate(target, (JsonObject)v, assetReferences);
 				return target;
 			}

@@ -35,6 +35,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
 		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
+		static Action<string> otherScenes;
 		static int building;
 		internal static bool Building => building > 0;
 		static string pendingScene;
@@ -48,6 +49,9 @@ namespace UnityEngine
 
 		/// <summary>The builder that makes the named scene's objects when SceneManager loads it.</summary>
 		public static void RegisterScene(string name, Action build) => sceneBuilders[name] = build;
+
+		/// <summary>The builder for every scene name that has none of its own.</summary>
+		public static void RegisterOtherScenes(Action<string> build) => otherScenes = build;
 
 		/// <summary>Makes a prefab: objects created inside are assets and are only ever cloned by Instantiate.</summary>
 		public static GameObject Asset(Func<GameObject> make)
@@ -71,7 +75,7 @@ namespace UnityEngine
 		/// <summary>Forgets every object, timer, input and scene: a fresh start for the next test.</summary>
 		public static void Reset()
 		{
-			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear(); sceneBuilders.Clear();
+			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear(); sceneBuilders.Clear(); otherScenes = null;
 			pendingScene = null; building = 0; MakingAssets = false; QuitRequested = false;
 			SceneManager.Reset();
 			Time.Reset();
@@ -122,7 +126,8 @@ namespace UnityEngine
 			foreach (GameObject g in objects.Where(g => g.transform.parent == null && !g.persistent).ToList()) DestroyNow(g);
 			SceneManager.SetActive(name);
 			Time.LevelLoaded();
-			if (!sceneBuilders.TryGetValue(name, out Action build))
+			if (!sceneBuilders.TryGetValue(name, out Action build) && otherScenes != null) build = () => otherScenes(name);
+			if (build == null)
 				throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been registered with the player.");
 			Build(build);
 			SceneManager.RaiseLoaded(name);

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Does the engine player's part: loads the title scene, runs the frame loop, takes typed lines as
+/// keyboard and pad input and prints what the screen would show after each line.
+/// </summary>
+public static class Program {
+
+    static int shownLogLines;
+
+    public static void Main(string[] args) {
+        int data = Array.IndexOf(args, "--data");
+        Application.persistentDataPath = data >= 0 ? args[data + 1] : Path.Combine(Environment.CurrentDirectory, "save");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Debug.Output = null;
+        Player.CatchExceptions = true;
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.Title);
+        Player.Frames(2);
+        Console.WriteLine(Screen());
+
+        for (string line; !Player.QuitRequested && (line = Console.ReadLine()) != null;) {
+            if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) {
+                continue;
+            }
+            Console.WriteLine("> " + line.Trim());
+            string error = Run(line);
+            Console.WriteLine(error ?? Screen());
+        }
+        Console.WriteLine("Quit.");
+    }
+
+    /// <summary>
+    /// Runs one typed line; returns a message when the line can't be understood.
+    /// </summary>
+    public static string Run(string line) {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string verb = words[0].ToLowerInvariant();
+        int frames = 1;
+        if (words.Length > 1 && !int.TryParse(words[words.Length - 1], out frames)) {
+            frames = 1;
+        }
+        switch (verb) {
+            case "quit":
+                Application.Quit();
+                return "";
+            case "wait":
+                Player.Frames(frames);
+                return null;
+            case "hold":
+            case "release":
+                foreach (KeyCode k in Keys(words[1])) {
+                    if (verb == "hold") {
+                        InputDriver.Hold(k);
+                    } else {
+                        InputDriver.Release(k);
+                    }
+                }
+                Player.Frame();
+                return null;
+            case "pad":
+                string[] buttons = words[1].Split('+');
+                foreach (string b in buttons) {
+                    InputDriver.HoldButton(b);
+                }
+                Player.Frames(frames);
+                foreach (string b in buttons) {
+                    InputDriver.ReleaseButton(b);
+                }
+                Player.Frame();
+                return null;
+            case "axis":
+                InputDriver.SetAxis(words[1], float.Parse(words[2]));
+                Player.Frame();
+                return null;
+            case "click":
+                InputDriver.Hold(KeyCode.Mouse1);
+                Player.Frames(frames);
+                InputDriver.Release(KeyCode.Mouse1);
+                Player.Frame();
+                return null;
+        }
+        List<KeyCode> keys = Keys(words[0]);
+        if (keys == null) {
+            return "Unknown input '" + words[0] + "'. Type a key (Z, X, C, S, D, A, Return, Left, Right, Up, Down, Equals, or any key name; several joined by +) and a number of frames, or hold/release <keys>, pad <button> [frames], axis <Horizontal|Vertical> <value>, click, wait <frames>, quit.";
+        }
+        foreach (KeyCode k in keys) {
+            InputDriver.Hold(k);
+        }
+        Player.Frames(frames);
+        foreach (KeyCode k in keys) {
+            InputDriver.Release(k);
+        }
+        Player.Frame();
+        return null;
+    }
+
+    static List<KeyCode> Keys(string text) {
+        List<KeyCode> keys = new List<KeyCode>();
+        foreach (string name in text.Split('+')) {
+            string n = name.ToLowerInvariant() switch {
+                "left" => "LeftArrow", "right" => "RightArrow", "up" => "UpArrow", "down" => "DownArrow",
+                "enter" => "Return", "=" => "Equals", _ => name
+            };
+            if (!Enum.TryParse(n, true, out KeyCode k) || int.TryParse(n, out _)) {
+                return null;
+            }
+            keys.Add(k);
+        }
+        return keys;
+    }
+
+    /// <summary>
+    /// What the screen would show: the scene, the texts and labels on it, the focused menu entry,
+    /// Armin and the HUD, the camera, and what the game logged since the last look.
+    /// </summary>
+    public static string Screen() {
+        List<string> lines = new List<string>();
+        lines.Add("Scene " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount + (Time.timeScale == 0 ? " (paused)" : ""));
+        string texts = string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Text>().Select(t => t.text.Trim()).Where(t => t.Length > 0));
+        if (texts.Length > 0) {
+            lines.Add("Texts: " + texts);
+        }
+        if (GUI.Labels.Count > 0) {
+            lines.Add("Labels: " + string.Join(" | ", GUI.Labels));
+        }
+        MenuController menu = Engine.activeMenu != null ? Engine.activeMenu : UnityEngine.Object.FindObjectOfType<TitleMenu>()?.GetComponent<MenuController>();
+        if (menu != null && menu.focus != null) {
+            lines.Add("Menu " + menu.name + ", focus: " + menu.focus.name);
+        }
+        if (Engine.quickMenu != null && Engine.quickMenu.IsOpen()) {
+            lines.Add("Quick menu open: " + Engine.quickMenu.label.text);
+        }
+        GameObject armin = GameObject.Find("Armin");
+        if (armin != null) {
+            Life life = armin.GetComponent<Life>();
+            Vector3 p = armin.transform.position;
+            lines.Add(string.Format("Armin at ({0:F2}, {1:F2}) facing {2}, health {3}/{4}, energy {5:F1}/{6:F1}, money {7}",
+                p.x, p.y, armin.transform.localScale.x > 0 ? "right" : "left", life.health, life.maxHealth, life.energy, life.maxEnergy, GameSystem.data.money));
+            HUD hud = UnityEngine.Object.FindObjectOfType<HUD>();
+            if (hud != null) {
+                lines.Add(string.Format("HUD health bar {0:F0}/{1:F0}, energy bar {2:F0}/{3:F0}",
+                    hud.health_value_object.transform.localScale.x, hud.health_bar_object.transform.localScale.x,
+                    hud.energy_value_object.transform.localScale.x, hud.energy_bar_object.transform.localScale.x));
+            }
+            Vector3 c = Camera.main.transform.position;
+            lines.Add(string.Format("Camera at ({0:F2}, {1:F2})", c.x, c.y));
+        }
+        for (; shownLogLines < Debug.Lines.Count; shownLogLines++) {
+            lines.Add("Log: " + Debug.Lines[shownLogLines]);
+        }
+        return string.Join(Environment.NewLine, lines);
+    }
+}
