@@ -73,7 +73,9 @@ public static class Scenes {
         engine.dialogueFont = new Font();
         engine.coinPrefab = CoinPrefab();
 
-        GameObject cameraObject = Obj("Main Camera");
+        // The camera is the engine's child: it outlives scene loads with it, and the messages of
+        // the system sequence player on it reach the engine's private methods.
+        GameObject cameraObject = Obj("Main Camera", engineObject.transform);
         cameraObject.tag = "MainCamera";
         cameraObject.transform.position = new Vector3(0, 0, -10);
         Add<Camera>(cameraObject);
