@@ -27,9 +27,8 @@ namespace Tiled2Unity
 		private void Update()
 		{
 			timer += Time.deltaTime;
-			// TotalAnimationTime must be positive or this loop never ends. With a total of 0.6, a
-			// timer of 0.65 wraps to 0.05.
-			while (timer > TotalAnimationTime)
+			// With a total of 0.6, a timer of 0.65 wraps to 0.05; a total that isn't positive never wraps.
+			while (TotalAnimationTime > 0 && timer > TotalAnimationTime)
 			{
 				timer -= TotalAnimationTime;
 			}
