@@ -6,16 +6,16 @@ public class FrameCounter : StateMachineBehaviour
     private AnimationClip animClip;
 
     /// <summary>
-    /// Start is not a StateMachineBehaviour message, so frame keeps its default of 0 until
-    /// OnStateExit.
+    /// Start is not a StateMachineBehaviour message, so frame starts at its default of 0.
     /// </summary>
     void Start()
     {
         frame = 0;
     }
 
-    public void OnStateUpdate()
+    public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        frame++;
     }
 
 

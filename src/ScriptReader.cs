@@ -30,6 +30,7 @@ public class ScriptReader : MonoBehaviour {
         // Matches the hero by object name, so renaming that object breaks this check.
         if (col.name.Equals("Armin"))
         {
+            textOutput.text = string.Join("\n", System.Array.ConvertAll(conversation, d => d.line));
         } 
     }
 }

@@ -18,6 +18,7 @@ namespace UnityEngine
 		public string text { get; internal set; } = "";
 		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
+		public override string ToString() => text;
 	}
 
 	public static class Resources

@@ -86,7 +86,7 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame();
 		}
 
-		/// <summary>One frame: Start, the fixed steps with physics, Update, coroutines, LateUpdate, OnGUI, destroys, then a pending scene load.</summary>
+		/// <summary>One frame: Start, the fixed steps with physics, Update, coroutines, animators, LateUpdate, OnGUI, destroys, then a pending scene load.</summary>
 		public static void Frame()
 		{
 			Time.BeginFrame();
@@ -103,6 +103,7 @@ namespace UnityEngine
 			StartPending();
 			Each("Update");
 			RunCoroutines();
+			foreach (Animator a in ActiveObjectsOfType(typeof(Animator))) Guard(a.Tick);
 			Each("LateUpdate");
 			GUI.Reset();
 			Each("OnGUI");
