@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// scripts read: the title, the controls screen, and every other name as a gameplay scene. The host
 /// and the tests build their scenes through these.
 /// </summary>
-public static class Scenes {
+public static partial class Scenes {
 
     public const string Title = "00_Title";
     public const string Controls = "00a_Controls";
