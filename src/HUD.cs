@@ -126,7 +126,10 @@ public class HUD : MonoBehaviour {
 	}
 
 	public void Shake(float duration, float intensityInPixels){
-
-
+		// Pixels to units at 100 pixels per unit, as CameraScript.Shake converts them.
+		shakeX.duration = duration;
+		shakeY.duration = duration;
+		shakeX.Animate(startPosition.x, intensityInPixels * 0.01f, true);
+		shakeY.Animate(startPosition.y, intensityInPixels * 0.01f, true);
 	}
 }

@@ -276,11 +276,24 @@ namespace UnityEngine
 			return m;
 		}
 
+		/// <summary>The one-parameter method of that name whose parameter takes the argument.</summary>
+		static MethodInfo FindFor(Type type, string name, object arg)
+		{
+			for (Type t = type; t != null; t = t.BaseType)
+				foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (mi.Name != name || mi.GetParameters().Length != 1) continue;
+					Type p = mi.GetParameters()[0].ParameterType;
+					if (arg == null ? !p.IsValueType : p.IsInstanceOfType(arg)) return mi;
+				}
+			return null;
+		}
+
 		/// <summary>Calls a message on one component: with its argument where the method takes one, else without.</summary>
 		public static bool Call(Component c, string name, object arg)
 		{
-			MethodInfo m = Find(c.GetType(), name, 1);
-			if (m != null && (arg == null ? !m.GetParameters()[0].ParameterType.IsValueType : m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)))
+			MethodInfo m = FindFor(c.GetType(), name, arg);
+			if (m != null)
 			{
 				Invoke(m, c, new[] { arg });
 				return true;
