@@ -139,7 +139,15 @@ namespace UnityEngine
 		static object Create(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
 			? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
-		static IEnumerable<FieldInfo> Fields(Type type)
+		static readonly Dictionary<Type, List<FieldInfo>> fieldsOf = new Dictionary<Type, List<FieldInfo>>();
+
+		static List<FieldInfo> Fields(Type type)
+		{
+			if (!fieldsOf.TryGetValue(type, out List<FieldInfo> fields)) fieldsOf[type] = fields = SerializedFields(type).ToList();
+			return fields;
+		}
+
+		static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
 			List<Type> chain = new List<Type>();
 			for (Type t = type; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(ScriptableObject) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType) chain.Insert(0, t);

@@ -75,6 +75,12 @@ namespace UnityEngine
 		/// <summary>Forgets every object, timer, input and scene: a fresh start for the next test.</summary>
 		public static void Reset()
 		{
+			// What a static still holds from before counts as gone, as in a fresh run.
+			foreach (GameObject g in objects)
+			{
+				g.destroyed = true;
+				foreach (Component c in g.components) c.destroyed = true;
+			}
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear(); sceneBuilders.Clear(); otherScenes = null;
 			pendingScene = null; building = 0; MakingAssets = false; QuitRequested = false;
 			SceneManager.Reset();
