@@ -48,10 +48,10 @@ namespace UnityStandardAssets._2D
 			m_Jump =  UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown("Jump") || Input.GetKeyDown(InputConfig.config.jumpKey);
 
 			// FIND HORIZONTAL INPUTS
-			if(Input.GetKeyDown(KeyCode.RightArrow)) {
+			if(Input.GetKeyDown(InputConfig.config.rightKey)) {
 				lastRight = true;
 			}
-			if(Input.GetKeyDown(KeyCode.LeftArrow)) {
+			if(Input.GetKeyDown(InputConfig.config.leftKey)) {
 				lastRight = false;
 			}
 			// When both directions are held, the more recently pressed one wins. The left block
