@@ -152,6 +152,9 @@ public static class Program {
             Vector3 c = Camera.main.transform.position;
             lines.Add(string.Format("Camera at ({0:F2}, {1:F2})", c.x, c.y));
         }
+        foreach (ButtonPrompt p in UnityEngine.Object.FindObjectsOfType<ButtonPrompt>()) {
+            lines.Add("Button prompt " + p.button + ": sprite " + p.buttonSprite.sprite?.name + (p.backgroundSprite.enabled ? " on its key cap" : ", no key cap"));
+        }
         for (; shownLogLines < Debug.Lines.Count; shownLogLines++) {
             lines.Add("Log: " + Debug.Lines[shownLogLines]);
         }

@@ -171,7 +171,12 @@ public static partial class Scenes {
     static void BuildDialogue() {
         GameObject gameText = Obj("GameText");
         DialogueEngine dialogue = Add<DialogueEngine>(gameText);
+        // The proceed prompt: the jump button's key cap or pad button.
         dialogue.buttonPrompt = Obj("ButtonPrompt", gameText.transform);
+        ButtonPrompt prompt = Add<ButtonPrompt>(dialogue.buttonPrompt);
+        prompt.buttonSprite = Add<SpriteRenderer>(dialogue.buttonPrompt);
+        prompt.backgroundSprite = Bar("Background", dialogue.buttonPrompt.transform).GetComponent<SpriteRenderer>();
+        prompt.button = InputConfig.InputButton.jump;
         Add<Text>(Obj("TextArea"));
         Add<Text>(Obj("NameLabel"));
         foreach (string name in new[] { "Left_Bookmark", "Right_Bookmark" }) {

@@ -94,8 +94,9 @@ public class TitleMenu : MonoBehaviour {
 	
 	public void StartGame(){
 		FadeOut();
-		// Clears the static system reference before the controls scene loads.
-		GameSystem.system = null;
+		// Ends the title's system before the controls scene loads, so the first level's one takes
+		// over alone (a second system would clear inputChanged and count fixed frames twice).
+		Destroy(GameSystem.system.gameObject);
 		StartCoroutine(LoadScene("00a_Controls"));
 	}
 	

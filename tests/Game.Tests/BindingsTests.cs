@@ -4,7 +4,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Key bindings from inputConfig.dat through UserControl, in the level reached from the title as a player reaches it.
+/// Key bindings from inputConfig.dat through UserControl, and the button prompts that follow the
+/// pad or the keyboard, in the level reached from the title as a player reaches it.
 /// </summary>
 public class BindingsTests
 {
@@ -43,5 +44,31 @@ public class BindingsTests
 		InputDriver.Hold(KeyCode.L);
 		Player.Frames(40);
 		Assert.True(Engine.armin.transform.position.x > x);
+	}
+
+	[Fact]
+	public void TheDialoguePromptShowsThePadButtonOrTheKeyLastUsed()
+	{
+		DialogueEngine dialogue = Object.FindObjectOfType<DialogueEngine>();
+		ButtonPrompt prompt = dialogue.buttonPrompt.GetComponent<ButtonPrompt>();
+		Assert.False(dialogue.buttonPrompt.activeSelf);
+		// The pad used while the prompt is hidden: it shows the pad's button when the line waits.
+		InputDriver.HoldButton("Roll");
+		Player.Frame();
+		InputDriver.ReleaseButton("Roll");
+		dialogue.state = DialogueEngine.DialogueState.Waiting;
+		Player.Frame();
+		Assert.True(dialogue.buttonPrompt.activeSelf);
+		Assert.Same(GameSystem.buttonSpritesStatic[0], prompt.buttonSprite.sprite);
+		Assert.False(prompt.backgroundSprite.enabled);
+
+		// While it shows: a key flips it to the rebound jump key on its cap, the pad back again.
+		StartTests.Press(KeyCode.C);
+		Assert.Same(GameSystem.keyCodeSpritesStatic[11], prompt.buttonSprite.sprite);
+		Assert.True(prompt.backgroundSprite.enabled);
+		InputDriver.HoldButton("Roll");
+		Player.Frame();
+		Assert.Same(GameSystem.buttonSpritesStatic[0], prompt.buttonSprite.sprite);
+		Assert.False(prompt.backgroundSprite.enabled);
 	}
 }
