@@ -67,8 +67,10 @@ public static partial class Scenes {
     // ================================================================ gameplay
 
     static void BuildGameplay(string scene) {
+        // The game system stands apart from the engine: a later scene's copy destroys its own
+        // object, which must not take the engine with it.
+        AddGameSystem(Obj("GameSystem"));
         GameObject engineObject = Obj("GameEngine");
-        AddGameSystem(engineObject);
         Engine engine = Add<Engine>(engineObject);
         engine.dialogueFont = new Font();
         engine.coinPrefab = CoinPrefab();
