@@ -28,6 +28,7 @@ public static partial class Scenes {
         Player.RegisterScene(Title, BuildTitle);
         Player.RegisterScene(Controls, BuildControls);
         Player.RegisterOtherScenes(BuildGameplay);
+        RegisterQuests();
     }
 
     // ================================================================ the title
@@ -220,6 +221,7 @@ public static partial class Scenes {
         Wire(quit.f, () => Engine.engine.BackToTitle());
         group.focus = save;
         menu.focus = save;
+        JoinPages(journal, BuildQuestPage(pages.transform, pageAnimator));
     }
 
     static void BuildGameOverMenu(Transform cursor) {

@@ -56,8 +56,8 @@ public class QuestPage : MonoBehaviour {
 	}
 
 	public void UpdateContent(GameObject g){
-		// Pages are the quest count divided by eight, never below one: 20 quests show 2 pages.
-		int maxPages = (GameSystem.data.questLog.Count / 8) > 1 ? (GameSystem.data.questLog.Count / 8) : 1;
+		// Pages are the quest count over eight rounded up, never below one: 20 quests show 3 pages.
+		int maxPages = ((GameSystem.data.questLog.Count + 7) / 8) > 1 ? ((GameSystem.data.questLog.Count + 7) / 8) : 1;
 		indexLabel.text = (pageIndex + 1) + " / " + (maxPages);
 
 	}

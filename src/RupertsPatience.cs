@@ -33,7 +33,7 @@ public class RupertsPatience : MonoBehaviour {
 
         // The timer counts from ChaseStart; before that call timeAtChaseStart is 0, so the check
         // measures time since the game began.
-        if (GameSystem.data.CheckQuestFlag(chaseFuji) && Time.time - timeAtChaseStart > 15 && !GameSystem.data.CheckQuestFlag(sentToButcher)) {
+        if (GameSystem.data.CheckQuestFlag(chaseFuji) && Time.time - timeAtChaseStart > 15 && !GameSystem.data.CheckQuestFlag(sentToButcher) && !GameSystem.data.CheckQuestFlag(failedToCatchDoggo)) {
             GameSystem.data.SetQuestFlag(failedToCatchDoggo, true);
             GetComponent<SequencePlayer>().BeginSequence(PatienceRunOut);
         }
