@@ -151,6 +151,10 @@ public static class Program {
             }
             Vector3 c = Camera.main.transform.position;
             lines.Add(string.Format("Camera at ({0:F2}, {1:F2})", c.x, c.y));
+            AudioSource music = GameObject.Find("Music").GetComponent<AudioSource>();
+            if (music.clip != null) {
+                lines.Add("Music " + music.clip.name + (music.isPlaying ? " playing" : " stopped"));
+            }
         }
         for (; shownLogLines < Debug.Lines.Count; shownLogLines++) {
             lines.Add("Log: " + Debug.Lines[shownLogLines]);

@@ -24,10 +24,19 @@ public static partial class Scenes {
     /// </summary>
     public static readonly Dictionary<string, Action> Levels = new Dictionary<string, Action>();
 
+    /// <summary>
+    /// The hub's doors, beyond x 20 so they stay clear of its course: each door's name, x, the
+    /// scene it leads to and the door there that Armin arrives at.
+    /// </summary>
+    static readonly List<(string door, float x, string scene, string arrive)> HubDoors = new List<(string, float, string, string)> {
+        ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
+    };
+
     public static void Register() {
         Player.RegisterScene(Title, BuildTitle);
         Player.RegisterScene(Controls, BuildControls);
         Player.RegisterOtherScenes(BuildGameplay);
+        Levels[DoorsLevel] = BuildDoorsLevel;
     }
 
     // ================================================================ the title
@@ -89,7 +98,7 @@ public static partial class Scenes {
 
         Add<AudioSource>(Obj("SFX"));
         Add<AudioSource>(Obj("SFX 2"));
-        Add<AudioSource>(Obj("Music"));
+        Add<AudioSource>(Obj("Music")).loop = true;
 
         BuildHUD();
         BuildDialogue();
@@ -106,6 +115,9 @@ public static partial class Scenes {
             level();
         } else {
             Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        }
+        if (scene == FirstLevel) {
+            BuildHubDoors();
         }
     }
 

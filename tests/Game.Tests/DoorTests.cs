@@ -1,0 +1,102 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Doors in the scenes as the host builds them: the hub's door to "02_Doors", the doors inside it,
+/// and a scene that moves on by itself.
+/// </summary>
+public class DoorTests
+{
+	public DoorTests()
+	{
+		Player.Reset();
+		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
+		Scenes.Register();
+		Engine.spawnDoor = null;
+		SceneManager.LoadScene(Scenes.FirstLevel);
+		Player.Frames(3);
+	}
+
+	static Vector3 Armin => Engine.armin.transform.position;
+
+	static float FaderAlpha => GameObject.Find("SceneFader").GetComponent<SpriteRenderer>().color.a;
+
+	static void AssertAt(float x, float y)
+	{
+		Assert.Equal(x, Armin.x, 0.001f);
+		Assert.Equal(y, Armin.y, 0.001f);
+	}
+
+	/// <summary>
+	/// Walks Armin to the door, or until a door takes his control.
+	/// </summary>
+	static void WalkTo(string door)
+	{
+		float x = GameObject.Find(door).transform.position.x;
+		KeyCode key = x > Armin.x ? KeyCode.RightArrow : KeyCode.LeftArrow;
+		InputDriver.Hold(key);
+		for (int i = 0; i < 1200 && Mathf.Abs(Armin.x - x) > 0.05f && Engine.armin.playerControl; i++) Player.Frame();
+		InputDriver.Release(key);
+		Player.Frames(10);
+	}
+
+	[Fact]
+	public void ArminTakesTheHubDoorToItsDoorInTheNextSceneThenADoorInThatScene()
+	{
+		Engine.armin.transform.position = new Vector3(20, -0.02f);
+		WalkTo("Door to 02_Doors");
+		StartTests.Press(KeyCode.UpArrow, 2);
+		Player.Frames(26);
+		Assert.Equal(1, FaderAlpha);
+		Player.Frames(34);
+
+		Assert.Equal(Scenes.DoorsLevel, SceneManager.GetActiveScene().name);
+		AssertAt(-4, -0.02f);
+		Assert.Equal("Doors", Engine.musicSource.clip.name);
+		Assert.True(Engine.musicSource.isPlaying);
+		Assert.Equal(new Color(0.3f, 0.2f, 0.2f), Engine.camera.backgroundColor);
+		Assert.Equal(0, FaderAlpha);
+
+		WalkTo("Lower Door");
+		StartTests.Press(KeyCode.UpArrow, 2);
+		Player.Frames(90);
+		AssertAt(3, 1.18f);
+		Assert.Equal(0, FaderAlpha);
+		Assert.True(Engine.armin.playerControl);
+	}
+
+	[Fact]
+	public void AnAutomaticDoorGoesOnTouchAndAPressedOneWaitsForUp()
+	{
+		SceneManager.LoadScene(Scenes.DoorsLevel);
+		Player.Frames(3);
+		WalkTo("Lower Door");
+		Player.Frames(60);
+		Assert.Equal(0, Armin.x, 0.1f);
+
+		WalkTo("East Exit");
+		Player.Frames(60);
+		Assert.Equal(Scenes.FirstLevel, SceneManager.GetActiveScene().name);
+		AssertAt(21, -0.02f);
+	}
+
+	[Fact]
+	public void AutoNextSceneMovesOnOnceItsTimeInTheSceneIsUp()
+	{
+		Player.Reset();
+		Scenes.Register();
+		Player.RegisterScene("Interlude", () => {
+			AutoNextScene auto = Scenes.Add<AutoNextScene>(Scenes.Obj("Interlude"));
+			auto.sceneName = Scenes.Title;
+			auto.timeToEnd = 1;
+		});
+		Player.Frames(90);
+		SceneManager.LoadScene("Interlude");
+		Player.Frames(55);
+		Assert.Equal("Interlude", SceneManager.GetActiveScene().name);
+		Player.Frames(10);
+		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+	}
+}
