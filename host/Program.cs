@@ -149,6 +149,11 @@ public static class Program {
                     hud.health_value_object.transform.localScale.x, hud.health_bar_object.transform.localScale.x,
                     hud.energy_value_object.transform.localScale.x, hud.energy_bar_object.transform.localScale.x));
             }
+            UIMoneyScript money = UnityEngine.Object.FindObjectOfType<UIMoneyScript>();
+            string digits = money == null ? "" : string.Concat(money.digitObjects.Select(d => d.GetComponent<SpriteRenderer>()).Where(r => r.color.a > 0 && r.sprite.name != "Blank").Select(r => r.sprite.name));
+            if (digits.Length > 0) {
+                lines.Add("Money digits show " + digits);
+            }
             Vector3 c = Camera.main.transform.position;
             lines.Add(string.Format("Camera at ({0:F2}, {1:F2})", c.x, c.y));
         }
