@@ -38,6 +38,7 @@ public static partial class Scenes {
         Player.RegisterOtherScenes(BuildGameplay);
         RegisterQuests();
         Levels[DoorsLevel] = BuildDoorsLevel;
+        Levels[LootLevel] = BuildLoot;
     }
 
     // ================================================================ the title
