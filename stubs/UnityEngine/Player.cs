@@ -72,9 +72,10 @@ namespace UnityEngine
 			if (building == 0) Wake(objects.Skip(first).ToList());
 		}
 
-		/// <summary>Forgets every object, timer, input and scene: a fresh start for the next test.</summary>
+		/// <summary>Forgets every object, timer, input and scene: a fresh start for the next test. The old objects count as destroyed.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject g in objects) { g.destroyed = true; g.components.ForEach(c => c.destroyed = true); }
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear(); sceneBuilders.Clear(); otherScenes = null;
 			pendingScene = null; building = 0; MakingAssets = false; QuitRequested = false;
 			SceneManager.Reset();
