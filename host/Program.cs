@@ -123,9 +123,12 @@ public static class Program {
     public static string Screen() {
         List<string> lines = new List<string>();
         lines.Add("Scene " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount + (Time.timeScale == 0 ? " (paused)" : ""));
-        string texts = string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Text>().Select(t => t.text.Trim()).Where(t => t.Length > 0));
+        string texts = string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.color.a > 0).Select(t => t.text.Trim()).Where(t => t.Length > 0));
         if (texts.Length > 0) {
             lines.Add("Texts: " + texts);
+        }
+        foreach (Bookmark b in UnityEngine.Object.FindObjectsOfType<Bookmark>().Where(b => b.transform.localPosition.y > 0)) {
+            lines.Add("Portrait on " + b.name + ": " + b.GetComponentInChildren<SpriteRenderer>().sprite?.name);
         }
         if (GUI.Labels.Count > 0) {
             lines.Add("Labels: " + string.Join(" | ", GUI.Labels));

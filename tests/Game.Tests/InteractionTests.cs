@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The interaction level as the host builds it: the elder's Prompt pressed, the crow's Prompt
+/// walked into, the well (an Interest), and the dialogue's pages.
+/// </summary>
+public class InteractionTests
+{
+	readonly Text area, label;
+	readonly DialogueEngine dialogue;
+
+	public InteractionTests()
+	{
+		Player.Reset();
+		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.Interaction);
+		Player.Frames(3);
+		area = GameObject.Find("TextArea").GetComponent<Text>();
+		label = GameObject.Find("NameLabel").GetComponent<Text>();
+		dialogue = GameObject.Find("GameText").GetComponent<DialogueEngine>();
+	}
+
+	/// <summary>Waits for the whole line to be out, then presses Jump to go on.</summary>
+	void Proceed()
+	{
+		Assert.True(Until(() => dialogue.state == DialogueEngine.DialogueState.Waiting));
+		StartTests.Press(KeyCode.Z);
+	}
+
+	static bool Until(Func<bool> done, int frames = 600)
+	{
+		for (int i = 0; i < frames && !done(); i++) Player.Frame();
+		return done();
+	}
+
+	static string Portrait(string bookmark) => GameObject.Find(bookmark).GetComponentInChildren<SpriteRenderer>().sprite.name;
+
+	static bool Bubble(string text) => UnityEngine.Object.FindObjectsOfType<PopupTextBox>().Any(b => b.text.text == text && b.text.color.a > 0);
+
+	[Fact]
+	public void TheElderGreetsArminGivesHisFlagAndThenPlaysHisSecondSequence()
+	{
+		QuestFlag met = Resources.Load<QuestFlag>("Quests/Flags/Met_Elder");
+		StartTests.Press(KeyCode.RightArrow, 55);
+		Assert.Equal(1, GameObject.Find("Caption 2").GetComponent<Text>().color.a, 2);
+		StartTests.Press(KeyCode.UpArrow);
+
+		// Armin walks to the stand beside the prompt; the elder steps toward him, a sound plays, his line types out.
+		Assert.True(Until(() => label.text == "Elder:"));
+		Assert.Equal(1.0f, Engine.armin.transform.position.x, 0.05f);
+		Assert.False(Engine.armin.playerControl);
+		Assert.True(GameObject.Find("Elder").transform.position.x < 1.15f);
+		Assert.Contains(Engine.SFXSource1.played, c => c != null && c.name == "Elder_Hum");
+		Assert.Equal("Elder_Happy", Portrait("Right_Bookmark"));
+		Player.Frames(20);
+		string line = "Welcome to the village, young one. Few travellers come this way since the bridge fell.";
+		Assert.True(area.text.Length > 2 && area.text.Length < line.Length && line.StartsWith(area.text));
+		StartTests.Press(KeyCode.Z);
+		Assert.Equal(line, area.text);
+
+		Proceed();
+		Assert.True(Until(() => label.text == "Armin:"));
+		Assert.Equal("Armin_Keen", Portrait("Left_Bookmark"));
+		Proceed();
+		Assert.True(Until(() => label.text == "Elder:"));
+		Assert.Equal("Elder_Confused", Portrait("Right_Bookmark"));
+		Proceed();
+
+		// The Message shakes the camera (a shaking camera stands at its focus's depth), then the popup rises.
+		Assert.True(Until(() => Bubble("Off you go!")));
+		Assert.Equal(0, Camera.main.transform.position.z);
+		Assert.False(GameSystem.data.CheckQuestFlag(met));
+		Assert.True(Until(() => Engine.armin.playerControl));
+		Assert.True(GameSystem.data.CheckQuestFlag(met));
+		Assert.False(Engine.sequenceIsPlaying);
+
+		StartTests.Press(KeyCode.UpArrow);
+		Assert.True(Until(() => area.text == "East, along the river."));
+		Assert.Equal("Elder_Neutral", Portrait("Right_Bookmark"));
+		Proceed();
+		Assert.True(Until(() => Engine.armin.playerControl));
+	}
+}
