@@ -121,8 +121,8 @@ public class DialogueEngine : MonoBehaviour
 	void Output (int ch)
 	{
 		// Text is shown in 200-character pages: at character 450 the start is 400, showing
-		// characters 400 to 449.
-		int stepSize = ch/200;
+		// characters 400 to 449; the 200th character still ends the first page.
+		int stepSize = (ch-1)/200;
 		int start = 200*stepSize;
 		t.text = dialogue.dialogue.Substring(start,ch-start);
 	}

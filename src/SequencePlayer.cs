@@ -50,9 +50,8 @@ public class SequencePlayer : MonoBehaviour
 		// when nothing is playing.
 		CheckSequences();
 		
-		// Runs after CheckSequences and overwrites its choice whenever the list is non-empty, so
-		// the first sequence is current after Start.
-		if (sequences.Count > 0)
+		// The first sequence is current only when CheckSequences found none allowed.
+		if (currentSequence == null && sequences.Count > 0)
 		{
 			currentSequence = sequences[0];
 		}
@@ -261,8 +260,10 @@ public class SequencePlayer : MonoBehaviour
 	{
 		if (currentEvent.isMusic)
 		{
-			Engine.musicSource.clip = currentEvent.clip;
-			Engine.musicSource.Play();
+			if (Engine.musicSource.clip != currentEvent.clip) {
+				Engine.musicSource.clip = currentEvent.clip;
+				Engine.musicSource.Play();
+			}
 			Engine.musicSource.loop = currentEvent.loop;
 		}
 		else
@@ -282,6 +283,10 @@ public class SequencePlayer : MonoBehaviour
 	}
 
 	private void UpdateAutomation() {
+		if (Time.time - currentEventTime > currentEvent.continueAfter)
+		{
+			GoToNext();
+		}
 	}
 
 	private void UpdatePopup ()

@@ -87,4 +87,42 @@ public class InteractionTests
 		Proceed();
 		Assert.True(Until(() => Engine.armin.playerControl));
 	}
+
+	[Fact]
+	public void WithTheFlagGivenBeforeTheSceneLoadsTheCrowCawsItsFlaggedLineAsArminWalksIn()
+	{
+		GameSystem.data.SetQuestFlag(Resources.Load<QuestFlag>("Quests/Flags/Met_Elder"), true);
+		SceneManager.LoadScene(Scenes.Interaction);
+		Player.Frames(3);
+
+		InputDriver.Hold(KeyCode.RightArrow);
+		Assert.True(Until(() => Bubble("Caw! A friend of the elder!"), 200));
+		Assert.True(Engine.armin.playerControl);
+	}
+
+	[Fact]
+	public void TheWellPlaysItsMusicOnceWaitsOutItsAutomationAndLoadsItsScene()
+	{
+		StartTests.Press(KeyCode.LeftArrow, 55);
+		Assert.True(GameObject.Find("Tip").GetComponent<SpriteRenderer>().enabled);
+		StartTests.Press(KeyCode.UpArrow);
+		Assert.True(Until(() => label.text == "Armin:"));
+		AudioSource music = Engine.musicSource;
+		Assert.Equal(new[] { "Well" }, music.played.Select(c => c.name));
+
+		Proceed();
+		Assert.True(Until(() => SceneManager.GetActiveScene().name == Scenes.FirstLevel, 120));
+		Assert.Single(music.played);
+	}
+
+	[Fact]
+	public void ALineTypesIntoPagesOfTwoHundredCharacters()
+	{
+		GameEvent e = new GameEvent { kind = GameEvent.EventKind.Dialogue, dialogueCharacter = Resources.Load<DialogueCharacter>("Characters/Elder"), dialogue = new string('a', 200) + "b" };
+		dialogue.Play(Engine.systemSequencePlayer, e);
+		for (int i = 0; i < 200; i++) dialogue.Advance();
+		Assert.Equal(new string('a', 200), area.text);
+		dialogue.Advance();
+		Assert.Equal("b", area.text);
+	}
 }
