@@ -39,6 +39,7 @@ public static partial class Scenes {
         RegisterQuests();
         Levels[DoorsLevel] = BuildDoorsLevel;
         Levels[LootLevel] = BuildLoot;
+        Levels[Interaction] = BuildInteraction;
     }
 
     // ================================================================ the title
