@@ -38,7 +38,7 @@ public class QuestTests
 
 		StartTests.Press(KeyCode.Return);
 		Assert.Equal("Find Rupert in the square.", Text("Memo"));
-		Assert.Equal("25%", Text("Completion"));
+		Assert.Equal((int)(100f / GameSystem.sLib.allQuestFlags.Length) + "%", Text("Completion"));
 		StartTests.Press(KeyCode.D);
 		Assert.Null(GameObject.Find("Journal"));
 		Assert.Equal(new[] { "Fetch Fuji", "Started", "", "1 / 1" }, new[] { "Quest 1", "State 1", "Quest 2", "Index" }.Select(Text));
