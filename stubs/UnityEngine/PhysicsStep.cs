@@ -75,15 +75,20 @@ namespace UnityEngine
 			SendMessages(FindContacts());
 		}
 
+		/// <summary>The highest step a body walks up: the engine's stairs and slopes are slanted colliders, here boxes of small steps.</summary>
+		const float StepHeight = 0.06f;
+
 		/// <summary>How far a dynamic body gets along its move, x first and then y: each of its solid colliders stops at the
-		/// solid colliders of other bodies or of none whose layers meet its own; a stop zeroes the velocity into that surface.</summary>
+		/// solid colliders of other bodies or of none whose layers meet its own; a stop zeroes the velocity into that surface.
+		/// A body not rising that walks into a box whose top is at most StepHeight above its bottom steps up onto it, as it
+		/// would go up a slope.</summary>
 		static Vector2 Stop(Rigidbody2D body, Vector2 move, List<(Collider2D c, Rigidbody2D body)> solid)
 		{
 			List<Collider2D> own = solid.Where(p => ReferenceEquals(p.body, body)).Select(p => p.c).ToList();
 			if (own.Count == 0) return move;
 			List<Collider2D> others = solid.Where(p => !ReferenceEquals(p.body, body)).Select(p => p.c).ToList();
 
-			float dx = move.x;
+			float dx = move.x, lift = 0;
 			if (move.x != 0)
 			{
 				foreach (Collider2D o in own)
@@ -93,8 +98,10 @@ namespace UnityEngine
 					{
 						Box b = new Box(s, 0, 0);
 						if (Math.Min(a.maxY, b.maxY) - Math.Max(a.minY, b.minY) <= Skin) continue;
-						if (move.x > 0 && a.maxX <= b.minX + Skin) dx = Math.Min(dx, b.minX - a.maxX);
-						if (move.x < 0 && a.minX >= b.maxX - Skin) dx = Math.Max(dx, b.maxX - a.minX);
+						float gap = move.x > 0 ? b.minX - a.maxX : a.minX - b.maxX;
+						if (gap < -Skin || gap >= Math.Abs(move.x)) continue;
+						if (move.y <= 0 && b.maxY - a.minY <= StepHeight) lift = Math.Max(lift, b.maxY - a.minY);
+						else dx = Math.Sign(move.x) * Math.Min(Math.Abs(dx), gap);
 					}
 				}
 				if (dx != move.x) body.velocity = new Vector2(0, body.velocity.y);
@@ -105,7 +112,7 @@ namespace UnityEngine
 			{
 				foreach (Collider2D o in own)
 				{
-					Box a = new Box(o, dx, 0);
+					Box a = new Box(o, dx, lift);
 					foreach (Collider2D s in others.Where(s => Settings.Meet(o.gameObject.layer, s.gameObject.layer)))
 					{
 						Box b = new Box(s, 0, 0);
@@ -116,7 +123,7 @@ namespace UnityEngine
 				}
 				if (dy != move.y) body.velocity = new Vector2(body.velocity.x, 0);
 			}
-			return new Vector2(dx, dy);
+			return new Vector2(dx, dy + lift);
 		}
 
 		/// <summary>Every pair of colliders that touch now: at least one on a body, not both on the same body, layers that
