@@ -40,6 +40,7 @@ public static partial class Scenes {
         Levels[DoorsLevel] = BuildDoorsLevel;
         Levels[LootLevel] = BuildLoot;
         Levels[Interaction] = BuildInteraction;
+        Levels[FirstLevel] = BuildStart;
     }
 
     // ================================================================ the title

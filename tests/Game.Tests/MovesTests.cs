@@ -1,0 +1,40 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Armin's moves in the first level as the host builds it, driven by keys through UserControl.
+/// </summary>
+public class MovesTests
+{
+	public MovesTests()
+	{
+		Player.Reset();
+		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.FirstLevel);
+		// Armin takes no control in the first 0.25 s of play: his damage time starts at 0.
+		Player.Frames(18);
+	}
+
+	[Fact]
+	public void ArminRunsStopsAndJumpsOntoTheCrateWithTheCameraFollowing()
+	{
+		Transform armin = Engine.armin.transform;
+		StartTests.Press(KeyCode.RightArrow, 25);
+		Player.Frames(20);
+		Assert.InRange(armin.position.x, 0.6f, 0.7f);
+		Assert.Equal(0, armin.GetComponent<Rigidbody2D>().velocity.x);
+
+		InputDriver.Hold(KeyCode.RightArrow);
+		StartTests.Press(KeyCode.Z, 20);
+		InputDriver.Release(KeyCode.RightArrow);
+		Player.Frames(20);
+
+		Assert.InRange(armin.position.x, 1.0f, 1.6f);
+		Assert.Equal(0.28f, armin.position.y, 2);
+		Assert.True(Engine.armin.grounded);
+		Assert.InRange(Camera.main.transform.position.x, 0.3f, armin.position.x);
+	}
+}
