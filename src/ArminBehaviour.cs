@@ -845,8 +845,7 @@ public class ArminBehaviour : MonoBehaviour
     public void OnStairsExit(GameObject obj)
     {
         obj.layer = 20;
-        // XOR flips the Stairs bit, so it clears it only when a matching enter had added it.
-        whatIsGround = whatIsGround ^ 1 << LayerMask.NameToLayer("Stairs");
+        whatIsGround = whatIsGround & ~(1 << LayerMask.NameToLayer("Stairs"));
     }
 
     private void CheckActing()

@@ -37,4 +37,21 @@ public class MovesTests
 		Assert.True(Engine.armin.grounded);
 		Assert.InRange(Camera.main.transform.position.x, 0.3f, armin.position.x);
 	}
+
+	[Fact]
+	public void StairsPassedWithoutTakingThemGiveNoFootholdAfterwards()
+	{
+		Engine.armin.transform.position = new Vector3(4.1f, 1.1f);
+		StartTests.Press(KeyCode.RightArrow, 60);
+		StartTests.Press(KeyCode.LeftArrow, 30);
+		float top = -1;
+		for (int jump = 0; jump < 3; jump++) {
+			StartTests.Press(KeyCode.Z);
+			for (int i = 0; i < 20; i++) {
+				Player.Frame();
+				top = Mathf.Max(top, Engine.armin.transform.position.y);
+			}
+		}
+		Assert.InRange(top, 0.3f, 0.45f);
+	}
 }
