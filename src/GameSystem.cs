@@ -92,6 +92,7 @@ public class GameSystem : MonoBehaviour
         {
             data.sQuestFlags.Add(f.Key.GetID(), f.Value);
         }
+        data.sDesigns = new Dictionary<string, Design.Status>(data.designsDocumented);
         BinaryFormatter bf = new BinaryFormatter();
         FileStream f_save = File.Create(Application.persistentDataPath + "/playerinfo.dat");
         bf.Serialize(f_save, data);
@@ -512,6 +513,12 @@ public class GameData
         {
             questFlagLog.Add(flags[f.Key], f.Value);
         }
+        allItemsByName = new Dictionary<string, Item>();
+        foreach (Item i in GameSystem.sLib.allItems)
+        {
+            allItemsByName.Add(i.itemName, i);
+        }
+        designsDocumented = new Dictionary<string, Design.Status>(sDesigns);
     }
 
     public void InitialiseLevel()

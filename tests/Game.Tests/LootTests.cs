@@ -28,7 +28,7 @@ public class LootTests
 	}
 
 	/// <summary>Waits for the dialogue line to be typed out, then presses jump to go on.</summary>
-	static void Read(string line)
+	internal static void Read(string line)
 	{
 		Text text = GameObject.Find("TextArea").GetComponent<Text>();
 		Until(() => text.text == line, 300);
