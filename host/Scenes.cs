@@ -30,6 +30,7 @@ public static partial class Scenes {
     /// </summary>
     static readonly List<(string door, float x, string scene, string arrive)> HubDoors = new List<(string, float, string, string)> {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
+        ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
     };
 
     public static void Register() {
