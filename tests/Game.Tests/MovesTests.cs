@@ -54,4 +54,19 @@ public class MovesTests
 		}
 		Assert.InRange(top, 0.3f, 0.45f);
 	}
+
+	[Fact]
+	public void ADoubleTapStillHeldDashesUntilReleased()
+	{
+		StartTests.Press(KeyCode.RightArrow, 3);
+		InputDriver.Hold(KeyCode.RightArrow);
+		Player.Frames(12);
+		TelnorixAnimator animator = Engine.armin.GetComponent<TelnorixAnimator>();
+		Assert.Same(Engine.armin.s_dash, animator.GetSheet());
+		Assert.Equal(2.25f, Engine.armin.GetComponent<Rigidbody2D>().velocity.x, 2);
+
+		InputDriver.Release(KeyCode.RightArrow);
+		Player.Frames(5);
+		Assert.False(Engine.armin.acting);
+	}
 }
