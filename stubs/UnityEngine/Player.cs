@@ -72,9 +72,11 @@ namespace UnityEngine
 			if (building == 0) Wake(objects.Skip(first).ToList());
 		}
 
-		/// <summary>Forgets every object, timer, input and scene: a fresh start for the next test.</summary>
+		/// <summary>Forgets every object, timer, input and scene: a fresh start for the next test. The forgotten objects
+		/// count as destroyed, so a script's static reference to one compares equal to null.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject g in objects) foreach (Object o in g.components.Prepend<Object>(g)) o.destroyed = true;
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroys.Clear(); sceneBuilders.Clear(); otherScenes = null;
 			pendingScene = null; building = 0; MakingAssets = false; QuitRequested = false;
 			SceneManager.Reset();
