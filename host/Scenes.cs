@@ -28,6 +28,7 @@ public static partial class Scenes {
         Player.RegisterScene(Title, BuildTitle);
         Player.RegisterScene(Controls, BuildControls);
         Player.RegisterOtherScenes(BuildGameplay);
+        RegisterNpcs();
     }
 
     // ================================================================ the title
@@ -86,6 +87,7 @@ public static partial class Scenes {
         Add<Page>(page);
 
         BuildArmin();
+        EffectPool();
 
         Add<AudioSource>(Obj("SFX"));
         Add<AudioSource>(Obj("SFX 2"));

@@ -133,7 +133,8 @@ public class AnimationEffectPool : MonoBehaviour
         }
 
         instance.position = position;
-        instance.GetComponent<TelnorixAnimator>().Play(animation, false);
+        // Restarted, since a reused instance may still hold this sheet, played to its end.
+        instance.GetComponent<TelnorixAnimator>().Play(animation, instance.GetComponent<TelnorixAnimator>().frameRate, false, true);
 
         // Copies the parent's scale so the effect faces the same way; the flip flags are passed in
         // but not read here.

@@ -22,8 +22,8 @@ public class Doggo : MonoBehaviour
 		this.startPosition = base.transform.position;
 		if (this.mode.Equals(Doggo.DoggoMode.Tour))
 		{
-			// Unlike Citizen, tour targets a bound's exact position in 2D.
-			this.destination = ((UnityEngine.Random.Range(0f, 1f) > 0.5f) ? base.GetComponentInParent<TouringBound>().rightBound.transform.position : base.GetComponentInParent<TouringBound>().leftBound.transform.position);
+			// As Citizen, tour targets one unit beyond a bound, so the dog crosses it and wraps.
+			this.destination = ((UnityEngine.Random.Range(0f, 1f) > 0.5f) ? (base.GetComponentInParent<TouringBound>().rightBound.transform.position + Vector3.right) : (base.GetComponentInParent<TouringBound>().leftBound.transform.position - Vector3.right));
 			this.SetState(Doggo.DoggoState.Walk, true);
 		}
 		else
@@ -120,9 +120,9 @@ public class Doggo : MonoBehaviour
 	{
 		if (!this.objectiveComplete)
 		{
-			// Idle ends early once the dog is within tolerance of the patrol target; this reads
-			// patrolPoints in every mode.
-			if (Time.time - this.stateTime > this.idleTime || Vector2.Distance(this.patrolPoints.target.position, base.transform.position) < this.tolerance)
+			// In PatrolPoints mode idle ends early once the dog is within tolerance of the patrol
+			// target.
+			if (Time.time - this.stateTime > this.idleTime || (this.mode == Doggo.DoggoMode.PatrolPoints && Vector2.Distance(this.patrolPoints.target.position, base.transform.position) < this.tolerance))
 			{
 				this.objectiveComplete = true;
 				return;

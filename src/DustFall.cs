@@ -27,6 +27,6 @@ public class DustFall : MonoBehaviour
     	// Only x is randomised, within ±2.5 world units. The height stays where the object already
     	// sits.
     	transform.position = new Vector3(Random.Range(-2.5f,2.5f),transform.position.y);
-    	reader.Play(reader.mySheet,10,false);
+    	reader.Play(reader.mySheet,10,false,true);
     }
 }

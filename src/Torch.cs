@@ -44,6 +44,7 @@ public class Torch : MonoBehaviour
 		// room-wide snuff stays out.
 		if (relight && (Time.time - timeAtSnuff > 2.0f)) {
 			anim.PlayTransition (s_light, 10f, s_loop, 10f, true);
+			relight = false;
 		}
 
 		// Once this torch's snuff animation has finished and its dhust is inactive, it rechecks
@@ -64,9 +65,9 @@ public class Torch : MonoBehaviour
 			Torch[] torches = transform.parent.parent.GetChild (i).GetComponentsInChildren<Torch> ();
 			foreach (Torch torch in torches) {
 				if (torch.anim.IsPlayingSheet (s_evil_loop)) {
-					torch.anim.Play (s_evil_snuff);
+					torch.anim.Play (s_evil_snuff, false);
 				} else if (torch.anim.IsPlayingSheet (s_loop) || torch.anim.IsPlayingSheet (s_light)) {
-					torch.anim.Play (s_snuff);
+					torch.anim.Play (s_snuff, false);
 				}
 
 				torch.relight = false;
@@ -125,13 +126,13 @@ public class Torch : MonoBehaviour
 		if ((gameObject.layer == 12 && col.transform.gameObject.layer == 15)
 		    || (gameObject.layer == 14 && col.transform.gameObject.layer == 13)) {
 			if (anim.IsPlayingSheet (s_evil_loop) || anim.IsPlayingSheet (s_loop)) {
-				anim.Play (s_snuff);
+				anim.Play (s_snuff, false);
 				relight = true;
 				timeAtSnuff = Time.time;
 			}
 		} else if (anim.IsPlayingSheet (s_evil_loop)
 		           && Engine.IsArmin (col)) {
-			anim.Play (s_evil_snuff);
+			anim.Play (s_evil_snuff, false);
 			SnuffAll ();
 		}
 	}
