@@ -42,6 +42,7 @@ public static partial class Scenes {
         Levels[LootLevel] = BuildLoot;
         Levels[Interaction] = BuildInteraction;
         Levels[FirstLevel] = BuildStart;
+        RegisterNpcs();
     }
 
     // ================================================================ the title
@@ -102,6 +103,7 @@ public static partial class Scenes {
         Add<Page>(page);
 
         BuildArmin();
+        EffectPool();
 
         Add<AudioSource>(Obj("SFX"));
         Add<AudioSource>(Obj("SFX 2"));
