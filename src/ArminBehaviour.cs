@@ -103,14 +103,6 @@ public class ArminBehaviour : MonoBehaviour
             if (move_h != H_Input.None) dTHold = true;
             else dTHold = false;
         }
-        // A double tap still held on its 7th frame starts the dash that CheckActing then drives.
-        if (dTHold && doubleTap != H_Input.None && grounded && !acting && playerControl)
-        {
-            if (doubleTap == H_Input.Right) FaceRight();
-            else FaceLeft();
-            EnterActing();
-            animator.Play(s_dash, true);
-        }
 
         // Locomotion runs only when not acting, under player control, at least 0.25 s after
         // damage, and outside the hurt, ledge getup and ledge roll animations.
@@ -199,6 +191,15 @@ public class ArminBehaviour : MonoBehaviour
                     }
                 }
             }
+        }
+
+        // A double tap still held on its 7th frame starts the dash that CheckActing then drives.
+        if (dTHold && doubleTap != H_Input.None && grounded && !acting && playerControl && Time.time - damaged > 0.25f)
+        {
+            if (doubleTap == H_Input.Right) FaceRight();
+            else FaceLeft();
+            EnterActing();
+            animator.Play(s_dash, true);
         }
 
         if (playerControl && Time.time - damaged > 0.25f && !animator.IsPlayingSheet(s_hurt))
