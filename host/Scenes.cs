@@ -30,6 +30,7 @@ public static partial class Scenes {
     /// </summary>
     static readonly List<(string door, float x, string scene, string arrive)> HubDoors = new List<(string, float, string, string)> {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
+        ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
     };
 
     public static void Register() {
@@ -242,7 +243,11 @@ public static partial class Scenes {
         Wire(quit.f, () => Engine.engine.BackToTitle());
         group.focus = save;
         menu.focus = save;
-        JoinPages(journal, BuildQuestPage(pages.transform, pageAnimator));
+        // The pages from left to right, joined by the bumpers; the equipment page goes last.
+        GameObject[] chain = { journal, BuildItemPage(pages.transform, pageAnimator), BuildQuestPage(pages.transform, pageAnimator), BuildAbilitiesPage(pages.transform, pageAnimator) };
+        for (int i = 1; i < chain.Length; i++) {
+            JoinPages(chain[i - 1], chain[i]);
+        }
     }
 
     static void BuildGameOverMenu(Transform cursor) {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The loot level: a chest holding an Apple, a second Apple and a Health Orb on the floor.
+/// The loot level: a chest holding an Apple, a second Apple, a Mushroom and a Health Orb on the
+/// floor, and the door back to the hub.
 /// </summary>
 public static partial class Scenes {
 
@@ -27,6 +28,8 @@ public static partial class Scenes {
 
         Drop("Items/Apple", null, new Vector2(1.2f, -0.25f));
         Drop("Items/Health Orb", null, new Vector2(-0.8f, -0.25f));
+        Drop("Items/Mushroom", null, new Vector2(2.4f, -0.25f));
+        Door("Door to 01_Start", new Vector2(-3, -0.34f), FirstLevel, "Door to 05_Loot", false);
     }
 
     /// <summary>

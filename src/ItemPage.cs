@@ -73,9 +73,9 @@ public class ItemPage : MonoBehaviour
 		Text t = g.GetComponent<Text>();
 		int inventoryIndex;
 
-		// Page count comes from questLog, not inventory, and is at least 1; for example 20 entries
-		// give 20 / 8 = 2 pages.
-		int maxPages = (GameSystem.data.questLog.Count / 8) > 1 ? (GameSystem.data.questLog.Count / 8) : 1;
+		// Pages are the inventory count over eight rounded up, never below one: 20 entries give 3
+		// pages.
+		int maxPages = ((GameSystem.data.inventory.Count + 7) / 8) > 1 ? ((GameSystem.data.inventory.Count + 7) / 8) : 1;
 		pageIndex.text = (currentPage + 1) + " / " + maxPages;
 
 		if (t != null && labels.Contains(t))

@@ -114,8 +114,8 @@ public class QuickMenu : MonoBehaviour {
 	public void Open(){
 		if (!opening){
 			CalculateConsumables();
+			index = newIndex = 0;
 			Refresh();
-			index = 0;
 			reader.GetSpriteRenderer().gameObject.SetActive(true);
 			reader.Play(s_expand,30,false,true);
 			opening = true;
@@ -131,13 +131,12 @@ public class QuickMenu : MonoBehaviour {
 	}
 
 	public void Right(){
-		if (GameSystem.data.inventory.Count > 1){
+		if (Consumables.Count > 1){
 			itemWrapper.position = new Vector3(transform.position.x,itemWrapper.position.y);
 			index = newIndex;
 			Refresh();
-			// Operator precedence makes this newIndex + (1 % Count), so it increments without
-			// wrapping; Refresh takes the absolute modulo on use.
-			newIndex = newIndex + 1 % GameSystem.data.inventory.Count;
+			// Kept within (-Count, Count); Refresh and Use wrap it into the consumables.
+			newIndex = (newIndex + 1) % Consumables.Count;
 			currentX = 0;
 			// Sliding left by 0.5 reveals the next item; Left slides the other way.
 			newX = -0.5f;
@@ -147,11 +146,11 @@ public class QuickMenu : MonoBehaviour {
 	}
 
 	public void Left(){
-		if (GameSystem.data.inventory.Count > 1){
+		if (Consumables.Count > 1){
 			itemWrapper.position = new Vector3(transform.position.x,itemWrapper.position.y);
 			index = newIndex;
 			Refresh();
-			newIndex = newIndex - 1 % GameSystem.data.inventory.Count;
+			newIndex = (newIndex - 1) % Consumables.Count;
 			currentX = 0;
 			newX = 0.5f;
 			aSource.PlayOneShot(cursorMove,0.5f);
@@ -163,16 +162,16 @@ public class QuickMenu : MonoBehaviour {
 		// Eating needs a consumable, the player grounded and not already eating.
 		if (Consumables.Count > 0 && Engine.armin.IsGrounded() && !Engine.armin.GetComponent<TelnorixAnimator>().IsPlayingSheet(Engine.armin.s_eat)){
 
-			lastUsed = Consumables[Mathf.Abs(index % Consumables.Count)].item.itemName;
+			lastUsed = Consumables[(int)Mathf.Repeat(index, Consumables.Count)].item.itemName;
 			Engine.armin.Eat();
 			// After half a second the item is consumed only if the eat animation is still playing,
 			// so an interrupted eat costs nothing.
 			yield return new WaitForSeconds(0.5f);
 			if (Engine.armin.GetComponent<TelnorixAnimator>().IsPlayingSheet(Engine.armin.s_eat)){
-				GameSystem.data.ConsumeItem(Consumables[Mathf.Abs(index % Consumables.Count)].item);
+				GameSystem.data.ConsumeItem(Consumables[(int)Mathf.Repeat(index, Consumables.Count)].item);
 				// The list is rebuilt right after, so this removal only matters until
 				// CalculateConsumables runs.
-				Consumables.Remove(Consumables[Mathf.Abs(index % Consumables.Count)]);
+				Consumables.Remove(Consumables[(int)Mathf.Repeat(index, Consumables.Count)]);
 				CalculateConsumables();
 				Refresh();
 			}
@@ -189,19 +188,19 @@ public class QuickMenu : MonoBehaviour {
 		if (Consumables.Count > 0){
 
 			int modConsumables	= Consumables.Count;
-			quantity			= Consumables[Mathf.Abs(index % modConsumables)].quantity;
+			quantity			= Consumables[(int)Mathf.Repeat(index, modConsumables)].quantity;
 
 			UpdateQuantity();
 
-			// Mathf.Abs of the C# remainder keeps indices in range for negative offsets: index 0
-			// with 3 items makes (0-2)%3 = -2, giving slot 2.
-			item1.sprite = Engine.itemSpriteLookup[Consumables[Mathf.Abs((index - 2) % modConsumables)].item.itemName];
-			item2.sprite = Engine.itemSpriteLookup[Consumables[Mathf.Abs((index - 1) % modConsumables)].item.itemName];
-			item3.sprite = Engine.itemSpriteLookup[Consumables[Mathf.Abs((index) % modConsumables)].item.itemName];
-			item4.sprite = Engine.itemSpriteLookup[Consumables[Mathf.Abs((index + 1) % modConsumables)].item.itemName];
-			item5.sprite = Engine.itemSpriteLookup[Consumables[Mathf.Abs((index + 2) % modConsumables)].item.itemName];
+			// Mathf.Repeat wraps negative offsets too: index 0 with 3 items makes 0-2 wrap to
+			// slot 1.
+			item1.sprite = Engine.itemSpriteLookup[Consumables[(int)Mathf.Repeat(index - 2, modConsumables)].item.itemName];
+			item2.sprite = Engine.itemSpriteLookup[Consumables[(int)Mathf.Repeat(index - 1, modConsumables)].item.itemName];
+			item3.sprite = Engine.itemSpriteLookup[Consumables[(int)Mathf.Repeat(index, modConsumables)].item.itemName];
+			item4.sprite = Engine.itemSpriteLookup[Consumables[(int)Mathf.Repeat(index + 1, modConsumables)].item.itemName];
+			item5.sprite = Engine.itemSpriteLookup[Consumables[(int)Mathf.Repeat(index + 2, modConsumables)].item.itemName];
 
-			label.text = Consumables[Mathf.Abs((index) % modConsumables)].item.itemName;
+			label.text = Consumables[(int)Mathf.Repeat(index, modConsumables)].item.itemName;
 		}
 	}
 

@@ -39,6 +39,8 @@ public class QuestTests
 		StartTests.Press(KeyCode.Return);
 		Assert.Equal("Find Rupert in the square.", Text("Memo"));
 		Assert.Equal((int)(100f / GameSystem.sLib.allQuestFlags.Length) + "%", Text("Completion"));
+		// Past the items page to the quests.
+		StartTests.Press(KeyCode.D);
 		StartTests.Press(KeyCode.D);
 		Assert.Null(GameObject.Find("Journal"));
 		Assert.Equal(new[] { "Fetch Fuji", "Started", "", "1 / 1" }, new[] { "Quest 1", "State 1", "Quest 2", "Index" }.Select(Text));
@@ -116,6 +118,7 @@ public class QuestTests
 			GameSystem.data.questLog.Add(ScriptableObject.CreateInstance<Quest>(), QuestStatus.Unknown);
 		}
 		StartTests.Press(KeyCode.Return);
+		StartTests.Press(KeyCode.D);
 		StartTests.Press(KeyCode.D);
 		Assert.Equal("1 / 2", Text("Index"));
 	}
