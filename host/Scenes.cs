@@ -246,7 +246,11 @@ public static partial class Scenes {
         Wire(quit.f, () => Engine.engine.BackToTitle());
         group.focus = save;
         menu.focus = save;
-        JoinPages(journal, BuildQuestPage(pages.transform, pageAnimator));
+        // The pages from left to right, joined by the bumpers; the equipment page goes last.
+        GameObject[] chain = { journal, BuildItemPage(pages.transform, pageAnimator), BuildQuestPage(pages.transform, pageAnimator), BuildAbilitiesPage(pages.transform, pageAnimator) };
+        for (int i = 1; i < chain.Length; i++) {
+            JoinPages(chain[i - 1], chain[i]);
+        }
     }
 
     static void BuildGameOverMenu(Transform cursor) {

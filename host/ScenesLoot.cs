@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The loot level: a chest holding an Apple, a second Apple, a Health Orb and two
-/// coins on the floor, a door back to the hub.
+/// The loot level: a chest holding an Apple, a second Apple, a Mushroom, a Health Orb and two
+/// coins on the floor, and a door back to the hub.
 /// </summary>
 public static partial class Scenes {
 
@@ -32,6 +32,7 @@ public static partial class Scenes {
         GameObject coin = CoinPrefab();
         Object.Instantiate(coin, new Vector3(2, -0.25f), Quaternion.identity);
         Object.Instantiate(coin, new Vector3(2.3f, -0.25f), Quaternion.identity);
+        Drop("Items/Mushroom", null, new Vector2(2.6f, -0.25f));
     }
 
     /// <summary>
