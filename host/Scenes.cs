@@ -62,10 +62,7 @@ public static partial class Scenes {
         UIFocus newGame = Focus("New Game", menu.canvas);
         UIFocus loadGame = Focus("Load Game", menu.canvas);
         UIFocus quit = Focus("Quit", menu.canvas);
-        Wire(newGame.d, () => menu.SetFocus(loadGame));
-        Wire(loadGame.u, () => menu.SetFocus(newGame));
-        Wire(loadGame.d, () => menu.SetFocus(quit));
-        Wire(quit.u, () => menu.SetFocus(loadGame));
+        Column(menu, newGame, loadGame, quit);
         Wire(newGame.f, titleMenu.StartGame);
         Wire(loadGame.f, titleMenu.LoadGame);
         Wire(quit.f, titleMenu.QuitGame);
@@ -237,10 +234,7 @@ public static partial class Scenes {
         UIFocus save = Focus("Save", journal.transform);
         UIFocus load = Focus("Load", journal.transform);
         UIFocus quit = Focus("Quit to Title", journal.transform);
-        Wire(save.d, () => menu.SetFocus(load));
-        Wire(load.u, () => menu.SetFocus(save));
-        Wire(load.d, () => menu.SetFocus(quit));
-        Wire(quit.u, () => menu.SetFocus(load));
+        Column(menu, save, load, quit);
         Wire(save.f, () => Engine.engine.SaveFromUIMenu());
         Wire(load.f, () => Engine.engine.LoadFromUIMenu());
         Wire(quit.f, () => Engine.engine.BackToTitle());
@@ -264,10 +258,7 @@ public static partial class Scenes {
         UIFocus retry = Focus("Retry", entries.transform);
         UIFocus load = Focus("Load Game", entries.transform);
         UIFocus title = Focus("Back to Title", entries.transform);
-        Wire(retry.d, () => menu.SetFocus(load));
-        Wire(load.u, () => menu.SetFocus(retry));
-        Wire(load.d, () => menu.SetFocus(title));
-        Wire(title.u, () => menu.SetFocus(load));
+        Column(menu, retry, load, title);
         Wire(retry.f, () => GameObject.Find("Game Menu").GetComponentInChildren<PauseMenu>(true).Reset());
         Wire(load.f, () => Engine.engine.LoadFromUIMenu());
         Wire(title.f, () => Engine.engine.BackToTitle());
@@ -375,6 +366,17 @@ public static partial class Scenes {
 
     public static T Add<T>(GameObject g) where T : Component {
         return g.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Entries one above the other: each one's Down focuses the next and its Up the one before.
+    /// </summary>
+    public static void Column(MenuController menu, params UIFocus[] entries) {
+        for (int i = 1; i < entries.Length; i++) {
+            UIFocus above = entries[i - 1], below = entries[i];
+            Wire(above.d, () => menu.SetFocus(below));
+            Wire(below.u, () => menu.SetFocus(above));
+        }
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,11 +49,7 @@ public static partial class Scenes {
             labels.Add(Focus(page.name + " " + i, page.transform).GetComponent<Text>());
             values.Add(Label("Value " + i, page.transform));
         }
-        for (int i = 1; i < count; i++) {
-            UIFocus above = labels[i - 1].GetComponent<UIFocus>(), below = labels[i].GetComponent<UIFocus>();
-            Wire(above.d, () => menu.SetFocus(below));
-            Wire(below.u, () => menu.SetFocus(above));
-        }
+        Column(menu, labels.Select(l => l.GetComponent<UIFocus>()).ToArray());
         Add<UIFocusGroup>(page).focus = labels[0].GetComponent<UIFocus>();
     }
 }
