@@ -129,7 +129,7 @@ public static partial class Scenes {
 
     static void BuildArmin() {
         GameObject armin = Obj("Armin");
-        armin.layer = LayerMask.NameToLayer("Hurtbox_Player");
+        armin.layer = LayerMask.NameToLayer("Hurtbox");
         Rigidbody2D body = Add<Rigidbody2D>(armin);
         body.freezeRotation = true;
         body.gravityScale = 1;

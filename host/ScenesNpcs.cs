@@ -113,7 +113,7 @@ public static partial class Scenes {
         for (int i = 0; i < xs.Length; i++) {
             GameObject t = Area("Torch " + (i + 1), xs[i], new Vector2(0.16f, 0.3f));
             t.transform.SetParent(torches, true);
-            t.layer = LayerMask.NameToLayer("Hurtbox_Enemy");
+            t.layer = LayerMask.NameToLayer("Hurtbox");
             Add<SpriteRenderer>(Obj("Sprite", t.transform));
             Add<TelnorixAnimator>(t);
             Torch torch = Add<Torch>(t);
@@ -193,7 +193,7 @@ public static partial class Scenes {
     static Dhust DhustAt(string name, Transform parent, float x) {
         GameObject g = Area(name, x, new Vector2(0.16f, 0.3f));
         g.transform.SetParent(parent, true);
-        g.layer = LayerMask.NameToLayer("Hurtbox_Enemy");
+        g.layer = LayerMask.NameToLayer("Hurtbox");
         g.SetActive(false);
         Add<Rigidbody2D>(g).gravityScale = 0;
         Add<SpriteRenderer>(Obj("Sprite", g.transform));
