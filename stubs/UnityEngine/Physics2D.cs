@@ -130,11 +130,13 @@ namespace UnityEngine
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		public static bool queriesHitTriggers = true;
 
-		/// <summary>Layer names and which layers meet, read once from Physics2DSettings.json beside the data.</summary>
+		/// <summary>Layer names, which layers meet and whether rays hit the boxes they start in (the project's
+		/// "queries start in colliders"), read once from Physics2DSettings.json beside the data.</summary>
 		public static class Settings
 		{
 			static Dictionary<string, int> layers;
 			static HashSet<(int, int)> apart;
+			static bool startIn;
 
 			static void Load()
 			{
@@ -144,6 +146,7 @@ namespace UnityEngine
 				string path = Path.Combine(Resources.Root, "Physics2DSettings.json");
 				using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path));
 				foreach (JsonProperty p in doc.RootElement.GetProperty("layers").EnumerateObject()) layers[p.Name] = p.Value.GetInt32();
+				startIn = !doc.RootElement.TryGetProperty("queriesStartInColliders", out JsonElement q) || q.GetBoolean();
 				foreach (JsonElement pair in doc.RootElement.GetProperty("layersThatDoNotMeet").EnumerateArray())
 				{
 					int a = Resolve(pair[0]), b = Resolve(pair[1]);
@@ -155,6 +158,7 @@ namespace UnityEngine
 			public static int LayerOf(string name) { Load(); return layers.TryGetValue(name, out int l) ? l : -1; }
 			public static string NameOf(int layer) { Load(); return layers.FirstOrDefault(p => p.Value == layer).Key ?? ""; }
 			public static bool Meet(int a, int b) { Load(); return !apart.Contains((a, b)); }
+			public static bool StartInColliders { get { Load(); return startIn; } }
 		}
 
 		internal static bool Overlaps(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
@@ -184,14 +188,15 @@ namespace UnityEngine
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
-		/// <summary>The nearest box the ray meets within distance; a box that holds the origin is hit at the origin.</summary>
+		/// <summary>The nearest box the ray meets within distance; a box that holds the origin is hit at the origin, or
+		/// passed over when the project's queries don't start in colliders.</summary>
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			RaycastHit2D best = default;
 			Vector2 d = direction.normalized;
 			if (d == Vector2.zero) return best;
 			float bestT = float.PositiveInfinity;
-			foreach (Collider2D c in Colliders().Where(c => Queryable(c, layerMask)))
+			foreach (Collider2D c in Colliders().Where(c => Queryable(c, layerMask) && (Settings.StartInColliders || !c.OverlapPoint(origin))))
 			{
 				Bounds b = c.bounds;
 				float tMin = 0, tMax = distance;
