@@ -157,6 +157,17 @@ public static class Program {
             if (digits.Length > 0) {
                 lines.Add("Money digits show " + digits);
             }
+            foreach (Life e in UnityEngine.Object.FindObjectsOfType<Life>().Where(l => l.gameObject != armin)) {
+                Vector3 ep = e.transform.position;
+                SpriteRenderer bar = e.GetComponentInChildren<EnemyHealthBar>()?.GetComponent<SpriteRenderer>();
+                lines.Add(string.Format("{0} at ({1:F2}, {2:F2}), {3}, health {4}/{5}{6}", e.name, ep.x, ep.y,
+                    e.GetComponent<TelnorixAnimator>()?.mySheet?.name, e.health, e.maxHealth,
+                    bar != null && bar.enabled ? string.Format(", health bar {0:F2} shown", bar.transform.localScale.x) : ""));
+            }
+            int particles = UnityEngine.Object.FindObjectsOfType<EnergyParticle>().Length, coins = UnityEngine.Object.FindObjectsOfType<Coin>().Length;
+            if (particles + coins > 0) {
+                lines.Add(particles + " energy particles, " + coins + " coins flying or lying");
+            }
             Vector3 c = Camera.main.transform.position;
             lines.Add(string.Format("Camera at ({0:F2}, {1:F2})", c.x, c.y));
             AudioSource music = GameObject.Find("Music").GetComponent<AudioSource>();

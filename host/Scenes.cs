@@ -30,6 +30,7 @@ public static partial class Scenes {
     /// </summary>
     static readonly List<(string door, float x, string scene, string arrive)> HubDoors = new List<(string, float, string, string)> {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
+        ("Door to 07b_Enemies", 24, EnemiesLevel2, "Door to 01_Start"),
     };
 
     public static void Register() {
@@ -40,6 +41,7 @@ public static partial class Scenes {
         Levels[DoorsLevel] = BuildDoorsLevel;
         Levels[LootLevel] = BuildLoot;
         Levels[Interaction] = BuildInteraction;
+        Levels[EnemiesLevel2] = BuildEnemies2;
     }
 
     // ================================================================ the title

@@ -104,9 +104,9 @@ public class Bookmoth : MonoBehaviour
 	{
 		targetPos = Engine.player.transform.position;
 		RaycastHit2D look;
-		// Sight raycasts only hit layer 12, and the moth reacts only when the first hit is the
-		// player's transform.
-		int mask = 1 << 12;
+		// Sight raycasts only hit layer 12 and the player's 13, and the moth reacts only when the
+		// first hit is the player's transform.
+		int mask = 1 << 12 | 1 << 13;
 		if (myState.Equals(MothState.Wait))
 		{
 			// While waiting the moth only notices the player in front of it and within 1.96 units;

@@ -138,9 +138,9 @@ public class Wolverine : MonoBehaviour
 	{
 		targetPos = Engine.player.transform.position;
 
-		// Layers 23, 20, 12, 11, 10 and 8 block the ray; the player counts as seen only if the
-		// player is the first thing hit.
-		int mask = 1 << 23 | 1 << 20 | 1 << 12 | 1 << 11 | 1 << 10 | 1 << 8;
+		// Layers 23, 20, 12, 11, 10 and 8 block the ray; the player (13) counts as seen only if
+		// the player is the first thing hit.
+		int mask = 1 << 23 | 1 << 20 | 1 << 13 | 1 << 12 | 1 << 11 | 1 << 10 | 1 << 8;
 
 		// Sight range grows from 1.96 to 3.12 once alerted, so a warned enemy keeps track of the
 		// player from further away.
@@ -526,7 +526,7 @@ public class Wolverine : MonoBehaviour
 
 				targetPos = Engine.player.transform.position;
 
-				int mask = 1 << 23 | 1 << 12 | 1 << 11 | 1 << 8;
+				int mask = 1 << 23 | 1 << 13 | 1 << 12 | 1 << 11 | 1 << 8;
 
 				RaycastHit2D ray = Physics2D.Raycast(transform.position, targetPos - transform.position, 3.12f, mask);
 
