@@ -31,6 +31,7 @@ public static partial class Scenes {
     static readonly List<(string door, float x, string scene, string arrive)> HubDoors = new List<(string, float, string, string)> {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
         ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
+        ("Door to 07b_Enemies", 24, EnemiesLevel2, "Door to 01_Start"),
     };
 
     public static void Register() {
@@ -43,6 +44,7 @@ public static partial class Scenes {
         Levels[Interaction] = BuildInteraction;
         Levels[FirstLevel] = BuildStart;
         RegisterNpcs();
+        Levels[EnemiesLevel2] = BuildEnemies2;
     }
 
     // ================================================================ the title
