@@ -43,7 +43,7 @@ public class Enemies2Tests
 
 	/// <summary>Armin turns to the enemy and closes in; within reach he swings a chain of three;
 	/// until done.</summary>
-	static void Fight(GameObject enemy, Func<bool> done)
+	internal static void Fight(GameObject enemy, Func<bool> done)
 	{
 		for (int i = 0; i < 200 && !done(); i++)
 		{

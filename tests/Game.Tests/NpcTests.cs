@@ -136,17 +136,8 @@ public class NpcTests
 		Player.Frames(40);
 		Assert.NotEqual("s_spawn", Sheet(evil.dhust.gameObject));
 
-		// Armin turns to the dhust that came up behind him and slays it: the lights come back on.
-		for (int i = 0; i < 3 && Engine.armin.transform.localScale.x > 0; i++)
-		{
-			StartTests.Press(KeyCode.LeftArrow);
-		}
-		for (int i = 0; i < 10 && evil.dhust.gameObject.activeSelf; i++)
-		{
-			StartTests.Press(KeyCode.X, 2);
-			Player.Frames(10);
-		}
-		Assert.False(evil.dhust.gameObject.activeSelf);
+		// Armin slays the dhust that came up behind him: the lights come back on.
+		Enemies2Tests.Fight(evil.dhust.gameObject, () => !evil.dhust.gameObject.activeSelf);
 		Player.Frames(20);
 		Assert.Equal(0, GameObject.Find("Lights Out").GetComponent<SpriteRenderer>().color.a, 2);
 		Assert.All(torches, t => Assert.Contains(Sheet(t.gameObject), new[] { "s_light", "s_loop" }));
