@@ -164,6 +164,10 @@ public static class Program {
                     e.GetComponent<TelnorixAnimator>()?.mySheet?.name, e.health, e.maxHealth,
                     bar != null && bar.enabled ? string.Format(", health bar {0:F2} shown", bar.transform.localScale.x) : ""));
             }
+            BossHealth boss = UnityEngine.Object.FindObjectOfType<BossHealth>();
+            if (boss != null) {
+                lines.Add(string.Format("Boss health bar {0:F1}/{1:F1}", boss.health_value_object.transform.localScale.x, boss.health_bar_object.transform.localScale.x));
+            }
             int particles = UnityEngine.Object.FindObjectsOfType<EnergyParticle>().Length, coins = UnityEngine.Object.FindObjectsOfType<Coin>().Length;
             if (particles + coins > 0) {
                 lines.Add(particles + " energy particles, " + coins + " coins flying or lying");

@@ -32,6 +32,7 @@ public static partial class Scenes {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
         ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
         ("Door to 07b_Enemies", 24, EnemiesLevel2, "Door to 01_Start"),
+        ("Door to 08_Athenaeum_Battle", 26, BossLevel, "Door to 01_Start"),
     };
 
     public static void Register() {
@@ -45,6 +46,7 @@ public static partial class Scenes {
         Levels[FirstLevel] = BuildStart;
         RegisterNpcs();
         Levels[EnemiesLevel2] = BuildEnemies2;
+        Levels[BossLevel] = BuildBoss;
     }
 
     // ================================================================ the title

@@ -6,8 +6,8 @@ using Retro;
 /// <summary>
 /// Plays a Retro.Sheet: its sprites at frameRate on the object's SpriteRenderer, its hitbox groups
 /// as BoxCollider2D children carrying ColliderInfo, and its per-frame properties as
-/// ApplyFrameProperties messages. A sheet plays once or loops, over all its frames or a range, or
-/// once before handing on to a second sheet (a transition).
+/// ApplyFrameProperties messages to its object and those above it. A sheet plays once or loops,
+/// over all its frames or a range, or once before handing on to a second sheet (a transition).
 /// </summary>
 public class TelnorixAnimator : MonoBehaviour {
 
@@ -240,7 +240,8 @@ public class TelnorixAnimator : MonoBehaviour {
         spriteRenderer.sprite = mySheet.spriteList[currentFrame];
         PlaceBoxes();
         if (mySheet.propertiesList != null && currentFrame < mySheet.propertiesList.Count && mySheet.propertiesList[currentFrame] != null) {
-            SendMessage("ApplyFrameProperties", mySheet.propertiesList[currentFrame], SendMessageOptions.DontRequireReceiver);
+            // Upwards: a bookcase hears the frames of its "Background Bookcase" child's animator.
+            SendMessageUpwards("ApplyFrameProperties", mySheet.propertiesList[currentFrame], SendMessageOptions.DontRequireReceiver);
         }
         if (AnimationEffectPool.current != null) {
             AnimationEffectPool.current.ApplyEffects(this);
