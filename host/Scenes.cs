@@ -126,6 +126,14 @@ public static partial class Scenes {
         life.maxEnergy = life.energy = 30;
         Add<SpriteRenderer>(Obj("Sprite", armin.transform));
         Add<SpriteRenderer>(Obj("ItemSprite", armin.transform));
+        // What the enemies' sight rays find: their masks hold Hurtbox_Enemy, not Hurtbox_Player.
+        // A part of Armin's body, so a ray that meets it reports Armin.
+        GameObject target = Obj("Target", armin.transform);
+        target.layer = LayerMask.NameToLayer("Hurtbox_Enemy");
+        BoxCollider2D seen = Add<BoxCollider2D>(target);
+        seen.isTrigger = true;
+        seen.offset = hurtbox.offset;
+        seen.size = hurtbox.size;
         GameObject physics = Obj("Physics", armin.transform);
         physics.layer = LayerMask.NameToLayer("PlayerPhysics");
         BoxCollider2D feet = Add<BoxCollider2D>(physics);

@@ -410,7 +410,7 @@ public class Goat : MonoBehaviour
 	public void DoHurt() {
 		if(!objectiveComplete) {
 			// Check if time has ended
-			if(!animator.GetSheet() == s_hurt) {
+			if(animator.GetSheet() != s_hurt) {
 				animator.Play(s_hurt,8,false,true);
 			} else if(!animator.IsPlaying()) {
 				objectiveComplete = true;

@@ -265,6 +265,10 @@ public class TelnorixAnimator : MonoBehaviour {
                 if (used == boxes.Count) {
                     GameObject child = new GameObject();
                     child.transform.SetParent(transform, false);
+                    // A kinematic body of its own makes the box's contacts its own: the owner's
+                    // scripts hear only what touches the owner's body, so a sword meeting an
+                    // attack box, or a parried box meeting the Parry box, is no hit on the owner.
+                    child.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
                     boxes.Add(child.AddComponent<BoxCollider2D>());
                     child.AddComponent<ColliderInfo>();
                 }

@@ -129,12 +129,15 @@ namespace UnityEngine
 		public const int AllLayers = -1;
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		public static bool queriesHitTriggers = true;
+		/// <summary>Whether a ray hits the boxes that hold its origin; the project's setting in Physics2DSettings.json.</summary>
+		public static bool queriesStartInColliders = Settings.QueriesStartInColliders;
 
 		/// <summary>Layer names and which layers meet, read once from Physics2DSettings.json beside the data.</summary>
 		public static class Settings
 		{
 			static Dictionary<string, int> layers;
 			static HashSet<(int, int)> apart;
+			static bool startInColliders;
 
 			static void Load()
 			{
@@ -144,6 +147,7 @@ namespace UnityEngine
 				string path = Path.Combine(Resources.Root, "Physics2DSettings.json");
 				using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path));
 				foreach (JsonProperty p in doc.RootElement.GetProperty("layers").EnumerateObject()) layers[p.Name] = p.Value.GetInt32();
+				startInColliders = !doc.RootElement.TryGetProperty("queriesStartInColliders", out JsonElement start) || start.GetBoolean();
 				foreach (JsonElement pair in doc.RootElement.GetProperty("layersThatDoNotMeet").EnumerateArray())
 				{
 					int a = Resolve(pair[0]), b = Resolve(pair[1]);
@@ -155,6 +159,7 @@ namespace UnityEngine
 			public static int LayerOf(string name) { Load(); return layers.TryGetValue(name, out int l) ? l : -1; }
 			public static string NameOf(int layer) { Load(); return layers.FirstOrDefault(p => p.Value == layer).Key ?? ""; }
 			public static bool Meet(int a, int b) { Load(); return !apart.Contains((a, b)); }
+			public static bool QueriesStartInColliders { get { Load(); return startInColliders; } }
 		}
 
 		internal static bool Overlaps(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
@@ -184,14 +189,15 @@ namespace UnityEngine
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
-		/// <summary>The nearest box the ray meets within distance; a box that holds the origin is hit at the origin.</summary>
+		/// <summary>The nearest box the ray meets within distance; a box that holds the origin is hit at the origin, unless
+		/// queriesStartInColliders is off.</summary>
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			RaycastHit2D best = default;
 			Vector2 d = direction.normalized;
 			if (d == Vector2.zero) return best;
 			float bestT = float.PositiveInfinity;
-			foreach (Collider2D c in Colliders().Where(c => Queryable(c, layerMask)))
+			foreach (Collider2D c in Colliders().Where(c => Queryable(c, layerMask) && (queriesStartInColliders || !c.OverlapPoint(origin))))
 			{
 				Bounds b = c.bounds;
 				float tMin = 0, tMax = distance;

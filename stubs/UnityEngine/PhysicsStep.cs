@@ -45,6 +45,7 @@ namespace UnityEngine
 			forgotten.Clear();
 			gravity = new Vector2(0, -9.81f);
 			queriesHitTriggers = true;
+			queriesStartInColliders = Settings.QueriesStartInColliders;
 		}
 
 		/// <summary>A destroyed collider's contacts end now; the other side hears the Exit after the next step.</summary>
