@@ -151,6 +151,13 @@ public static class Program {
             }
             Vector3 c = Camera.main.transform.position;
             lines.Add(string.Format("Camera at ({0:F2}, {1:F2})", c.x, c.y));
+            foreach (Life e in UnityEngine.Object.FindObjectsOfType<Life>().Where(e => e.gameObject != armin)) {
+                lines.Add(string.Format("{0} at ({1:F2}, {2:F2}), health {3}/{4}, showing {5}", e.name,
+                    e.transform.position.x, e.transform.position.y, e.health, e.maxHealth, e.GetComponent<TelnorixAnimator>().GetSheet()?.name));
+            }
+            foreach (MonoBehaviour s in UnityEngine.Object.FindObjectsOfType<Scarecrow>().Concat<MonoBehaviour>(UnityEngine.Object.FindObjectsOfType<GoatPlatform>())) {
+                lines.Add(string.Format("{0} at ({1:F2}, {2:F2}) showing {3}", s.name, s.transform.position.x, s.transform.position.y, s.GetComponent<TelnorixAnimator>().GetSheet()?.name));
+            }
         }
         foreach (ButtonPrompt p in UnityEngine.Object.FindObjectsOfType<ButtonPrompt>()) {
             lines.Add("Button prompt " + p.button + ": sprite " + p.buttonSprite.sprite?.name + (p.backgroundSprite.enabled ? " on its key cap" : ", no key cap"));

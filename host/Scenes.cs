@@ -28,6 +28,7 @@ public static partial class Scenes {
         Player.RegisterScene(Title, BuildTitle);
         Player.RegisterScene(Controls, BuildControls);
         Player.RegisterOtherScenes(BuildGameplay);
+        RegisterEnemies();
     }
 
     // ================================================================ the title
