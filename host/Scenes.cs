@@ -45,6 +45,7 @@ public static partial class Scenes {
         Levels[FirstLevel] = BuildStart;
         RegisterNpcs();
         Levels[EnemiesLevel2] = BuildEnemies2;
+        RegisterEnemies();
     }
 
     // ================================================================ the title

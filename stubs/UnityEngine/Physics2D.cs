@@ -129,6 +129,7 @@ namespace UnityEngine
 		public const int AllLayers = -1;
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 		public static bool queriesHitTriggers = true;
+		/// <summary>Whether a ray hits the boxes that hold its origin; the project's setting in Physics2DSettings.json.</summary>
 
 		/// <summary>Layer names, which layers meet and whether rays hit the boxes they start in (the project's
 		/// "queries start in colliders"), read once from Physics2DSettings.json beside the data.</summary>

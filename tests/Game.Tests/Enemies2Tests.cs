@@ -18,14 +18,14 @@ public class Enemies2Tests
 		Scenes.Register();
 	}
 
-	/// <summary>Loads a level of a floor and what build makes, turned to face left; Armin at 0 can
+	/// <summary>Loads a level of a walled floor and what build makes, turned to face left; Armin at 0 can
 	/// move 20 frames on.</summary>
 	static GameObject Load(Func<GameObject> build)
 	{
 		GameObject enemy = null;
 		Scenes.Levels["Enemy"] = () =>
 		{
-			Scenes.Ground("Floor", new Vector2(0, -0.5f), new Vector2(20, 0.4f));
+			Scenes.Floor(-5, 5);
 			enemy = build();
 			enemy.transform.localScale = new Vector3(-1, 1);
 		};
@@ -41,6 +41,11 @@ public class Enemies2Tests
 
 	static Life Armin => Engine.player.GetComponent<Life>();
 
+	static void WalkLeftTo(float x)
+	{
+		while (Engine.player.transform.position.x > x) StartTests.Press(KeyCode.LeftArrow, 2);
+	}
+
 	/// <summary>Armin turns to the enemy and closes in; within reach he swings a chain of three;
 	/// until done.</summary>
 	internal static void Fight(GameObject enemy, Func<bool> done)
@@ -48,7 +53,10 @@ public class Enemies2Tests
 		for (int i = 0; i < 200 && !done(); i++)
 		{
 			float dx = enemy.transform.position.x - Engine.player.transform.position.x;
-			StartTests.Press(dx > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow, Mathf.Abs(dx) > 0.3f ? 4 : 1);
+			if (Mathf.Abs(dx) > 0.2f || Mathf.Sign(dx) != Engine.player.transform.localScale.x)
+			{
+				StartTests.Press(dx > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow, Mathf.Abs(dx) > 0.3f ? 4 : 1);
+			}
 			for (int swing = 0; swing < 3 && Mathf.Abs(dx) <= 0.3f && !done(); swing++)
 			{
 				StartTests.Press(KeyCode.X);
@@ -147,9 +155,10 @@ public class Enemies2Tests
 		Fight(spider, () => !spider.activeSelf);
 		AssertDiedIntoEnergy(spider, 0);
 
-		StartTests.Press(KeyCode.LeftArrow, 100);
+		// Back to the nest's side, then off to the left: the nest waits until he is 4 away.
+		WalkLeftTo(0.6f - 3.8f);
 		Assert.False(spider.activeSelf);
-		StartTests.Press(KeyCode.LeftArrow, 70);
+		WalkLeftTo(0.6f - 4.2f);
 		Assert.True(spider.activeSelf);
 		Assert.Equal(10, spider.GetComponent<Life>().health);
 	}
