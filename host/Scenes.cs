@@ -28,6 +28,7 @@ public static partial class Scenes {
         Player.RegisterScene(Title, BuildTitle);
         Player.RegisterScene(Controls, BuildControls);
         Player.RegisterOtherScenes(BuildGameplay);
+        Levels[Forge] = BuildForgeLevel;
     }
 
     // ================================================================ the title
@@ -227,6 +228,7 @@ public static partial class Scenes {
         Wire(quit.f, () => Engine.engine.BackToTitle());
         group.focus = save;
         menu.focus = save;
+        BuildEquipmentPage(pages.transform, pageAnimator);
     }
 
     static void BuildGameOverMenu(Transform cursor) {

@@ -750,6 +750,10 @@ public class Engine : MonoBehaviour {
                 PlaySequence(itemGet);
             }
             if (GameSystem.data.newItem.itemName.Equals("Smith Syllabus")) {
+                // The syllabus documents every design, so the forge can make them.
+                foreach (Design d in GameSystem.sLib.allDesigns) {
+                    GameSystem.data.designsDocumented[d.output.itemName] = Design.Status.Known;
+                }
                 EventSequence itemGet = Resources.Load("Sequences/Blank_Page") as EventSequence;
                 PlaySequence(itemGet);
             }

@@ -33,6 +33,7 @@ public class ForgeMenu : MonoBehaviour
 		// Four material slots start empty; materialIndex -1 means none chosen, so slot 0 is the
 		// preview.
 		this.currentPage = 0;
+		this.itemIndex = 0;
 		this.materialIndex = -1;
 		this.materials = new List<InventoryItem>();
 		this.materials.Add(null);
@@ -204,6 +205,12 @@ public class ForgeMenu : MonoBehaviour
 
 	public void Forge()
 	{
+		// The forge entry always shows a call to action, so it can be pressed with no design
+		// matched.
+		if (this.result == null)
+		{
+			return;
+		}
 		foreach (InventoryItem inventoryItem in this.materials)
 		{
 			if (inventoryItem != null)
@@ -213,6 +220,7 @@ public class ForgeMenu : MonoBehaviour
 			}
 		}
 		GameSystem.data.AddToInventory(new ItemData(this.result));
+		GameSystem.data.designsDocumented[this.result.itemName] = Design.Status.Forged;
 		// Rebuilds the page from the updated inventory, dropping the preview counts.
 		this.SetupPage();
 		this.controller.SetFocus(this.labels[0].GetComponent<UIFocus>());

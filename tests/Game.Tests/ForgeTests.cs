@@ -1,0 +1,104 @@
+using System.IO;
+using Insignia;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The smithy as the host builds it: the forge at the work table, Berta's shop, the journal's
+/// equipment page; driven by the menu keys (arrows, Z forward, C back).
+/// </summary>
+public class ForgeTests
+{
+	public ForgeTests()
+	{
+		Player.Reset();
+		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
+		Scenes.Register();
+		// As in a fresh run: no item sequence left playing by an earlier test.
+		Engine.sequenceIsPlaying = false;
+		SceneManager.LoadScene(Scenes.Forge);
+		Player.Frames(3);
+	}
+
+	static void Get(string item)
+	{
+		Engine.AddItem(new ItemData(Resources.Load<Item>("Items/" + item)));
+		ReadThrough();
+	}
+
+	// Presses jump through the item's lines and what follows them.
+	static void ReadThrough()
+	{
+		for (int i = 0; i < 100 && Engine.sequenceIsPlaying; i++)
+		{
+			StartTests.Press(KeyCode.Z);
+		}
+	}
+
+	static string Text(string name) => GameObject.Find(name)?.GetComponent<Text>().text;
+
+	static int Count(string item) => GameSystem.data.inventory.Find(i => i.item.itemName == item)?.quantity ?? 0;
+
+	[Fact]
+	public void TheSyllabusTeachesTheDesignAndTheForgeMakesIt()
+	{
+		Get("Smith Syllabus");
+		Get("Iron Ore");
+		Get("Iron Ore");
+		Get("Leather Strip");
+		GameObject.Find("Work Table").GetComponent<WorkTableTrigger>().OpenMenu();
+		Player.Frames(2);
+		Assert.Equal("Iron Ore", Text("Material 0"));
+		Assert.Equal("Leather Strip", Text("Material 1"));
+
+		StartTests.Press(KeyCode.Z);
+		StartTests.Press(KeyCode.DownArrow);
+		StartTests.Press(KeyCode.Z);
+		Assert.Equal("Iron Knife", Text("Result"));
+		Assert.Equal("Forge!", Text("Call"));
+
+		StartTests.Press(KeyCode.RightArrow);
+		StartTests.Press(KeyCode.Z);
+		Assert.Equal(1, Count("Iron Knife"));
+		Assert.Equal(1, Count("Iron Ore"));
+		Assert.Equal(0, Count("Leather Strip"));
+		Assert.Equal("", Text("Result"));
+		Assert.Equal("1", Text("Count 0"));
+		// With the slots empty the call still takes the focus, and forging finds no design.
+		StartTests.Press(KeyCode.RightArrow);
+		StartTests.Press(KeyCode.Z);
+		Assert.Equal(1, Count("Iron Knife"));
+		Assert.Equal(1, Count("Iron Ore"));
+
+		StartTests.Press(KeyCode.Return);
+		ReadThrough();
+		StartTests.Press(KeyCode.Return);
+		GameObject.Find("Game Menu").transform.Find("Pages/Equipment").gameObject.SetActive(true);
+		Assert.Equal("Iron Knife", Text("Design 0"));
+		Assert.Equal("F", Text("Status 0"));
+	}
+
+	[Fact]
+	public void BertaSellsWhatTheMoneyPaysFor()
+	{
+		Engine.AddMoney(15);
+		GameObject.Find("Berta").GetComponent<Berta>().OpenMenu();
+		Player.Frames(2);
+		StartTests.Press(KeyCode.DownArrow);
+		StartTests.Press(KeyCode.RightArrow);
+		StartTests.Press(KeyCode.RightArrow);
+		StartTests.Press(KeyCode.RightArrow);
+		Assert.Equal("$18", Text("Total"));
+		StartTests.Press(KeyCode.Z);
+		Assert.Equal(15, GameSystem.data.money);
+		Assert.Equal(0, Count("Iron Ore"));
+
+		StartTests.Press(KeyCode.LeftArrow);
+		StartTests.Press(KeyCode.Z);
+		Assert.Equal(3, GameSystem.data.money);
+		Assert.Equal(2, Count("Iron Ore"));
+		Assert.Null(Engine.activeMenu);
+	}
+}
