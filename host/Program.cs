@@ -123,9 +123,12 @@ public static class Program {
     public static string Screen() {
         List<string> lines = new List<string>();
         lines.Add("Scene " + SceneManager.GetActiveScene().name + ", frame " + Time.frameCount + (Time.timeScale == 0 ? " (paused)" : ""));
-        string texts = string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Text>().Select(t => t.text.Trim()).Where(t => t.Length > 0));
+        string texts = string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.color.a > 0).Select(t => t.text.Trim()).Where(t => t.Length > 0));
         if (texts.Length > 0) {
             lines.Add("Texts: " + texts);
+        }
+        foreach (Bookmark b in UnityEngine.Object.FindObjectsOfType<Bookmark>().Where(b => b.transform.localPosition.y > 0)) {
+            lines.Add("Portrait on " + b.name + ": " + b.GetComponentInChildren<SpriteRenderer>().sprite?.name);
         }
         if (GUI.Labels.Count > 0) {
             lines.Add("Labels: " + string.Join(" | ", GUI.Labels));
@@ -149,8 +152,17 @@ public static class Program {
                     hud.health_value_object.transform.localScale.x, hud.health_bar_object.transform.localScale.x,
                     hud.energy_value_object.transform.localScale.x, hud.energy_bar_object.transform.localScale.x));
             }
+            UIMoneyScript money = UnityEngine.Object.FindObjectOfType<UIMoneyScript>();
+            string digits = money == null ? "" : string.Concat(money.digitObjects.Select(d => d.GetComponent<SpriteRenderer>()).Where(r => r.color.a > 0 && r.sprite.name != "Blank").Select(r => r.sprite.name));
+            if (digits.Length > 0) {
+                lines.Add("Money digits show " + digits);
+            }
             Vector3 c = Camera.main.transform.position;
             lines.Add(string.Format("Camera at ({0:F2}, {1:F2})", c.x, c.y));
+            AudioSource music = GameObject.Find("Music").GetComponent<AudioSource>();
+            if (music.clip != null) {
+                lines.Add("Music " + music.clip.name + (music.isPlaying ? " playing" : " stopped"));
+            }
         }
         foreach (ButtonPrompt p in UnityEngine.Object.FindObjectsOfType<ButtonPrompt>()) {
             lines.Add("Button prompt " + p.button + ": sprite " + p.buttonSprite.sprite?.name + (p.backgroundSprite.enabled ? " on its key cap" : ", no key cap"));

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Scenes {
 
-    public const string Forge = "06_Forge";
+    public const string ForgeLevel = "06_Forge";
 
     static void BuildForgeLevel() {
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));

@@ -18,7 +18,7 @@ public class ForgeTests
 		Scenes.Register();
 		// As in a fresh run: no item sequence left playing by an earlier test.
 		Engine.sequenceIsPlaying = false;
-		SceneManager.LoadScene(Scenes.Forge);
+		SceneManager.LoadScene(Scenes.ForgeLevel);
 		Player.Frames(3);
 	}
 
@@ -83,21 +83,21 @@ public class ForgeTests
 	[Fact]
 	public void BertaSellsWhatTheMoneyPaysFor()
 	{
-		Engine.AddMoney(15);
+		Engine.AddMoney(8);
 		GameObject.Find("Berta").GetComponent<Berta>().OpenMenu();
 		Player.Frames(2);
 		StartTests.Press(KeyCode.DownArrow);
 		StartTests.Press(KeyCode.RightArrow);
 		StartTests.Press(KeyCode.RightArrow);
 		StartTests.Press(KeyCode.RightArrow);
-		Assert.Equal("$18", Text("Total"));
+		Assert.Equal("$9", Text("Total"));
 		StartTests.Press(KeyCode.Z);
-		Assert.Equal(15, GameSystem.data.money);
+		Assert.Equal(8, GameSystem.data.money);
 		Assert.Equal(0, Count("Iron Ore"));
 
 		StartTests.Press(KeyCode.LeftArrow);
 		StartTests.Press(KeyCode.Z);
-		Assert.Equal(3, GameSystem.data.money);
+		Assert.Equal(2, GameSystem.data.money);
 		Assert.Equal(2, Count("Iron Ore"));
 		Assert.Null(Engine.activeMenu);
 	}
