@@ -31,6 +31,7 @@ public static partial class Scenes {
     static readonly List<(string door, float x, string scene, string arrive)> HubDoors = new List<(string, float, string, string)> {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
         ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
+        ("Door to 06_Forge", 25, ForgeLevel, "Door to 01_Start"),
     };
 
     public static void Register() {

@@ -1,10 +1,9 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The smithy: the work table with the forge menu and Berta with her shop; and the journal's
-/// equipment page.
+/// The smithy: the work table with the forge menu, Berta with her shop, the Smith Syllabus and a
+/// coin on the way in, a door back to the hub; and the journal's equipment page.
 /// </summary>
 public static partial class Scenes {
 
@@ -12,16 +11,22 @@ public static partial class Scenes {
 
     static void BuildForgeLevel() {
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        Door("Door to 01_Start", new Vector2(-3, -0.34f), FirstLevel, "Door to 06_Forge", false);
+        Drop("Items/Smith Syllabus", null, new Vector2(-2, -0.25f));
+        Object.Instantiate(CoinPrefab(), new Vector3(-1.4f, -0.25f), Quaternion.identity);
 
-        // The table finds its menu among its parent's children.
-        GameObject smithy = Obj("Smithy");
-        smithy.transform.position = new Vector3(1, 0);
-        Add<WorkTableTrigger>(Obj("Work Table", smithy.transform));
-        BuildForgeMenu(Obj("Forge Menu", smithy.transform));
-
-        GameObject berta = Obj("Berta");
-        berta.transform.position = new Vector3(-1, 0);
+        // Up by Berta or the table plays its sequence, whose message opens the menu. The table
+        // finds its menu among its parent's children.
+        GameObject berta = Npc("Berta", 1);
         Add<Berta>(berta).menu = BuildMerchantMenu(Obj("Merchant Menu"), "Items/Apple", "Items/Iron Ore", "Items/Leather Strip");
+        GameObject smithy = Obj("Smithy");
+        GameObject table = Npc("Work Table", 2.5f);
+        table.transform.SetParent(smithy.transform);
+        Add<WorkTableTrigger>(table);
+        BuildForgeMenu(Obj("Forge Menu", smithy.transform));
+        foreach (GameObject g in new[] { berta, table }) {
+            g.GetComponent<SequencePlayer>().sequences.Add(Resources.Load<EventSequence>("Sequences/Smithy/Open_Menu"));
+        }
     }
 
     /// <summary>

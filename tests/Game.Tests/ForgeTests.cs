@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The smithy as the host builds it: the forge at the work table, Berta's shop, the journal's
-/// equipment page; driven by the menu keys (arrows, Z forward, C back).
+/// equipment page; driven by keys (Up by the table or Berta, then arrows, Z forward, C back).
 /// </summary>
 public class ForgeTests
 {
@@ -16,8 +16,9 @@ public class ForgeTests
 		Player.Reset();
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
 		Scenes.Register();
-		// As in a fresh run: no item sequence left playing by an earlier test.
+		// As in a fresh run: no item sequence left playing and no door to arrive at.
 		Engine.sequenceIsPlaying = false;
+		Engine.spawnDoor = null;
 		SceneManager.LoadScene(Scenes.ForgeLevel);
 		Player.Frames(3);
 	}
@@ -37,6 +38,20 @@ public class ForgeTests
 		}
 	}
 
+	// Walks right to x and presses Up there: the prompt's sequence opens the menu.
+	static void OpenAt(float x)
+	{
+		InputDriver.Hold(KeyCode.RightArrow);
+		for (int i = 0; i < 300 && Engine.armin.transform.position.x < x; i++)
+		{
+			Player.Frame();
+		}
+		InputDriver.Release(KeyCode.RightArrow);
+		Player.Frames(10);
+		StartTests.Press(KeyCode.UpArrow, 2);
+		Player.Frames(30);
+	}
+
 	static string Text(string name) => GameObject.Find(name)?.GetComponent<Text>().text;
 
 	static int Count(string item) => GameSystem.data.inventory.Find(i => i.item.itemName == item)?.quantity ?? 0;
@@ -48,8 +63,7 @@ public class ForgeTests
 		Get("Iron Ore");
 		Get("Iron Ore");
 		Get("Leather Strip");
-		GameObject.Find("Work Table").GetComponent<WorkTableTrigger>().OpenMenu();
-		Player.Frames(2);
+		OpenAt(2.2f);
 		Assert.Equal("Iron Ore", Text("Material 0"));
 		Assert.Equal("Leather Strip", Text("Material 1"));
 
@@ -75,7 +89,8 @@ public class ForgeTests
 		StartTests.Press(KeyCode.Return);
 		ReadThrough();
 		StartTests.Press(KeyCode.Return);
-		GameObject.Find("Game Menu").transform.Find("Pages/Equipment").gameObject.SetActive(true);
+		StartTests.Press(KeyCode.D);
+		StartTests.Press(KeyCode.D);
 		Assert.Equal("Iron Knife", Text("Design 0"));
 		Assert.Equal("F", Text("Status 0"));
 	}
@@ -84,8 +99,7 @@ public class ForgeTests
 	public void BertaSellsWhatTheMoneyPaysFor()
 	{
 		Engine.AddMoney(8);
-		GameObject.Find("Berta").GetComponent<Berta>().OpenMenu();
-		Player.Frames(2);
+		OpenAt(0.7f);
 		StartTests.Press(KeyCode.DownArrow);
 		StartTests.Press(KeyCode.RightArrow);
 		StartTests.Press(KeyCode.RightArrow);
