@@ -31,6 +31,7 @@ public static partial class Scenes {
     static readonly List<(string door, float x, string scene, string arrive)> HubDoors = new List<(string, float, string, string)> {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
         ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
+        ("Door to 07b_Enemies", 24, EnemiesLevel2, "Door to 01_Start"),
         ("Door to 06_Forge", 25, ForgeLevel, "Door to 01_Start"),
     };
 
@@ -43,6 +44,8 @@ public static partial class Scenes {
         Levels[LootLevel] = BuildLoot;
         Levels[Interaction] = BuildInteraction;
         Levels[FirstLevel] = BuildStart;
+        RegisterNpcs();
+        Levels[EnemiesLevel2] = BuildEnemies2;
         Levels[ForgeLevel] = BuildForgeLevel;
     }
 
@@ -63,10 +66,7 @@ public static partial class Scenes {
         UIFocus newGame = Focus("New Game", menu.canvas);
         UIFocus loadGame = Focus("Load Game", menu.canvas);
         UIFocus quit = Focus("Quit", menu.canvas);
-        Wire(newGame.d, () => menu.SetFocus(loadGame));
-        Wire(loadGame.u, () => menu.SetFocus(newGame));
-        Wire(loadGame.d, () => menu.SetFocus(quit));
-        Wire(quit.u, () => menu.SetFocus(loadGame));
+        Column(menu, newGame, loadGame, quit);
         Wire(newGame.f, titleMenu.StartGame);
         Wire(loadGame.f, titleMenu.LoadGame);
         Wire(quit.f, titleMenu.QuitGame);
@@ -104,6 +104,7 @@ public static partial class Scenes {
         Add<Page>(page);
 
         BuildArmin();
+        EffectPool();
 
         Add<AudioSource>(Obj("SFX"));
         Add<AudioSource>(Obj("SFX 2"));
@@ -132,7 +133,7 @@ public static partial class Scenes {
 
     static void BuildArmin() {
         GameObject armin = Obj("Armin");
-        armin.layer = LayerMask.NameToLayer("Hurtbox_Player");
+        armin.layer = LayerMask.NameToLayer("Hurtbox");
         Rigidbody2D body = Add<Rigidbody2D>(armin);
         body.freezeRotation = true;
         body.gravityScale = 1;
@@ -237,18 +238,18 @@ public static partial class Scenes {
         UIFocus save = Focus("Save", journal.transform);
         UIFocus load = Focus("Load", journal.transform);
         UIFocus quit = Focus("Quit to Title", journal.transform);
-        Wire(save.d, () => menu.SetFocus(load));
-        Wire(load.u, () => menu.SetFocus(save));
-        Wire(load.d, () => menu.SetFocus(quit));
-        Wire(quit.u, () => menu.SetFocus(load));
+        Column(menu, save, load, quit);
         Wire(save.f, () => Engine.engine.SaveFromUIMenu());
         Wire(load.f, () => Engine.engine.LoadFromUIMenu());
         Wire(quit.f, () => Engine.engine.BackToTitle());
         group.focus = save;
         menu.focus = save;
-        GameObject quests = BuildQuestPage(pages.transform, pageAnimator);
-        JoinPages(journal, quests);
-        JoinPages(quests, BuildEquipmentPage(pages.transform, pageAnimator));
+        // The pages from left to right, joined by the bumpers; the equipment page goes last.
+        GameObject[] chain = { journal, BuildItemPage(pages.transform, pageAnimator), BuildQuestPage(pages.transform, pageAnimator), BuildAbilitiesPage(pages.transform, pageAnimator),
+            BuildEquipmentPage(pages.transform, pageAnimator) };
+        for (int i = 1; i < chain.Length; i++) {
+            JoinPages(chain[i - 1], chain[i]);
+        }
     }
 
     static void BuildGameOverMenu(Transform cursor) {
@@ -262,10 +263,7 @@ public static partial class Scenes {
         UIFocus retry = Focus("Retry", entries.transform);
         UIFocus load = Focus("Load Game", entries.transform);
         UIFocus title = Focus("Back to Title", entries.transform);
-        Wire(retry.d, () => menu.SetFocus(load));
-        Wire(load.u, () => menu.SetFocus(retry));
-        Wire(load.d, () => menu.SetFocus(title));
-        Wire(title.u, () => menu.SetFocus(load));
+        Column(menu, retry, load, title);
         Wire(retry.f, () => GameObject.Find("Game Menu").GetComponentInChildren<PauseMenu>(true).Reset());
         Wire(load.f, () => Engine.engine.LoadFromUIMenu());
         Wire(title.f, () => Engine.engine.BackToTitle());
@@ -373,6 +371,17 @@ public static partial class Scenes {
 
     public static T Add<T>(GameObject g) where T : Component {
         return g.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Entries one above the other: each one's Down focuses the next and its Up the one before.
+    /// </summary>
+    public static void Column(MenuController menu, params UIFocus[] entries) {
+        for (int i = 1; i < entries.Length; i++) {
+            UIFocus above = entries[i - 1], below = entries[i];
+            Wire(above.d, () => menu.SetFocus(below));
+            Wire(below.u, () => menu.SetFocus(above));
+        }
     }
 
     /// <summary>

@@ -193,6 +193,15 @@ public class ArminBehaviour : MonoBehaviour
             }
         }
 
+        // A double tap still held on its 7th frame starts the dash that CheckActing then drives.
+        if (dTHold && doubleTap != H_Input.None && grounded && !acting && playerControl && Time.time - damaged > 0.25f)
+        {
+            if (doubleTap == H_Input.Right) FaceRight();
+            else FaceLeft();
+            EnterActing();
+            animator.Play(s_dash, true);
+        }
+
         if (playerControl && Time.time - damaged > 0.25f && !animator.IsPlayingSheet(s_hurt))
         {
             CheckActing();
@@ -1291,7 +1300,7 @@ public class ArminBehaviour : MonoBehaviour
     void OnTriggerEnter2D(Collider2D col)
     {
         // Only these layer pairs count as hits on the character.
-        if ((transform.gameObject.layer == 13 && col.transform.gameObject.layer == 14) ||
+        if ((transform.gameObject.layer == 12 && col.transform.gameObject.layer == 15) ||
         (transform.gameObject.layer == 14 && col.transform.gameObject.layer == 13))
         {
             // A hit in the first two guard frames with more than 5 energy parries for 10 energy

@@ -89,8 +89,11 @@ public class ForgeTests
 		StartTests.Press(KeyCode.Return);
 		ReadThrough();
 		StartTests.Press(KeyCode.Return);
-		StartTests.Press(KeyCode.D);
-		StartTests.Press(KeyCode.D);
+		// The right bumper turns the journal's pages up to the equipment page, the last.
+		for (int i = 0; i < 9 && Text("Design 0") == null; i++)
+		{
+			StartTests.Press(KeyCode.D);
+		}
 		Assert.Equal("Iron Knife", Text("Design 0"));
 		Assert.Equal("F", Text("Status 0"));
 	}
