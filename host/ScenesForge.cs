@@ -15,18 +15,16 @@ public static partial class Scenes {
         Drop("Items/Smith Syllabus", null, new Vector2(-2, -0.25f));
         Object.Instantiate(CoinPrefab(), new Vector3(-1.4f, -0.25f), Quaternion.identity);
 
-        // Up by Berta or the table plays its sequence, whose message opens the menu. The table
-        // finds its menu among its parent's children.
-        GameObject berta = Npc("Berta", 1);
+        // Up by Berta or the table opens the menu. The table finds its menu among its parent's
+        // children.
+        GameObject berta = Actor("Berta", null, 1);
         Add<Berta>(berta).menu = BuildMerchantMenu(Obj("Merchant Menu"), "Items/Apple", "Items/Iron Ore", "Items/Leather Strip");
+        OpensOnInteraction(berta);
         GameObject smithy = Obj("Smithy");
-        GameObject table = Npc("Work Table", 2.5f);
-        table.transform.SetParent(smithy.transform);
+        GameObject table = Actor("Work Table", smithy.transform, 2.5f);
         Add<WorkTableTrigger>(table);
+        OpensOnInteraction(table);
         BuildForgeMenu(Obj("Forge Menu", smithy.transform));
-        foreach (GameObject g in new[] { berta, table }) {
-            g.GetComponent<SequencePlayer>().sequences.Add(Resources.Load<EventSequence>("Sequences/Smithy/Open_Menu"));
-        }
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ public class ForgeTests
 		}
 	}
 
-	// Walks right to x and presses Up there: the prompt's sequence opens the menu.
+	// Walks right to x and presses Up there: the sequence there opens the menu.
 	static void OpenAt(float x)
 	{
 		InputDriver.Hold(KeyCode.RightArrow);
@@ -63,7 +63,7 @@ public class ForgeTests
 		Get("Iron Ore");
 		Get("Iron Ore");
 		Get("Leather Strip");
-		OpenAt(2.2f);
+		OpenAt(2.4f);
 		Assert.Equal("Iron Ore", Text("Material 0"));
 		Assert.Equal("Leather Strip", Text("Material 1"));
 
@@ -102,7 +102,7 @@ public class ForgeTests
 	public void BertaSellsWhatTheMoneyPaysFor()
 	{
 		Engine.AddMoney(8);
-		OpenAt(0.7f);
+		OpenAt(0.9f);
 		StartTests.Press(KeyCode.DownArrow);
 		StartTests.Press(KeyCode.RightArrow);
 		StartTests.Press(KeyCode.RightArrow);
