@@ -32,6 +32,7 @@ public static partial class Scenes {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
         ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
         ("Door to 07b_Enemies", 24, EnemiesLevel2, "Door to 01_Start"),
+        ("Door to 06_Forge", 25, ForgeLevel, "Door to 01_Start"),
     };
 
     public static void Register() {
@@ -46,6 +47,7 @@ public static partial class Scenes {
         RegisterNpcs();
         Levels[EnemiesLevel2] = BuildEnemies2;
         RegisterEnemies();
+        Levels[ForgeLevel] = BuildForgeLevel;
     }
 
     // ================================================================ the title
@@ -244,7 +246,8 @@ public static partial class Scenes {
         group.focus = save;
         menu.focus = save;
         // The pages from left to right, joined by the bumpers; the equipment page goes last.
-        GameObject[] chain = { journal, BuildItemPage(pages.transform, pageAnimator), BuildQuestPage(pages.transform, pageAnimator), BuildAbilitiesPage(pages.transform, pageAnimator) };
+        GameObject[] chain = { journal, BuildItemPage(pages.transform, pageAnimator), BuildQuestPage(pages.transform, pageAnimator), BuildAbilitiesPage(pages.transform, pageAnimator),
+            BuildEquipmentPage(pages.transform, pageAnimator) };
         for (int i = 1; i < chain.Length; i++) {
             JoinPages(chain[i - 1], chain[i]);
         }
