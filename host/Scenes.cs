@@ -33,7 +33,18 @@ public static partial class Scenes {
         ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
         ("Door to 07b_Enemies", 24, EnemiesLevel2, "Door to 01_Start"),
         ("Door to 06_Forge", 25, ForgeLevel, "Door to 01_Start"),
+        ("Door to 02_Interaction", 26, Interaction, "Door to 01_Start"),
+        ("Door to 03_Town", 27, "03_Town", "Door to 01_Start"),
+        ("Door to 04_Quests", 28, QuestGate, "Door to 01_Start"),
+        ("Door to 07_Enemies", 29, EnemiesLevel, "Door to 01_Start"),
     };
+
+    /// <summary>
+    /// The way back to the hub from a level that the hub's doors reach.
+    /// </summary>
+    static void HubDoorBack(string level, float x) {
+        Door("Door to 01_Start", new Vector2(x, -0.34f), FirstLevel, "Door to " + level, false);
+    }
 
     public static void Register() {
         Player.RegisterScene(Title, BuildTitle);

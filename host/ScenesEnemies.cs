@@ -14,6 +14,7 @@ public static partial class Scenes {
     static void RegisterEnemies() {
         Levels[EnemiesLevel] = () => {
             Floor(-2, 14);
+            HubDoorBack(EnemiesLevel, -1.5f);
             // A ledge: from on top, Armin is too high for the hedgehog's dash, so it shoots.
             Ground("Ledge", new Vector2(3.5f, -0.1f), new Vector2(0.6f, 0.4f)).layer = LayerMask.NameToLayer("Platform");
             Scarecrow(new Vector2(1.2f, -0.02f));

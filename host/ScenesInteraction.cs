@@ -12,6 +12,7 @@ public static partial class Scenes {
 
     static void BuildInteraction() {
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        HubDoorBack(Interaction, -4);
 
         GameObject well = Obj("Well");
         well.transform.position = new Vector3(-1.2f, -0.14f);

@@ -43,6 +43,7 @@ public static partial class Scenes {
 
     static void Town() {
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        HubDoorBack("03_Town", -8);
         GameObject tour = Obj("Town Tour");
         TouringBound bound = Add<TouringBound>(tour);
         bound.leftBound = At(Obj("Left Bound", tour.transform), -2);

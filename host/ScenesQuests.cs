@@ -21,6 +21,7 @@ public static partial class Scenes {
 
     static void BuildQuestGate() {
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        HubDoorBack(QuestGate, -2);
         Add<GiveFlag>(QuestZone("Notice", 0.8f)).flag = QuestFlagNamed("Fuji Ran Off");
         Door door = Add<Door>(QuestZone("To Square", 1.8f));
         door.sceneName = QuestSquare;
