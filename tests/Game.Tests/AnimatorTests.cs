@@ -15,9 +15,7 @@ public class AnimatorTests
 
 	public AnimatorTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 		SceneManager.LoadScene(Scenes.FirstLevel);
 		// Armin takes no input in his first quarter second.
 		Player.Frames(20);

@@ -14,9 +14,7 @@ public class CombatTests
 
 	public CombatTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 	}
 
 	/// <summary>

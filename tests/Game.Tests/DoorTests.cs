@@ -11,9 +11,7 @@ public class DoorTests
 {
 	public DoorTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 		Engine.spawnDoor = null;
 		SceneManager.LoadScene(Scenes.FirstLevel);
 		Player.Frames(3);

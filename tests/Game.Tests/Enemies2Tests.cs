@@ -13,9 +13,7 @@ public class Enemies2Tests
 {
 	public Enemies2Tests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 	}
 
 	/// <summary>Loads a level of a walled floor and what build makes, turned to face left; Armin at 0 can

@@ -14,9 +14,7 @@ public class EnemyTests
 
 	public EnemyTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 	}
 
 	static void Load(System.Action level)

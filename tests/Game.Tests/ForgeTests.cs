@@ -13,9 +13,7 @@ public class ForgeTests
 {
 	public ForgeTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 		// As in a fresh run: no item sequence left playing and no door to arrive at.
 		Engine.sequenceIsPlaying = false;
 		Engine.spawnDoor = null;

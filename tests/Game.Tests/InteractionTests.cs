@@ -17,11 +17,7 @@ public class InteractionTests
 
 	public InteractionTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
-		SceneManager.LoadScene(Scenes.Interaction);
-		Player.Frames(3);
+		StartTests.Level(Scenes.Interaction, 3);
 		area = GameObject.Find("TextArea").GetComponent<Text>();
 		label = GameObject.Find("NameLabel").GetComponent<Text>();
 		dialogue = GameObject.Find("GameText").GetComponent<DialogueEngine>();

@@ -14,11 +14,7 @@ public class JournalTests
 
 	public JournalTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
-		SceneManager.LoadScene(Scenes.FirstLevel);
-		Player.Frames(3);
+		StartTests.Level(Scenes.FirstLevel, 3);
 		life = Engine.player.GetComponent<Life>();
 	}
 

@@ -11,11 +11,7 @@ public class LifeTests
 {
 	public LifeTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
-		SceneManager.LoadScene(Scenes.FirstLevel);
-		Player.Frames(3);
+		StartTests.Level(Scenes.FirstLevel, 3);
 	}
 
 	[Fact]

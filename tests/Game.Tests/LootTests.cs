@@ -14,9 +14,7 @@ public class LootTests
 {
 	public LootTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 		SceneManager.LoadScene(Scenes.LootLevel);
 		// Armin moves once a quarter of a second has gone by.
 		Player.Frames(20);

@@ -10,9 +10,7 @@ public class MovesTests
 {
 	public MovesTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 		SceneManager.LoadScene(Scenes.FirstLevel);
 		// Armin takes no control in the first 0.25 s of play: his damage time starts at 0.
 		Player.Frames(18);

@@ -12,9 +12,7 @@ public class NpcTests
 {
 	public NpcTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 	}
 
 	static void Load(string scene)

@@ -12,9 +12,7 @@ public class QuestTests
 {
 	public QuestTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Fresh();
 	}
 
 	static QuestFlag Flag(string name) => Resources.Load<QuestFlag>("Quests/Flags/" + name);

@@ -13,11 +13,7 @@ public class SaveTests
 {
 	public SaveTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
-		SceneManager.LoadScene(Scenes.LootLevel);
-		Player.Frames(20);
+		StartTests.Level(Scenes.LootLevel, 20);
 	}
 
 	[Fact]

@@ -11,11 +11,23 @@ public class StartTests
 {
 	public StartTests()
 	{
+		Level(Scenes.Title, 2);
+	}
+
+	/// <summary>A fresh run with its own save folder and the host's scenes registered.</summary>
+	internal static void Fresh()
+	{
 		Player.Reset();
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
 		Scenes.Register();
-		SceneManager.LoadScene(Scenes.Title);
-		Player.Frames(2);
+	}
+
+	/// <summary>A fresh run that loads the scene and runs the frames given.</summary>
+	internal static void Level(string scene, int frames)
+	{
+		Fresh();
+		SceneManager.LoadScene(scene);
+		Player.Frames(frames);
 	}
 
 	internal static void Press(KeyCode key, int frames = 1)
