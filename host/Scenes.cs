@@ -32,8 +32,20 @@ public static partial class Scenes {
         ("Door to 02_Doors", 21, DoorsLevel, "Door to 01_Start"),
         ("Door to 05_Loot", 23, LootLevel, "Door to 01_Start"),
         ("Door to 07b_Enemies", 24, EnemiesLevel2, "Door to 01_Start"),
-        ("Door to 08_Athenaeum_Battle", 26, BossLevel, "Door to 01_Start"),
+        ("Door to 06_Forge", 25, ForgeLevel, "Door to 01_Start"),
+        ("Door to 02_Interaction", 26, Interaction, "Door to 01_Start"),
+        ("Door to 03_Town", 27, "03_Town", "Door to 01_Start"),
+        ("Door to 04_Quests", 28, QuestGate, "Door to 01_Start"),
+        ("Door to 07_Enemies", 29, EnemiesLevel, "Door to 01_Start"),
+        ("Door to 08_Athenaeum_Battle", 30, BossLevel, "Door to 01_Start"),
     };
+
+    /// <summary>
+    /// The way back to the hub from a level that the hub's doors reach.
+    /// </summary>
+    static void HubDoorBack(string level, float x) {
+        Door("Door to 01_Start", new Vector2(x, -0.34f), FirstLevel, "Door to " + level, false);
+    }
 
     public static void Register() {
         Player.RegisterScene(Title, BuildTitle);
@@ -46,6 +58,8 @@ public static partial class Scenes {
         Levels[FirstLevel] = BuildStart;
         RegisterNpcs();
         Levels[EnemiesLevel2] = BuildEnemies2;
+        RegisterEnemies();
+        Levels[ForgeLevel] = BuildForgeLevel;
         Levels[BossLevel] = BuildBoss;
     }
 
@@ -245,7 +259,8 @@ public static partial class Scenes {
         group.focus = save;
         menu.focus = save;
         // The pages from left to right, joined by the bumpers; the equipment page goes last.
-        GameObject[] chain = { journal, BuildItemPage(pages.transform, pageAnimator), BuildQuestPage(pages.transform, pageAnimator), BuildAbilitiesPage(pages.transform, pageAnimator) };
+        GameObject[] chain = { journal, BuildItemPage(pages.transform, pageAnimator), BuildQuestPage(pages.transform, pageAnimator), BuildAbilitiesPage(pages.transform, pageAnimator),
+            BuildEquipmentPage(pages.transform, pageAnimator) };
         for (int i = 1; i < chain.Length; i++) {
             JoinPages(chain[i - 1], chain[i]);
         }

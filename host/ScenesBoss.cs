@@ -17,7 +17,7 @@ public static partial class Scenes {
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(6, 0.4f));
         Ground("West Wall", new Vector2(-2.8f, 1), new Vector2(0.4f, 3.4f));
         Ground("East Wall", new Vector2(2.8f, 1), new Vector2(0.4f, 3.4f));
-        Door("Door to 01_Start", new Vector2(-2.3f, -0.34f), FirstLevel, "Door to " + BossLevel, false);
+        HubDoorBack(BossLevel, -2.3f);
 
         GameObject g = Obj("Harriette");
         g.layer = LayerMask.NameToLayer("Hurtbox");

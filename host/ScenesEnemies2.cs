@@ -54,7 +54,7 @@ public static partial class Scenes {
     /// Stands with its feet 0.44 below position; drops an Apple now and then.
     /// </summary>
     public static GameObject Wolverine(Vector2 position) {
-        Wolverine w = Enemy<Wolverine>("Wolverine", position, new Vector2(0.24f, 0.72f), -0.44f, 60, true);
+        Wolverine w = Enemy<Wolverine>("Wolverine", position, new Vector2(0.24f, 0.72f), -0.44f, 40, true);
         Set(w, "m_WhatIsGround", (LayerMask)(1 << 0 | 1 << LayerMask.NameToLayer("Block") | 1 << LayerMask.NameToLayer("Platform")));
         w.hurt = Resources.Load<AudioClip>("Sound/Wolverine Hurt");
         w.drop = Drop("Items/Apple", w.transform, Vector2.zero);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -13,9 +12,7 @@ public class BossTests
 {
 	public BossTests()
 	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-		Scenes.Register();
+		StartTests.Level(Scenes.BossLevel, 3);
 	}
 
 	static void Until(Func<bool> done, int frames)
@@ -27,16 +24,15 @@ public class BossTests
 	[Fact]
 	public void ArminsHitsTakeHarrietteIntoHerSecondPhaseHerParriedQuillDownsHerAndHerDefeatEndsTheDemo()
 	{
-		SceneManager.LoadScene(Scenes.BossLevel);
-		Player.Frames(3);
 		Harriette harriette = GameObject.Find("Harriette").GetComponent<Harriette>();
 		Life life = harriette.GetComponent<Life>(), armin = Engine.player.GetComponent<Life>();
 		TelnorixAnimator animator = harriette.GetComponent<TelnorixAnimator>();
 
 		// Phase one, on the ground: she slashes Armin as he walks up to her; his combos break her.
 		InputDriver.Hold(KeyCode.RightArrow);
-		Until(() => armin.health < 100, 120);
+		Until(() => harriette.transform.position.x - Engine.player.transform.position.x < 0.4f, 120);
 		InputDriver.ReleaseAll();
+		Until(() => armin.health < 100, 60);
 		Assert.Equal(90, armin.health);
 		Assert.Same(harriette.s_slash, animator.mySheet);
 		Enemies2Tests.Fight(harriette.gameObject, () => life.health < 300 * 0.66f);
@@ -72,8 +68,6 @@ public class BossTests
 	[Fact]
 	public void ABookcaseDeploysItsShelvesGoesBackOnARecallAndDeploysAgain()
 	{
-		SceneManager.LoadScene(Scenes.BossLevel);
-		Player.Frames(3);
 		Harriette harriette = GameObject.Find("Harriette").GetComponent<Harriette>();
 		Bookcase bookcase = harriette.bookcases[0];
 		for (int i = 0; i < 2; i++)
