@@ -61,7 +61,7 @@ public class Bookcase : MonoBehaviour {
 	/// </summary>
 	public void Deploy() {
 		myState = BookcaseState.Deploying;
-		backgroundReader.Play(s_b_deploy, false);
+		backgroundReader.Play(s_b_deploy);
 	}
 
 	public void FinishDeploy() {
@@ -73,7 +73,7 @@ public class Bookcase : MonoBehaviour {
 		// The return animation starts only while the foreground shows s_idle or s_deploy.
 		// Otherwise only the state changes.
 		if(reader.GetSheet() == s_idle || reader.GetSheet() == s_deploy) {
-			reader.Play(s_return, 8, false);
+			reader.Play(s_return, 8);
 		}
 	}
 

@@ -41,7 +41,7 @@ public class TelnorixAnimator : MonoBehaviour {
     private List<BoxCollider2D> boxes = new List<BoxCollider2D>();
 
     public void Play(Sheet sheet) {
-        Play(sheet, frameRate, true, false);
+        Play(sheet, frameRate, false, false);
     }
 
     public void Play(Sheet sheet, bool loop) {
@@ -49,7 +49,7 @@ public class TelnorixAnimator : MonoBehaviour {
     }
 
     public void Play(Sheet sheet, float fps) {
-        Play(sheet, fps, true, false);
+        Play(sheet, fps, false, false);
     }
 
     public void Play(Sheet sheet, float fps, bool loop) {

@@ -65,9 +65,9 @@ public class Torch : MonoBehaviour
 			Torch[] torches = transform.parent.parent.GetChild (i).GetComponentsInChildren<Torch> ();
 			foreach (Torch torch in torches) {
 				if (torch.anim.IsPlayingSheet (s_evil_loop)) {
-					torch.anim.Play (s_evil_snuff, false);
+					torch.anim.Play (s_evil_snuff);
 				} else if (torch.anim.IsPlayingSheet (s_loop) || torch.anim.IsPlayingSheet (s_light)) {
-					torch.anim.Play (s_snuff, false);
+					torch.anim.Play (s_snuff);
 				}
 
 				torch.relight = false;
@@ -126,13 +126,13 @@ public class Torch : MonoBehaviour
 		if ((gameObject.layer == 12 && col.transform.gameObject.layer == 15)
 		    || (gameObject.layer == 14 && col.transform.gameObject.layer == 13)) {
 			if (anim.IsPlayingSheet (s_evil_loop) || anim.IsPlayingSheet (s_loop)) {
-				anim.Play (s_snuff, false);
+				anim.Play (s_snuff);
 				relight = true;
 				timeAtSnuff = Time.time;
 			}
 		} else if (anim.IsPlayingSheet (s_evil_loop)
 		           && Engine.IsArmin (col)) {
-			anim.Play (s_evil_snuff, false);
+			anim.Play (s_evil_snuff);
 			SnuffAll ();
 		}
 	}
