@@ -66,39 +66,32 @@ public static class Program {
                 return null;
             case "pad":
                 string[] buttons = words[1].Split('+');
-                foreach (string b in buttons) {
-                    InputDriver.HoldButton(b);
-                }
-                Player.Frames(frames);
-                foreach (string b in buttons) {
-                    InputDriver.ReleaseButton(b);
-                }
-                Player.Frame();
+                HoldFor(frames, () => Array.ForEach(buttons, InputDriver.HoldButton), () => Array.ForEach(buttons, InputDriver.ReleaseButton));
                 return null;
             case "axis":
                 InputDriver.SetAxis(words[1], float.Parse(words[2]));
                 Player.Frame();
                 return null;
             case "click":
-                InputDriver.Hold(KeyCode.Mouse1);
-                Player.Frames(frames);
-                InputDriver.Release(KeyCode.Mouse1);
-                Player.Frame();
+                HoldFor(frames, () => InputDriver.Hold(KeyCode.Mouse1), () => InputDriver.Release(KeyCode.Mouse1));
                 return null;
         }
         List<KeyCode> keys = Keys(words[0]);
         if (keys == null) {
             return "Unknown input '" + words[0] + "'. Type a key (Z, X, C, S, D, A, Return, Left, Right, Up, Down, Equals, or any key name; several joined by +) and a number of frames, or hold/release <keys>, pad <button> [frames], axis <Horizontal|Vertical> <value>, click, wait <frames>, quit.";
         }
-        foreach (KeyCode k in keys) {
-            InputDriver.Hold(k);
-        }
-        Player.Frames(frames);
-        foreach (KeyCode k in keys) {
-            InputDriver.Release(k);
-        }
-        Player.Frame();
+        HoldFor(frames, () => keys.ForEach(InputDriver.Hold), () => keys.ForEach(InputDriver.Release));
         return null;
+    }
+
+    /// <summary>
+    /// Holds for the frames given, lets go, and runs one more frame to show the release.
+    /// </summary>
+    static void HoldFor(int frames, Action hold, Action release) {
+        hold();
+        Player.Frames(frames);
+        release();
+        Player.Frame();
     }
 
     static List<KeyCode> Keys(string text) {
