@@ -229,9 +229,7 @@ public static partial class Scenes {
     /// </summary>
     static void BuildGameMenu(Transform cursor) {
         GameObject menuObject = Obj("Game Menu");
-        MenuController menu = Add<MenuController>(menuObject);
-        menu.cursor = cursor;
-        menu.canvas = Canvas(menuObject.transform);
+        MenuController menu = Menu(menuObject, cursor);
         GameObject pages = Obj("Pages", menuObject.transform);
         pages.SetActive(false);
 
@@ -268,9 +266,7 @@ public static partial class Scenes {
 
     static void BuildGameOverMenu(Transform cursor) {
         GameObject menuObject = Obj("Game Over Menu");
-        MenuController menu = Add<MenuController>(menuObject);
-        menu.cursor = cursor;
-        menu.canvas = Canvas(menuObject.transform);
+        MenuController menu = Menu(menuObject, cursor);
         GameObject entries = Obj("Entries", menuObject.transform);
         entries.SetActive(false);
         Label("Game Over", entries.transform).text = "Game Over";
@@ -347,6 +343,16 @@ public static partial class Scenes {
         ground.transform.position = position;
         Add<BoxCollider2D>(ground).size = size;
         return ground;
+    }
+
+    /// <summary>
+    /// A menu's controller with its canvas, and the cursor the scene gives it.
+    /// </summary>
+    static MenuController Menu(GameObject menuObject, Transform cursor) {
+        MenuController menu = Add<MenuController>(menuObject);
+        menu.cursor = cursor;
+        menu.canvas = Canvas(menuObject.transform);
+        return menu;
     }
 
     static Transform Canvas(Transform parent) {

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,8 +33,7 @@ public static partial class Scenes {
     /// slots, the design's output, and the call to action that forges it.
     /// </summary>
     static void BuildForgeMenu(GameObject menuObject) {
-        MenuController menu = Add<MenuController>(menuObject);
-        menu.canvas = Canvas(menuObject.transform);
+        MenuController menu = Menu(menuObject, null);
         GameObject page = Obj("Forge", menuObject.transform);
         page.SetActive(false);
         Add<SpriteRenderer>(Obj("Sprite", page.transform));
@@ -51,15 +51,11 @@ public static partial class Scenes {
             UIFocus row = Focus("Material " + i, page.transform);
             forge.labels.Add(row.GetComponent<Text>());
             forge.values.Add(Label("Count " + i, page.transform));
-            if (i > 0) {
-                UIFocus above = forge.labels[i - 1].GetComponent<UIFocus>();
-                Wire(row.u, () => menu.SetFocus(above));
-                Wire(above.d, () => menu.SetFocus(row));
-            }
             Wire(row.r, () => menu.SetFocus(call));
             Wire(row.f, forge.SelectItem);
             Wire(row.b, forge.DeselectItem);
         }
+        Column(menu, forge.labels.Select(l => l.GetComponent<UIFocus>()).ToArray());
         for (int i = 0; i < 4; i++) {
             forge.materialLabels.Add(Label("Slot " + i, page.transform));
             forge.materialSprites.Add(Add<SpriteRenderer>(Obj("Slot Icon " + i, page.transform)));
@@ -79,8 +75,7 @@ public static partial class Scenes {
     /// buys), and the total.
     /// </summary>
     static MenuController BuildMerchantMenu(GameObject menuObject, params string[] items) {
-        MenuController menu = Add<MenuController>(menuObject);
-        menu.canvas = Canvas(menuObject.transform);
+        MenuController menu = Menu(menuObject, null);
         GameObject page = Obj("Shop", menuObject.transform);
         page.SetActive(false);
         MerchantMenu shop = Add<MerchantMenu>(page);
@@ -91,15 +86,11 @@ public static partial class Scenes {
             shop.UIPrices.Add(Label("Price " + i, page.transform));
             UIFocus quantity = Focus("Quantity " + i, page.transform);
             shop.UIQuantities.Add(quantity.GetComponent<Text>());
-            if (i > 0) {
-                UIFocus above = shop.UIQuantities[i - 1].GetComponent<UIFocus>();
-                Wire(quantity.u, () => menu.SetFocus(above));
-                Wire(above.d, () => menu.SetFocus(quantity));
-            }
             Wire(quantity.r, shop.IncreaseQty);
             Wire(quantity.l, shop.DecreaseQty);
             Wire(quantity.f, shop.TryBuy);
         }
+        Column(menu, shop.UIQuantities.Select(q => q.GetComponent<UIFocus>()).ToArray());
         menu.focus = shop.UIQuantities[0].GetComponent<UIFocus>();
         return menu;
     }
