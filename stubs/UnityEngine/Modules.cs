@@ -69,7 +69,9 @@ namespace UnityEngine.UI
 
 	public class Text : Graphic
 	{
-		public string text = "";
+		string value = "";
+		/// <summary>Null is kept as an empty string, as the engine's Text does.</summary>
+		public string text { get => value; set => this.value = value ?? ""; }
 		public Font font;
 		public int fontSize = 14;
 		public float lineSpacing = 1;

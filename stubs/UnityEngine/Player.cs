@@ -126,7 +126,7 @@ namespace UnityEngine
 
 		internal static void LoadScene(string name)
 		{
-			foreach (GameObject g in objects.Where(g => g.transform.parent == null && !g.persistent).ToList()) DestroyNow(g);
+			foreach (GameObject g in objects.Where(g => g.transform.parent == null && !g.persistent && !g.isAsset).ToList()) DestroyNow(g);
 			SceneManager.SetActive(name);
 			Time.LevelLoaded();
 			if (!sceneBuilders.TryGetValue(name, out Action build) && otherScenes != null) build = () => otherScenes(name);
@@ -205,12 +205,18 @@ namespace UnityEngine
 		static void StartPending()
 		{
 			foreach (MonoBehaviour m in behaviours.ToList())
-				if (!m.started && Live(m))
+				if (!m.started && Live(m) && !DestroyPending(m))
 				{
 					m.started = true;
 					Call(m, "Start");
 				}
 		}
+
+		/// <summary>Destroyed before its first frame, as by a Destroy in Awake: the engine calls no Start on it.</summary>
+		static bool DestroyPending(MonoBehaviour m) =>
+			destroys.Any(d => d.at <= Time.time && (d.target == m || d.target is GameObject g && Under(m.transform, g)));
+
+		static bool Under(Transform t, GameObject g) => t != null && (t.gameObject == g || Under(t.parent, g));
 
 		static bool Live(MonoBehaviour m) => !m.destroyed && m.awoken && m.enabled && !m.gameObject.isAsset && m.gameObject.activeInHierarchy;
 

@@ -66,6 +66,22 @@ public class DoorTests
 	}
 
 	[Fact]
+	public void AKillInALevelBehindADoorDropsCoinsThatArminPicksUp()
+	{
+		Engine.armin.transform.position = new Vector3(28.5f, -0.02f);
+		WalkTo("Door to 07_Enemies");
+		StartTests.Press(KeyCode.UpArrow, 2);
+		Player.Frames(60);
+		Assert.Equal(Scenes.EnemiesLevel, SceneManager.GetActiveScene().name);
+
+		// Past the ledge, at the hedgehog.
+		Engine.armin.transform.position = new Vector3(4.2f, -0.02f);
+		GameObject hedgehog = GameObject.Find("Hedgehog");
+		Enemies2Tests.Fight(hedgehog, () => !hedgehog.activeSelf);
+		CombatTests.Until(() => GameSystem.data.money > 0, 600);
+	}
+
+	[Fact]
 	public void AnAutomaticDoorGoesOnTouchAndAPressedOneWaitsForUp()
 	{
 		SceneManager.LoadScene(Scenes.DoorsLevel);
