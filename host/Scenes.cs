@@ -34,10 +34,12 @@ public static partial class Scenes {
         ("Door to 07b_Enemies", 24, EnemiesLevel2, "Door to 01_Start"),
         ("Door to 06_Forge", 25, ForgeLevel, "Door to 01_Start"),
         ("Door to 02_Interaction", 26, Interaction, "Door to 01_Start"),
-        ("Door to 03_Town", 27, "03_Town", "Door to 01_Start"),
+        ("Door to 03_Town", 27, Town, "Door to 01_Start"),
         ("Door to 04_Quests", 28, QuestGate, "Door to 01_Start"),
         ("Door to 07_Enemies", 29, EnemiesLevel, "Door to 01_Start"),
         ("Door to 08_Athenaeum_Battle", 30, BossLevel, "Door to 01_Start"),
+        ("Door to 02_Prologue", 32, Prologue, "Door to 01_Start"),
+        ("Door to 07_Athenaeum_Hall", 33, AthenaeumHall, "Door to 01_Start"),
     };
 
     /// <summary>
@@ -61,6 +63,7 @@ public static partial class Scenes {
         RegisterEnemies();
         Levels[ForgeLevel] = BuildForgeLevel;
         Levels[BossLevel] = BuildBoss;
+        Levels[DemoEnd] = BuildDemoEnd;
     }
 
     // ================================================================ the title

@@ -4,11 +4,21 @@ using UnityEngine;
 /// <summary>
 /// The boss fight, "08_Athenaeum_Battle": Harriette in her walled arena with the seven bookcases
 /// she deploys and recalls, the Dhusts and the Bookmoth she calls up, her dust and quill, and her
-/// health shown by BossHealth and HarrietteHealth. Her death loads "09_Demo_End", a plain scene.
+/// health shown by BossHealth and HarrietteHealth. Her death loads "09_Demo_End", which leads on
+/// to the first level after a few seconds.
 /// </summary>
 public static partial class Scenes {
 
     public const string BossLevel = "08_Athenaeum_Battle";
+    public const string DemoEnd = "09_Demo_End";
+
+    static void BuildDemoEnd() {
+        Instances(new Color(0, 0, 0), "Music/Demo End", null);
+        Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        AutoNextScene next = Add<AutoNextScene>(Obj("Auto Next Scene"));
+        next.sceneName = FirstLevel;
+        next.timeToEnd = 5;
+    }
 
     static void BuildBoss() {
         // The camera's focus; she raises it for her second and third phases.

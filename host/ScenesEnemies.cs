@@ -13,6 +13,7 @@ public static partial class Scenes {
 
     static void RegisterEnemies() {
         Levels[EnemiesLevel] = () => {
+            Instances(new Color(0.3f, 0.35f, 0.25f), "Music/Enemies", null);
             Floor(-2, 14);
             HubDoorBack(EnemiesLevel, -1.5f);
             // A ledge: from on top, Armin is too high for the hedgehog's dash, so it shoots.

@@ -11,6 +11,7 @@ public static partial class Scenes {
     public const string ForgeLevel = "06_Forge";
 
     static void BuildForgeLevel() {
+        Instances(new Color(0.4f, 0.25f, 0.2f), "Music/Forge", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
         Door("Door to 01_Start", new Vector2(-3, -0.34f), FirstLevel, "Door to 06_Forge", false);
         Drop("Items/Smith Syllabus", null, new Vector2(-2, -0.25f));

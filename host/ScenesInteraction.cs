@@ -11,6 +11,7 @@ public static partial class Scenes {
     public const string Interaction = "02_Interaction";
 
     static void BuildInteraction() {
+        Instances(new Color(0.5f, 0.6f, 0.7f), "Music/Interaction", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
         HubDoorBack(Interaction, -4);
 

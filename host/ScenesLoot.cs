@@ -9,6 +9,7 @@ public static partial class Scenes {
     public const string LootLevel = "05_Loot";
 
     static void BuildLoot() {
+        Instances(new Color(0.45f, 0.4f, 0.3f), "Music/Loot", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
 
         GameObject chest = Obj("Chest");

@@ -18,7 +18,9 @@ public static partial class Scenes {
         Add<Platform>(oneWay).fallThrough = true;
 
         // Too high to reach the ledge from the floor; from the one-way platform a jump reaches it.
+        // A wall, whose top is ground to stand on.
         Ground("Cliff", new Vector2(3.7f, 0.25f), new Vector2(1, 1.1f)).layer = walls;
+        Ground("Cliff Top", new Vector2(3.71f, 0.79f), new Vector2(0.98f, 0.02f));
         GameObject ledge = Obj("Ledge");
         ledge.layer = walls;
         ledge.tag = "Ledge";

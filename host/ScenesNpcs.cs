@@ -10,11 +10,16 @@ using UnityEngine.Playables;
 /// </summary>
 public static partial class Scenes {
 
+    public const string Prologue = "02_Prologue";
+    public const string Town = "03_Town";
+    public const string Tavern = "03_c04_Tavern";
+    public const string AthenaeumHall = "07_Athenaeum_Hall";
+
     static void RegisterNpcs() {
-        Levels["02_Prologue"] = Prologue;
-        Levels["03_Town"] = Town;
-        Levels["03_c04_Tavern"] = Tavern;
-        Levels["07_Athenaeum_Hall"] = AthenaeumHall;
+        Levels[Prologue] = BuildPrologue;
+        Levels[Town] = BuildTown;
+        Levels[Tavern] = BuildTavern;
+        Levels[AthenaeumHall] = BuildAthenaeumHall;
     }
 
     /// <summary>
@@ -32,8 +37,10 @@ public static partial class Scenes {
         }).transform;
     }
 
-    static void Prologue() {
+    static void BuildPrologue() {
+        Instances(new Color(0.6f, 0.6f, 0.65f), "Music/Prologue", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        HubDoorBack(Prologue, -2);
         GameObject mist = Area("Mist", 3, new Vector2(1.5f, 1));
         Add<PrologueMist>(mist).sprite = Add<SpriteRenderer>(mist);
         GameObject slide = Area("Slide", 4.5f, new Vector2(1.5f, 1));
@@ -41,9 +48,11 @@ public static partial class Scenes {
         Add<PrologueSlide>(slide);
     }
 
-    static void Town() {
+    static void BuildTown() {
+        Instances(new Color(0.4f, 0.6f, 0.8f), "Music/Town", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
-        HubDoorBack("03_Town", -8);
+        HubDoorBack(Town, -8);
+        Door("Door to 03_c04_Tavern", new Vector2(10, -0.34f), Tavern, "Door to 03_Town", false);
         GameObject tour = Obj("Town Tour");
         TouringBound bound = Add<TouringBound>(tour);
         bound.leftBound = At(Obj("Left Bound", tour.transform), -2);
@@ -89,8 +98,10 @@ public static partial class Scenes {
         Menu("Forge Menu", "Forge", forge.transform);
     }
 
-    static void Tavern() {
+    static void BuildTavern() {
+        Instances(new Color(0.35f, 0.25f, 0.15f), "Music/Tavern", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        Door("Door to 03_Town", new Vector2(-3, -0.34f), Town, "Door to 03_c04_Tavern", false);
         Dog("Fuji", null, 2, Doggo.DoggoMode.Patrol);
         DoggoTrigger2 trigger = Add<DoggoTrigger2>(Area("Doggo Trigger 2", 2, new Vector2(1, 1)));
         trigger.director = Add<PlayableDirector>(trigger.gameObject);
@@ -102,8 +113,10 @@ public static partial class Scenes {
     /// Torches on the hall's wall, the first never evil, each with its dhust waiting inactive; the
     /// room's dark overlay. A shade to the left, the book gag to the right.
     /// </summary>
-    static void AthenaeumHall() {
+    static void BuildAthenaeumHall() {
+        Instances(new Color(0.15f, 0.15f, 0.2f), "Music/Athenaeum", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        HubDoorBack(AthenaeumHall, -4.5f);
         GameObject room = Obj("Torch Room");
         GameObject dark = Obj("Lights Out", room.transform);
         Add<SpriteRenderer>(dark).color = new Color(0, 0, 0, 0);

@@ -16,12 +16,16 @@ public static partial class Scenes {
     static void RegisterQuests() {
         Levels[QuestGate] = BuildQuestGate;
         Levels[QuestSquare] = BuildQuestSquare;
+        Levels[WatchtowerInterior] = BuildWatchtowerInterior;
         Levels[WatchtowerTutorial] = BuildWatchtowerTutorial;
     }
 
     static void BuildQuestGate() {
+        Instances(new Color(0.5f, 0.7f, 0.5f), "Music/Quests", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
         HubDoorBack(QuestGate, -2);
+        Obj("From Square").transform.position = new Vector3(1.2f, -0.34f);
+        Door("Door to 04_1_Watchtower_Interior", new Vector2(-3.5f, -0.34f), WatchtowerInterior, "Door to 04_Quests", false);
         Add<GiveFlag>(QuestZone("Notice", 0.8f)).flag = QuestFlagNamed("Fuji Ran Off");
         Door door = Add<Door>(QuestZone("To Square", 1.8f));
         door.sceneName = QuestSquare;
@@ -29,8 +33,10 @@ public static partial class Scenes {
     }
 
     static void BuildQuestSquare() {
+        Instances(new Color(0.5f, 0.7f, 0.5f), "Music/Quests", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
         Obj("From Gate").transform.position = new Vector3(0, -0.34f);
+        Door("Door to 04_Quests", new Vector2(-1.5f, -0.34f), QuestGate, "From Square", false);
 
         GameObject rupert = QuestZone("Rupert", 1f);
         Label("Name", rupert.transform).text = "Rupert";
@@ -50,11 +56,24 @@ public static partial class Scenes {
     }
 
     /// <summary>
+    /// The watchtower's ground floor: the way back to the village and the door up to the tutorial,
+    /// whose success leads back here.
+    /// </summary>
+    static void BuildWatchtowerInterior() {
+        Instances(new Color(0.3f, 0.25f, 0.2f), "Music/Watchtower", null);
+        Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        Door("Door to 04_Quests", new Vector2(-2, -0.34f), QuestGate, "Door to 04_1_Watchtower_Interior", false);
+        Door("Door to 04_2_Watchtower_Tutorial", new Vector2(2, -0.34f), WatchtowerTutorial, "Door to 04_1_Watchtower_Interior", false);
+    }
+
+    /// <summary>
     /// The tutor's sequence player starts the intro when Armin walks in; the sequences' messages
     /// step the ParryTutorialSequence beside it.
     /// </summary>
     static void BuildWatchtowerTutorial() {
+        Instances(new Color(0.3f, 0.25f, 0.2f), "Music/Watchtower", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
+        Door("Door to 04_1_Watchtower_Interior", new Vector2(-2, -0.34f), WatchtowerInterior, "Door to 04_2_Watchtower_Tutorial", false);
         GameObject tutor = QuestZone("Parry Tutorial", 0.6f);
         SequencePlayer player = Add<SequencePlayer>(tutor);
         player.sequences.Add(QuestSequence("Parry_Intro"));

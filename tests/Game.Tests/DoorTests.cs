@@ -12,7 +12,6 @@ public class DoorTests
 	public DoorTests()
 	{
 		StartTests.Fresh();
-		Engine.spawnDoor = null;
 		SceneManager.LoadScene(Scenes.FirstLevel);
 		Player.Frames(3);
 	}
@@ -97,20 +96,44 @@ public class DoorTests
 	}
 
 	[Fact]
-	public void AutoNextSceneMovesOnOnceItsTimeInTheSceneIsUp()
+	public void EveryLevelHasADoorInAndAWayBackAndPlaysItsOwnMusic()
 	{
-		Player.Reset();
-		Scenes.Register();
-		Player.RegisterScene("Interlude", () => {
-			AutoNextScene auto = Scenes.Add<AutoNextScene>(Scenes.Obj("Interlude"));
-			auto.sceneName = Scenes.Title;
-			auto.timeToEnd = 1;
-		});
-		Player.Frames(90);
-		SceneManager.LoadScene("Interlude");
-		Player.Frames(55);
-		Assert.Equal("Interlude", SceneManager.GetActiveScene().name);
-		Player.Frames(10);
-		Assert.Equal(Scenes.Title, SceneManager.GetActiveScene().name);
+		(string door, string scene, string music)[] way = {
+			("Door to 02_Prologue", Scenes.Prologue, "Prologue"), ("Door to 01_Start", Scenes.FirstLevel, "Start"),
+			("Door to 07_Athenaeum_Hall", Scenes.AthenaeumHall, "Athenaeum"), ("Door to 01_Start", Scenes.FirstLevel, "Start"),
+			("Door to 05_Loot", Scenes.LootLevel, "Loot"), ("Door to 01_Start", Scenes.FirstLevel, "Start"),
+			("Door to 06_Forge", Scenes.ForgeLevel, "Forge"), ("Door to 01_Start", Scenes.FirstLevel, "Start"),
+			("Door to 02_Interaction", Scenes.Interaction, "Interaction"), ("Door to 01_Start", Scenes.FirstLevel, "Start"),
+			("Door to 07_Enemies", Scenes.EnemiesLevel, "Enemies"), ("Door to 01_Start", Scenes.FirstLevel, "Start"),
+			("Door to 03_Town", Scenes.Town, "Town"), ("Door to 03_c04_Tavern", Scenes.Tavern, "Tavern"),
+			("Door to 03_Town", Scenes.Town, "Town"), ("Door to 01_Start", Scenes.FirstLevel, "Start"),
+			("Door to 04_Quests", Scenes.QuestGate, "Quests"), ("To Square", Scenes.QuestSquare, "Quests"),
+			("Door to 04_Quests", Scenes.QuestGate, "Quests"), ("Door to 04_1_Watchtower_Interior", Scenes.WatchtowerInterior, "Watchtower"),
+			("Door to 04_2_Watchtower_Tutorial", Scenes.WatchtowerTutorial, "Watchtower"),
+			("Door to 04_1_Watchtower_Interior", Scenes.WatchtowerInterior, "Watchtower"), ("Door to 04_Quests", Scenes.QuestGate, "Quests"),
+		};
+		foreach (var (door, scene, music) in way)
+		{
+			Engine.armin.transform.position = GameObject.Find(door).transform.position + new Vector3(-0.3f, 0.32f);
+			WalkTo(door);
+			StartTests.Press(KeyCode.UpArrow, 2);
+			Player.Frames(60);
+			Assert.Equal(scene, SceneManager.GetActiveScene().name);
+			Assert.Equal(music, Engine.musicSource.clip.name);
+			Assert.True(Engine.musicSource.isPlaying);
+		}
+	}
+
+	[Fact]
+	public void TheDemoEndLeadsOnToTheFirstLevelOnceItsTimeIsUpAndPlayGoesOn()
+	{
+		SceneManager.LoadScene(Scenes.DemoEnd);
+		Player.Frames(290);
+		Assert.Equal(Scenes.DemoEnd, SceneManager.GetActiveScene().name);
+		Player.Frames(20);
+		Assert.Equal(Scenes.FirstLevel, SceneManager.GetActiveScene().name);
+		float x = Armin.x;
+		StartTests.Press(KeyCode.RightArrow, 30);
+		Assert.True(Armin.x > x + 0.5f);
 	}
 }

@@ -14,9 +14,6 @@ public class ForgeTests
 	public ForgeTests()
 	{
 		StartTests.Fresh();
-		// As in a fresh run: no item sequence left playing and no door to arrive at.
-		Engine.sequenceIsPlaying = false;
-		Engine.spawnDoor = null;
 		SceneManager.LoadScene(Scenes.ForgeLevel);
 		Player.Frames(3);
 	}

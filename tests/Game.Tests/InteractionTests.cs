@@ -104,11 +104,11 @@ public class InteractionTests
 		StartTests.Press(KeyCode.UpArrow);
 		Assert.True(Until(() => label.text == "Armin:"));
 		AudioSource music = Engine.musicSource;
-		Assert.Equal(new[] { "Well" }, music.played.Select(c => c.name));
+		Assert.Equal(new[] { "Interaction", "Well" }, music.played.Select(c => c.name));
 
 		Proceed();
 		Assert.True(Until(() => SceneManager.GetActiveScene().name == Scenes.FirstLevel, 120));
-		Assert.Single(music.played);
+		Assert.Equal(2, music.played.Count);
 	}
 
 	[Fact]

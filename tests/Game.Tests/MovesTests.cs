@@ -37,6 +37,17 @@ public class MovesTests
 	}
 
 	[Fact]
+	public void OnTheCliffTopArminStandsStillAndJumps()
+	{
+		Engine.armin.transform.position = new Vector3(3.7f, 1.1f);
+		Player.Frames(30);
+		Assert.Equal(3.7f, Engine.armin.transform.position.x, 2);
+		StartTests.Press(KeyCode.Z);
+		Player.Frames(10);
+		Assert.True(Engine.armin.transform.position.y > 1.3f);
+	}
+
+	[Fact]
 	public void StairsPassedWithoutTakingThemGiveNoFootholdAfterwards()
 	{
 		Engine.armin.transform.position = new Vector3(4.1f, 1.1f);

@@ -14,10 +14,13 @@ public class StartTests
 		Level(Scenes.Title, 2);
 	}
 
-	/// <summary>A fresh run with its own save folder and the host's scenes registered.</summary>
+	/// <summary>A fresh run with its own save folder and the host's scenes registered: no item
+	/// sequence left playing and no door to arrive at.</summary>
 	internal static void Fresh()
 	{
 		Player.Reset();
+		Engine.sequenceIsPlaying = false;
+		Engine.spawnDoor = null;
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
 		Scenes.Register();
 	}
