@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Tiled2Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -177,6 +178,22 @@ public static class Program {
         }
         foreach (ButtonPrompt p in UnityEngine.Object.FindObjectsOfType<ButtonPrompt>()) {
             lines.Add("Button prompt " + p.button + ": sprite " + p.buttonSprite.sprite?.name + (p.backgroundSprite.enabled ? " on its key cap" : ", no key cap"));
+        }
+        // The map's animated tiles and layers, the cubes of the recorder's sample, the frame counters.
+        foreach (TileAnimator t in UnityEngine.Object.FindObjectsOfType<TileAnimator>()) {
+            lines.Add(string.Format("Animated tile {0}: {1} (start {2}, duration {3}, loop {4})", t.name, t.GetComponent<MeshRenderer>().enabled ? "shown" : "hidden", t.StartTime, t.Duration, t.TotalAnimationTime));
+        }
+        foreach (TileLayer layer in UnityEngine.Object.FindObjectsOfType<TileLayer>()) {
+            lines.Add(string.Format("Map layer {0}: opacity {1:F2}", layer.name, layer.GetComponentInChildren<MeshRenderer>().material.color.a));
+        }
+        if (UnityEngine.Object.FindObjectOfType<CubeSpawner>() != null) {
+            lines.Add(UnityEngine.Object.FindObjectsOfType<Rigidbody>().Length + " cubes falling");
+        }
+        foreach (Animator a in UnityEngine.Object.FindObjectsOfType<Animator>()) {
+            foreach (FrameCounter f in a.GetBehaviours<FrameCounter>()) {
+                AnimationClip clip = a.GetCurrentAnimatorClipInfo(0)[0].clip;
+                lines.Add(string.Format("Frame counter on {0}: frame {1}, cycles {2} (clip {3} s at {4} fps)", a.name, f.GetCurrentFrame(), f.GetCycles(), clip.length, clip.frameRate));
+            }
         }
         for (; shownLogLines < Debug.Lines.Count; shownLogLines++) {
             lines.Add("Log: " + Debug.Lines[shownLogLines]);

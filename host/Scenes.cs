@@ -38,6 +38,7 @@ public static partial class Scenes {
         ("Door to 04_Quests", 28, QuestGate, "Door to 01_Start"),
         ("Door to 07_Enemies", 29, EnemiesLevel, "Door to 01_Start"),
         ("Door to 08_Athenaeum_Battle", 30, BossLevel, "Door to 01_Start"),
+        ("Door to 10_Developer", 31, DeveloperLevel, "Door to 01_Start"),
     };
 
     /// <summary>
@@ -61,6 +62,7 @@ public static partial class Scenes {
         RegisterEnemies();
         Levels[ForgeLevel] = BuildForgeLevel;
         Levels[BossLevel] = BuildBoss;
+        Levels[DeveloperLevel] = BuildDeveloper;
     }
 
     // ================================================================ the title
@@ -113,6 +115,8 @@ public static partial class Scenes {
         Add<Camera>(cameraObject);
         Add<CameraScript>(cameraObject);
         Add<SequencePlayer>(cameraObject);
+        // The GIF recorder films what this camera shows; Record brings its Moments.Recorder with it.
+        Add<Record>(cameraObject);
         GameObject page = Obj("Page", cameraObject.transform);
         page.transform.localPosition = new Vector3(0, -2, 10);
         Add<Page>(page);

@@ -1,24 +1,32 @@
+using Tiled2Unity;
 using UnityEngine;
 
 /// <summary>
 /// The first level, "01_Start": walking right from the start, Armin meets a solid platform, a
 /// one-way platform to drop through, a cliff whose face is a wall to slide down and jump off and
 /// whose top edge is a ledge, stairs down from the cliff top, and a slope platform; behind them,
-/// backgrounds that follow the camera.
+/// backgrounds that follow the camera. Its Tiled map draws the level and holds its ground boxes.
 /// </summary>
 public static partial class Scenes {
 
     static void BuildStart() {
         int walls = LayerMask.NameToLayer("Walls");
-        Ground("Floor", new Vector2(4, -0.5f), new Vector2(40, 0.4f));
-        Ground("Crate", new Vector2(1.3f, -0.05f), new Vector2(0.6f, 0.1f)).layer = LayerMask.NameToLayer("Block");
+        GameObject floor = Ground("Floor", new Vector2(4, -0.5f), new Vector2(40, 0.4f));
+        GameObject crate = Ground("Crate", new Vector2(1.3f, -0.05f), new Vector2(0.6f, 0.1f));
+        crate.layer = LayerMask.NameToLayer("Block");
 
         GameObject oneWay = Ground("One-way Platform", new Vector2(2.5f, 0.03f), new Vector2(0.6f, 0.04f));
         oneWay.layer = LayerMask.NameToLayer("Platform_OneWay");
         Add<Platform>(oneWay).fallThrough = true;
 
         // Too high to reach the ledge from the floor; from the one-way platform a jump reaches it.
-        Ground("Cliff", new Vector2(3.7f, 0.25f), new Vector2(1, 1.1f)).layer = walls;
+        GameObject cliff = Ground("Cliff", new Vector2(3.7f, 0.25f), new Vector2(1, 1.1f));
+        cliff.layer = walls;
+        Transform objectLayer = BuildMap();
+        foreach (GameObject box in new[] { floor, crate, oneWay, cliff }) {
+            box.transform.SetParent(objectLayer, true);
+            Add<RectangleObject>(box);
+        }
         GameObject ledge = Obj("Ledge");
         ledge.layer = walls;
         ledge.tag = "Ledge";
@@ -60,6 +68,39 @@ public static partial class Scenes {
         Add<Platform>(slope).slope = true;
 
         BuildBackgrounds();
+    }
+
+    /// <summary>
+    /// The level's Tiled map as the importer leaves it: tile layers drawn by meshes, the foliage at
+    /// half opacity, a torch whose two frames take turns, and the object layer for the ground
+    /// boxes, which it returns.
+    /// </summary>
+    static Transform BuildMap() {
+        GameObject map = Obj("01_Start Map");
+        Transform ground = MapLayer("Ground", map.transform);
+        Add<TiledInitialShaderProperties>(MapLayer("Foliage", map.transform).GetChild(0).gameObject).InitialOpacity = 0.5f;
+        for (int i = 0; i < 2; i++) {
+            GameObject frame = Obj("Torch frame " + (i + 1), ground);
+            frame.transform.position = new Vector3(0.6f, 0.1f);
+            Add<MeshRenderer>(frame);
+            TileAnimator animator = Add<TileAnimator>(frame);
+            animator.StartTime = 0.25f * i;
+            animator.Duration = 0.25f;
+            animator.TotalAnimationTime = 0.5f;
+        }
+        GameObject objects = Obj("Collision", map.transform);
+        Add<ObjectLayer>(objects).Color = new Color(0.6f, 0.6f, 0.6f);
+        return objects.transform;
+    }
+
+    /// <summary>
+    /// A tile layer and the mesh that draws its tiles.
+    /// </summary>
+    static Transform MapLayer(string name, Transform map) {
+        GameObject layer = Obj(name, map);
+        Add<TileLayer>(layer);
+        Add<MeshRenderer>(Obj(name + " Mesh", layer.transform));
+        return layer.transform;
     }
 
     static void BuildBackgrounds() {

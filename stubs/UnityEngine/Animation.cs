@@ -1,6 +1,8 @@
 // Stand-in for the engine's Animator, AnimationClip and StateMachineBehaviour. Animator.PlayState is the
 // stand-in's own, not an engine API: a test or scene gives the animator the state to play (a clip with
 // its behaviours) where the engine reads it from the animator's controller.
+using System.Linq;
+
 namespace UnityEngine
 {
 	public class AnimationClip : Object
@@ -35,6 +37,8 @@ namespace UnityEngine
 		StateMachineBehaviour[] behaviours = new StateMachineBehaviour[0], nextBehaviours;
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
 			current == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = current, weight = 1 } };
+		/// <summary>The behaviours of type T of the state it plays (the engine's, of every state in its controller).</summary>
+		public T[] GetBehaviours<T>() where T : StateMachineBehaviour => behaviours.OfType<T>().ToArray();
 
 		/// <summary>Stand-in only: the state played from the next update on.</summary>
 		public void PlayState(AnimationClip clip, params StateMachineBehaviour[] stateBehaviours)

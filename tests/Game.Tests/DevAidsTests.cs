@@ -2,44 +2,33 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+/// <summary>
+/// The developer aids in "10_Developer" as the host builds it.
+/// </summary>
 public class DevAidsTests
 {
 	public DevAidsTests()
 	{
-		Player.Reset();
+		StartTests.Level(Scenes.DeveloperLevel, 2);
 	}
 
 	[Fact]
-	public void ScriptReaderShowsTheScriptsLinesWhenArminEnters()
+	public void ScriptReaderShowsTheScriptsLinesWhenArminWalksIn()
 	{
-		Text scriptText = null;
-		ScriptReader reader = null;
-		BoxCollider2D armin = null;
-		Player.Build(() =>
-		{
-			scriptText = new GameObject("Script_Text").AddComponent<Text>();
-			reader = new GameObject("Script").AddComponent<ScriptReader>();
-			reader.dialogue = new TextAsset("[{\"id\":1,\"name\":\"Armin\",\"mood\":\"happy\",\"line\":\"Hello.\"},"
-				+ "{\"id\":2,\"name\":\"Berta\",\"mood\":\"sad\",\"line\":\"Goodbye.\"}]");
-			armin = new GameObject("Armin").AddComponent<BoxCollider2D>();
-		});
-		Player.Frame();
+		Text scriptText = GameObject.Find("Script_Text").GetComponent<Text>();
 		Assert.Equal("", scriptText.text);
 
-		reader.SendMessage("OnTriggerEnter2D", armin);
+		StartTests.Press(KeyCode.RightArrow, 50);
 
-		Assert.Equal("Hello.\nGoodbye.", scriptText.text);
+		Assert.Equal("A room the townsfolk never see.\nCubes fall, the flag counts its frames, the music keeps the beat.", scriptText.text);
 	}
 
 	[Fact]
 	public void FrameCounterCountsTheFramesAndCyclesOfTheStateTheAnimatorPlays()
 	{
-		FrameCounter counter = ScriptableObject.CreateInstance<FrameCounter>();
-		Animator animator = null;
-		Player.Build(() => animator = new GameObject("Sprite").AddComponent<Animator>());
-		animator.PlayState(new AnimationClip { length = 0.5f, frameRate = 20 }, counter);
-
-		Player.Frames(31);
+		Animator animator = GameObject.Find("Flag").GetComponent<Animator>();
+		FrameCounter counter = animator.GetBehaviours<FrameCounter>()[0];
+		Player.Frames(30);
 		Assert.Equal(30, counter.GetCurrentFrame());
 		Assert.Equal(3, counter.GetCycles());
 

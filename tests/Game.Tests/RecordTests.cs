@@ -5,33 +5,21 @@ using Sdcb.SimdCodecs.Gif;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// The GIF recorder on the gameplay camera, and its cube sample in "10_Developer".
+/// </summary>
 public class RecordTests
 {
-	public RecordTests()
-	{
-		Player.Reset();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory("game").FullName;
-	}
-
-	static void Press(KeyCode key)
-	{
-		InputDriver.Hold(key);
-		Player.Frame();
-		InputDriver.Release(key);
-	}
-
 	[Fact]
 	public void EqualsSavesTheBufferedFramesAsAGifAndRecordsAgain()
 	{
-		Player.Build(() => new GameObject("Main Camera").AddComponent<Record>());
-		Player.Frames(240);
+		StartTests.Level(Scenes.FirstLevel, 240);
 		Assert.Contains("Recorder State : Recording", GUI.Labels);
 		Assert.DoesNotContain(GUI.Labels, l => l.StartsWith("Last File Saved"));
 
-		Press(KeyCode.Equals);
-		Assert.Contains("Recorder State : PreProcessing", GUI.Labels);
-		Player.Frames(20);
+		StartTests.Press(KeyCode.Equals, 1);
 		Assert.Contains("Recorder State : Paused", GUI.Labels);
+		Player.Frames(19);
 		Assert.Contains("Progress Report : 42.22%", GUI.Labels);
 
 		Player.Frames(26);
@@ -46,7 +34,7 @@ public class RecordTests
 
 		// Recording starts again with an empty buffer: 40 frames at 60 a second hold 11 captures at 15 a second.
 		Player.Frames(40);
-		Press(KeyCode.Equals);
+		StartTests.Press(KeyCode.Equals, 1);
 		Player.Frames(12);
 		string second = Path.Combine(Application.persistentDataPath, "Moments 2.gif");
 		Assert.Contains("Last File Saved : " + second, GUI.Labels);
@@ -56,25 +44,8 @@ public class RecordTests
 	[Fact]
 	public void CubesSpawnEveryIntervalAndDieInTheKillersBox()
 	{
-		Transform prefab = Player.Asset(() =>
-		{
-			GameObject cube = new GameObject("Cube");
-			cube.AddComponent<BoxCollider>();
-			cube.AddComponent<Rigidbody>();
-			return cube;
-		}).transform;
-		Player.Build(() =>
-		{
-			GameObject spawner = new GameObject("Spawner");
-			spawner.transform.position = new Vector3(0, 5, 0);
-			spawner.AddComponent<CubeSpawner>().CubePrefab = prefab;
-			GameObject killer = new GameObject("Killer");
-			BoxCollider box = killer.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = new Vector3(4, 1, 4);
-			killer.AddComponent<CubeKiller>();
-		});
-
+		StartTests.Level(Scenes.DeveloperLevel, 1);
+		Vector3 spawner = GameObject.Find("Cube Spawner").transform.position;
 		List<(Rigidbody cube, int spawned)> cubes = new List<(Rigidbody, int)>();
 		Dictionary<int, float> lastY = new Dictionary<int, float>();
 		for (int frame = 1; frame <= 180; frame++)
@@ -85,7 +56,7 @@ public class RecordTests
 				if (!cubes.Any(c => ReferenceEquals(c.cube, cube)))
 				{
 					cubes.Add((cube, frame));
-					Assert.Equal(new Vector3(0, 5, 0), cube.transform.position);
+					Assert.Equal(spawner, cube.transform.position);
 				}
 				// A cube's box (size 1) never shows inside the killer's (top at 0.5): it goes the frame it enters.
 				Assert.True(cube.transform.position.y >= 1, "cube seen inside the killer's box");

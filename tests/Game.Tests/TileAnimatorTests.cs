@@ -2,44 +2,30 @@ using Tiled2Unity;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// The Tiled map of "01_Start" as the host builds it.
+/// </summary>
 public class TileAnimatorTests
 {
-	public TileAnimatorTests()
-	{
-		Player.Reset();
-	}
-
-	static MeshRenderer Tile(float start, float duration, float total)
-	{
-		GameObject tile = new GameObject("Tile");
-		MeshRenderer renderer = tile.AddComponent<MeshRenderer>();
-		TileAnimator animator = tile.AddComponent<TileAnimator>();
-		animator.StartTime = start;
-		animator.Duration = duration;
-		animator.TotalAnimationTime = total;
-		return renderer;
-	}
+	static MeshRenderer Frame(int n) => GameObject.Find("Torch frame " + n).GetComponent<MeshRenderer>();
 
 	[Fact]
-	public void ATileShowsOnlyInItsWindowOfEachLoop()
+	public void TheTorchsFramesTakeTurnsInEachLoop()
 	{
-		MeshRenderer looped = null, once = null;
-		Player.Build(() =>
-		{
-			looped = Tile(0.1f, 0.1f, 0.3f);
-			once = Tile(0, 0.1f, -1);   // the importer's default: no loop
-		});
+		StartTests.Level(Scenes.FirstLevel, 5);
+		Assert.Equal(0.5f, GameObject.Find("Foliage Mesh").GetComponent<MeshRenderer>().material.color.a);
+		Assert.True(Frame(1).enabled);
+		Assert.False(Frame(2).enabled);
+		Player.Frames(15);
+		Assert.False(Frame(1).enabled);
+		Assert.True(Frame(2).enabled);
+		Player.Frames(15);   // into the second loop
+		Assert.True(Frame(1).enabled);
+		Assert.False(Frame(2).enabled);
 
-		Player.Frames(3);   // 0.05 s
-		Assert.False(looped.enabled);
-		Assert.True(once.enabled);
-		Player.Frames(6);   // 0.15 s
-		Assert.True(looped.enabled);
-		Assert.False(once.enabled);
-		Player.Frames(6);   // 0.25 s
-		Assert.False(looped.enabled);
-		Player.Frames(12);  // 0.45 s: 0.15 s into the second loop
-		Assert.True(looped.enabled);
-		Assert.False(once.enabled);
+		// A loop that isn't positive never wraps: the frame stays hidden past its window.
+		Frame(1).GetComponent<TileAnimator>().TotalAnimationTime = -1;
+		Player.Frames(30);
+		Assert.False(Frame(1).enabled);
 	}
 }
