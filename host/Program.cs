@@ -171,8 +171,9 @@ public static class Program {
             if (music.clip != null) {
                 lines.Add("Music " + music.clip.name + (music.isPlaying ? " playing" : " stopped"));
             }
-            foreach (MonoBehaviour s in UnityEngine.Object.FindObjectsOfType<Scarecrow>().Concat<MonoBehaviour>(UnityEngine.Object.FindObjectsOfType<GoatPlatform>())) {
-                lines.Add(string.Format("{0} at ({1:F2}, {2:F2}) showing {3}", s.name, s.transform.position.x, s.transform.position.y, s.GetComponent<TelnorixAnimator>().GetSheet()?.name));
+            foreach (MonoBehaviour s in UnityEngine.Object.FindObjectsOfType<Scarecrow>().Concat<MonoBehaviour>(UnityEngine.Object.FindObjectsOfType<OutsideArrow>()).Concat(UnityEngine.Object.FindObjectsOfType<GoatPlatform>())) {
+                TelnorixAnimator animator = s.GetComponent<TelnorixAnimator>();
+                lines.Add(string.Format("{0} at ({1:F2}, {2:F2}) showing {3}, frame {4}", s.name, s.transform.position.x, s.transform.position.y, animator.GetSheet()?.name, animator.GetCurrentFrame()));
             }
         }
         foreach (ButtonPrompt p in UnityEngine.Object.FindObjectsOfType<ButtonPrompt>()) {

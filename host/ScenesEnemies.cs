@@ -48,6 +48,9 @@ public static partial class Scenes {
     /// </summary>
     public static GameObject Hedgehog(Vector2 at) {
         GameObject g = Enemy("Hedgehog", at, new Vector2(0, -0.06f), new Vector2(0.24f, 0.24f), 20);
+        // Its animator's own rate is its idle's: a spike or a volley of spines, played at that
+        // rate, takes a second.
+        g.GetComponent<TelnorixAnimator>().frameRate = 3;
         Hedgehog hedgehog = Add<Hedgehog>(g);
         LoadSheets(hedgehog, "Sheets/Hedgehog");
         LoadSheets(Add<Liftable>(g), "Sheets/Hedgehog");

@@ -76,6 +76,8 @@ public static partial class Scenes {
     /// </summary>
     public static GameObject Dhust(Vector2 position) {
         Dhust dhust = Enemy<Dhust>("Dhust", position, new Vector2(0.2f, 0.32f), -0.16f, 30, true);
+        // Its animator's own rate is its spawn's: its idle and slash play at it.
+        dhust.GetComponent<TelnorixAnimator>().frameRate = 10;
         dhust.hurt = Resources.Load<AudioClip>("Sound/Dhust Hurt");
         return dhust.gameObject;
     }

@@ -25,6 +25,8 @@ public class TelnorixAnimator : MonoBehaviour {
     private int playedFrames, loops;
     private float frameTimer;
     private bool playing, begun;
+    // The frame rate set on the animator, kept at its first play; -1 until then.
+    private float ownFrameRate = -1;
 
     // The second sheet of a transition, with its frame rate and looping.
     private Sheet nextSheet;
@@ -40,12 +42,16 @@ public class TelnorixAnimator : MonoBehaviour {
     // One child collider per hitbox layer, in group then layer order.
     private List<BoxCollider2D> boxes = new List<BoxCollider2D>();
 
+    /// <summary>
+    /// Plays at the animator's own rate, the frame rate it had before its first play, whatever
+    /// rate the sheets before were given.
+    /// </summary>
     public void Play(Sheet sheet) {
-        Play(sheet, frameRate, false, false);
+        Play(sheet, OwnFrameRate(), false, false);
     }
 
     public void Play(Sheet sheet, bool loop) {
-        Play(sheet, frameRate, loop, false);
+        Play(sheet, OwnFrameRate(), loop, false);
     }
 
     public void Play(Sheet sheet, float fps) {
@@ -57,8 +63,9 @@ public class TelnorixAnimator : MonoBehaviour {
     }
 
     /// <summary>
-    /// Asked for the sheet it is already showing, it only takes the new rate and looping and keeps
-    /// its frame, unless restart is set; so callers may ask every frame.
+    /// Asked for the sheet it is still playing, it only takes the new rate and looping and keeps
+    /// its frame, unless restart is set; so callers may ask every frame. A sheet that has played
+    /// to its end plays again.
     /// </summary>
     public void Play(Sheet sheet, float fps, bool loop, bool restart) {
         Play(sheet, 0, sheet.spriteList.Count - 1, fps, loop, restart);
@@ -72,10 +79,11 @@ public class TelnorixAnimator : MonoBehaviour {
     /// Plays frames start to end. A start past the end holds the start frame.
     /// </summary>
     public void Play(Sheet sheet, int start, int end, float fps, bool loop, bool restart) {
+        OwnFrameRate();
         frameRate = fps;
         looping = loop;
         nextSheet = null;
-        if (sheet == mySheet && !restart && begun) {
+        if (sheet == mySheet && !restart && playing) {
             return;
         }
         Begin(sheet, start, Mathf.Min(end, sheet.spriteList.Count - 1));
@@ -101,6 +109,13 @@ public class TelnorixAnimator : MonoBehaviour {
         nextSheet = second;
         nextFrameRate = secondFps;
         nextLooping = loop;
+    }
+
+    private float OwnFrameRate() {
+        if (ownFrameRate < 0) {
+            ownFrameRate = frameRate;
+        }
+        return ownFrameRate;
     }
 
     public Sheet GetSheet() {

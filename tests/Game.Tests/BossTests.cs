@@ -44,8 +44,11 @@ public class BossTests
 		Until(() => harriette.bookcases[3].myState == Bookcase.BookcaseState.Foreground, 120);
 		Assert.True(harriette.dustFall.activeSelf);
 
-		// Her summons gone, she throws her quill along the floor; Armin guards as it comes.
-		foreach (GameObject summon in new[] { harriette.dhust, harriette.dhust2, harriette.book })
+		// Her summons gone while she floats, she throws her quill along the floor; Armin guards as it
+		// comes.
+		GameObject[] summons = { harriette.dhust, harriette.dhust2, harriette.book };
+		Until(() => animator.mySheet == harriette.s_float && Array.Exists(summons, summon => summon.activeSelf), 600);
+		foreach (GameObject summon in summons)
 		{
 			summon.SetActive(false);
 		}

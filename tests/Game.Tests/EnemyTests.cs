@@ -68,19 +68,26 @@ public class EnemyTests
 		StartTests.Press(KeyCode.X);
 		Until(() => animator.GetSheet() == scarecrow.s_knock);
 
-		// The arrow comes down on Armin on its frame 10: guard just before.
-		Until(() => arrow.GetSheet() != null && arrow.GetCurrentFrame() == 9);
+		// The arrow comes down on Armin on its frame 10 and knocks him back; five seconds on it falls
+		// again: back under it, he guards just before its frame 10, and the scarecrow blows up within a
+		// second.
+		Until(() => armin.health < 100);
+		Assert.Equal(90, armin.health);
+		Player.Frames(40);
+		StartTests.Press(KeyCode.RightArrow, 13);
+		Until(() => arrow.GetCurrentFrame() == 9, 400);
 		InputDriver.Hold(KeyCode.DownArrow);
 		StartTests.Press(KeyCode.X);
 		Until(() => animator.GetSheet() == scarecrow.s_explode);
 		InputDriver.Release(KeyCode.DownArrow);
-		Assert.Equal(100, armin.health);
+		Until(() => !animator.IsPlaying(), 60);
+		Assert.Equal(90, armin.health);
 		Assert.True(GameSystem.data.CheckQuestFlag(flag));
 		Assert.True(scarecrow.drop.activeSelf);
 
 		// Loaded again, it stays broken, and the arrow no longer falls when its time comes.
 		SceneManager.LoadScene(Level);
-		Until(() => Time.fixedTime > 5.5f, 400);
+		Until(() => Time.fixedTime > 10.5f, 400);
 		Assert.Same(scarecrow.s_explode, GameObject.Find("Scarecrow").GetComponent<TelnorixAnimator>().GetSheet());
 		Assert.Null(GameObject.Find("Outside Arrow").GetComponent<TelnorixAnimator>().GetSheet());
 	}
