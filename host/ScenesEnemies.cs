@@ -72,8 +72,11 @@ public static partial class Scenes {
         LoadSheets(pool, "Sheets/Hedgehog");
         pool.spines = new System.Collections.Generic.List<HedgehogSpine>();
         for (int i = 0; i < 8; i++) {
-            // The spine's own box can be struck: Armin's sword parries it back.
+            // On Projectile, the spine's own box meets Armin's Parry box: a guard in time sends it
+            // back. Its sheets' attack box is solid: it meets Armin's trigger body as a trigger, and
+            // an enemy's solid body, as the hedgehog's it is made in, only as a collision.
             GameObject spine = Body("Spine", poolObject.transform, new Vector2(0.08f, 0.04f), true);
+            spine.layer = LayerMask.NameToLayer("Projectile");
             Add<Rigidbody2D>(spine).gravityScale = 0;
             Add<TelnorixAnimator>(spine);
             pool.spines.Add(Add<HedgehogSpine>(spine));

@@ -103,6 +103,20 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void OnTheLedgeOfTheEnemiesLevelArminTakesTheHedgehogsSpinesAndItTakesNone()
+	{
+		SceneManager.LoadScene(Scenes.EnemiesLevel);
+		Player.Frames(20);
+		Engine.player.transform.position = new Vector3(3.3f, 0.4f);
+		Life life = Engine.player.GetComponent<Life>();
+
+		Until(() => life.health < 100);
+		Assert.Equal(95, life.health);
+		Player.Frames(120);
+		Assert.Equal(20, GameObject.Find("Hedgehog").GetComponent<Life>().health);
+	}
+
+	[Fact]
 	public void AParryInTheGuardsFirstFramesCostsTenEnergyAndNoHealth()
 	{
 		GameObject hedgehog = Load(1.5f, -1);
