@@ -49,6 +49,9 @@ public static partial class Scenes {
     /// </summary>
     public static GameObject Hedgehog(Vector2 at) {
         GameObject g = Enemy("Hedgehog", at, new Vector2(0, -0.06f), new Vector2(0.24f, 0.24f), 20);
+        // Its animator's own rate is its idle's: a spike or a volley of spines, played at that
+        // rate, takes a second.
+        g.GetComponent<TelnorixAnimator>().frameRate = 3;
         Hedgehog hedgehog = Add<Hedgehog>(g);
         LoadSheets(hedgehog, "Sheets/Hedgehog");
         LoadSheets(Add<Liftable>(g), "Sheets/Hedgehog");
@@ -70,8 +73,11 @@ public static partial class Scenes {
         LoadSheets(pool, "Sheets/Hedgehog");
         pool.spines = new System.Collections.Generic.List<HedgehogSpine>();
         for (int i = 0; i < 8; i++) {
-            // The spine's own box can be struck: Armin's sword parries it back.
+            // On Projectile, the spine's own box meets Armin's Parry box: a guard in time sends it
+            // back. Its sheets' attack box is solid: it meets Armin's trigger body as a trigger, and
+            // an enemy's solid body, as the hedgehog's it is made in, only as a collision.
             GameObject spine = Body("Spine", poolObject.transform, new Vector2(0.08f, 0.04f), true);
+            spine.layer = LayerMask.NameToLayer("Projectile");
             Add<Rigidbody2D>(spine).gravityScale = 0;
             Add<TelnorixAnimator>(spine);
             pool.spines.Add(Add<HedgehogSpine>(spine));
