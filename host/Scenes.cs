@@ -230,14 +230,16 @@ public static partial class Scenes {
     static void BuildGameMenu(Transform cursor) {
         GameObject menuObject = Obj("Game Menu");
         MenuController menu = Menu(menuObject, cursor);
-        GameObject pages = Obj("Pages", menuObject.transform);
-        pages.SetActive(false);
-
+        // The page turner goes first: OpenMenu wakes the children in order, and each page turns
+        // it as it wakes.
         GameObject turner = Obj("Page Turn", menuObject.transform);
         Add<SpriteRenderer>(Obj("Sprite", turner.transform));
         Add<TelnorixAnimator>(turner).unscaledTime = true;
         JournalPageAnimator pageAnimator = Add<JournalPageAnimator>(turner);
         LoadSheets(pageAnimator, "Sheets/Journal");
+
+        GameObject pages = Obj("Pages", menuObject.transform);
+        pages.SetActive(false);
 
         GameObject journal = Obj("Journal", pages.transform);
         PauseMenu pause = Add<PauseMenu>(journal);

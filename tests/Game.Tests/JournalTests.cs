@@ -128,4 +128,16 @@ public class JournalTests
 		Assert.Null(Engine.activeMenu);
 		Assert.True(Engine.armin.playerControl);
 	}
+
+	[Fact]
+	public void TheJournalOpensAgainWithTheTimeSinceTheStart()
+	{
+		StartTests.Press(KeyCode.Return);
+		Text time = GameObject.Find("Play Time").GetComponent<Text>();
+		Assert.Equal("0:00:00", time.text);
+		StartTests.Press(KeyCode.Return);
+		Player.Frames(120);
+		StartTests.Press(KeyCode.Return);
+		Assert.Equal("0:00:02", time.text);
+	}
 }
