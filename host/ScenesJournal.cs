@@ -25,8 +25,7 @@ public static partial class Scenes {
     }
 
     /// <summary>
-    /// Ten rows and the page count. The rows start blank: AbilitiesPage fills them only in
-    /// SetupPage, which nothing calls.
+    /// Ten rows and the page count, filled from the inventory as the page opens.
     /// </summary>
     static GameObject BuildAbilitiesPage(Transform pages, JournalPageAnimator animator) {
         GameObject page = Obj("Abilities", pages);
@@ -34,7 +33,6 @@ public static partial class Scenes {
         AbilitiesPage abilities = Add<AbilitiesPage>(page);
         abilities.animator = animator;
         Rows(page, 10, abilities.labels, abilities.values);
-        abilities.labels.ForEach(label => label.text = "");
         abilities.pageIndex = Label("Index", page.transform);
         return page;
     }

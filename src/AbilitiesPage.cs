@@ -50,6 +50,8 @@ public class AbilitiesPage : MonoBehaviour
 		transform.parent.parent.GetComponent<MenuController>().SetFocus(GetComponent<UIFocusGroup>().focus,true,true);
 
 		animator.TurnPage(Engine.lastBumper);
+
+		SetupPage();
 	}
 
 	public void OnDisable()

@@ -122,6 +122,10 @@ public class JournalTests
 		Assert.Equal("Items 2", menu.focus.name);
 		Assert.Equal(GameSystem.data.allItemsByName["Mushroom"].description, page.Find("Description").GetComponent<Text>().text);
 		Assert.Same(Engine.itemSpriteLookup["Mushroom"], page.Find("Item Sprite").GetComponent<SpriteRenderer>().sprite);
+		// Past the quests to the abilities, filled as the page opens.
+		StartTests.Press(KeyCode.D);
+		StartTests.Press(KeyCode.D);
+		Assert.Equal("Apple", menu.transform.Find("Pages/Abilities/Abilities 1").GetComponent<Text>().text);
 
 		StartTests.Press(KeyCode.Return);
 		Assert.Equal(1, Time.timeScale);
