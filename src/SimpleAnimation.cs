@@ -75,7 +75,8 @@ public class SimpleAnimation {
     }
     public void Animate(float startValue_, float targetValue_)
     {
-        Animate(startValue_, targetValue_, false);
+        // Bookmark and Page slide from where they stand, turning back mid-slide.
+        Animate(startValue_, targetValue_, true);
     }
 	public void Animate(float startValue_, float targetValue_, bool overRide){
 		if(overRide || (!animating && targetValue_ != value)){

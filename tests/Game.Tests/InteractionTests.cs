@@ -75,6 +75,8 @@ public class InteractionTests
 		Assert.False(GameSystem.data.CheckQuestFlag(met));
 		Assert.True(Until(() => Engine.armin.playerControl));
 		Assert.True(GameSystem.data.CheckQuestFlag(met));
+		// Both tabs went down with the last line.
+		Assert.All(new[] { "Left_Bookmark", "Right_Bookmark" }, b => Assert.True(GameObject.Find(b).transform.localPosition.y < 0));
 		Assert.False(Engine.sequenceIsPlaying);
 
 		StartTests.Press(KeyCode.UpArrow);
