@@ -82,7 +82,15 @@ public static partial class Scenes {
         Add<SpriteRenderer>(Obj("ButtonPrompt", promptObject.transform)).gameObject.SetActive(false);
         LoadSheets(Add<Prompt>(promptObject), "Sheets/Prompt");
 
-        GameObject popupObject = Obj("Popup", npc.transform);
+        Sequences(npc, sequences).popupText = Popup(npc);
+        return npc;
+    }
+
+    /// <summary>
+    /// The speech bubbles above someone, for the Popup events of its sequence player.
+    /// </summary>
+    static PopupText Popup(GameObject speaker) {
+        GameObject popupObject = Obj("Popup", speaker.transform);
         popupObject.transform.localPosition = new Vector3(0, 0.3f);
         PopupText popup = Add<PopupText>(popupObject);
         for (int i = 0; i < 3; i++) {
@@ -93,8 +101,7 @@ public static partial class Scenes {
             bubble.sprite.sprite = Resources.Load<Sprite>("Art/Blank");
             popup.textBoxes.Add(bubble);
         }
-        Sequences(npc, sequences).popupText = popup;
-        return npc;
+        return popup;
     }
 
     static SequencePlayer Sequences(GameObject g, params string[] names) {

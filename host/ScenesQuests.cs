@@ -34,7 +34,9 @@ public static partial class Scenes {
 
         GameObject rupert = QuestZone("Rupert", 1f);
         Label("Name", rupert.transform).text = "Rupert";
-        Add<SequencePlayer>(rupert).sequences.Add(QuestSequence("Rupert_Chase"));
+        SequencePlayer rupertsPlayer = Add<SequencePlayer>(rupert);
+        rupertsPlayer.sequences.Add(QuestSequence("Rupert_Chase"));
+        rupertsPlayer.popupText = Popup(rupert);
         RupertsPatience patience = Add<RupertsPatience>(rupert);
         patience.PatienceRunOut = QuestSequence("Rupert_Patience");
         patience.chaseFuji = QuestFlagNamed("Chase Fuji");
@@ -58,6 +60,7 @@ public static partial class Scenes {
         GameObject tutor = QuestZone("Parry Tutorial", 0.6f);
         SequencePlayer player = Add<SequencePlayer>(tutor);
         player.sequences.Add(QuestSequence("Parry_Intro"));
+        player.popupText = Popup(tutor);
         ParryTutorialSequence tutorial = Add<ParryTutorialSequence>(tutor);
         tutorial.player = player;
         tutorial.sequence_start = QuestSequence("Parry_Start");

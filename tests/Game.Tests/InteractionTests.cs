@@ -38,7 +38,7 @@ public class InteractionTests
 
 	static string Portrait(string bookmark) => GameObject.Find(bookmark).GetComponentInChildren<SpriteRenderer>().sprite.name;
 
-	static bool Bubble(string text) => UnityEngine.Object.FindObjectsOfType<PopupTextBox>().Any(b => b.text.text == text && b.text.color.a > 0);
+	internal static bool Bubble(string text) => UnityEngine.Object.FindObjectsOfType<PopupTextBox>().Any(b => b.text.text == text && b.text.color.a > 0);
 
 	[Fact]
 	public void TheElderGreetsArminGivesHisFlagAndThenPlaysHisSecondSequence()
@@ -96,6 +96,14 @@ public class InteractionTests
 		InputDriver.Hold(KeyCode.RightArrow);
 		Assert.True(Until(() => Bubble("Caw! A friend of the elder!"), 200));
 		Assert.True(Engine.armin.playerControl);
+	}
+
+	[Fact]
+	public void TheCrowsCawsRiseAsArminStopsByItAndFade()
+	{
+		StartTests.Press(KeyCode.RightArrow, 105);
+		Assert.True(Until(() => Bubble("Caw!") && Bubble("Caw caw!")));
+		Assert.True(Until(() => !Bubble("Caw!") && !Bubble("Caw caw!")));
 	}
 
 	[Fact]

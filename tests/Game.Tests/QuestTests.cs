@@ -50,7 +50,7 @@ public class QuestTests
 		Assert.NotNull(GameObject.Find("Fuji"));
 
 		StartTests.Press(KeyCode.RightArrow, 40);
-		Player.Frames(80);
+		Player.Frames(110);
 		Assert.True(GameSystem.data.CheckQuestFlag(Flag("Chase Fuji")));
 		StartTests.Press(KeyCode.RightArrow, 100);
 		Assert.Equal(QuestStatus.Completed, GameSystem.data.questLog[Fuji]);
@@ -72,7 +72,9 @@ public class QuestTests
 		GameSystem.data.SetQuestFlag(Flag("Fuji Ran Off"), true);
 		SequencePlayer rupert = GameObject.Find("Rupert").GetComponent<SequencePlayer>();
 		StartTests.Press(KeyCode.RightArrow, 50);
-		Player.Frames(80);
+		Player.Frames(40);
+		Assert.True(InteractionTests.Bubble("Fuji ran east! Catch him, and be quick about it."));
+		Player.Frames(60);
 		Assert.True(GameSystem.data.CheckQuestFlag(Flag("Chase Fuji")));
 
 		Player.Frames(800);
@@ -80,10 +82,12 @@ public class QuestTests
 		Player.Frames(100);
 		Assert.True(GameSystem.data.CheckQuestFlag(Flag("Failed to Catch Fuji")));
 		Assert.Equal("Rupert_Patience", rupert.currentSequence.name);
-		Assert.True(rupert.isPlaying);
+		Assert.True(InteractionTests.Bubble("Too slow! I'll fetch him myself."));
 		Player.Frames(120);
 		Assert.False(rupert.isPlaying);
 		Assert.True(Engine.armin.playerControl);
+		Player.Frames(60);
+		Assert.False(InteractionTests.Bubble("Too slow! I'll fetch him myself."));
 	}
 
 	[Fact]
