@@ -42,6 +42,8 @@ public static partial class Scenes {
         patience.chaseFuji = QuestFlagNamed("Chase Fuji");
         patience.failedToCatchDoggo = QuestFlagNamed("Failed to Catch Fuji");
         patience.sentToButcher = QuestFlagNamed("Sent to Butcher");
+        // Fuji caught and Armin sent on to the butcher, the chase is over for good.
+        patience.meetHugo = QuestFlagNamed("Sent to Butcher");
 
         GameObject fuji = QuestZone("Fuji", 3f);
         Label("Name", fuji.transform).text = "Fuji";

@@ -56,6 +56,10 @@ public class QuestTests
 		Assert.Equal(QuestStatus.Completed, GameSystem.data.questLog[Fuji]);
 		Player.Frames(80);
 		Assert.Null(GameObject.Find("Fuji"));
+
+		// Back in the square later (a load, say), the caught dog is no failure.
+		Load(Scenes.QuestSquare);
+		Assert.False(GameSystem.data.CheckQuestFlag(Flag("Failed to Catch Fuji")));
 	}
 
 	[Fact]
