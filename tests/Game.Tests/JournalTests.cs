@@ -122,10 +122,26 @@ public class JournalTests
 		Assert.Equal("Items 2", menu.focus.name);
 		Assert.Equal(GameSystem.data.allItemsByName["Mushroom"].description, page.Find("Description").GetComponent<Text>().text);
 		Assert.Same(Engine.itemSpriteLookup["Mushroom"], page.Find("Item Sprite").GetComponent<SpriteRenderer>().sprite);
+		// Past the quests to the abilities, filled as the page opens.
+		StartTests.Press(KeyCode.D);
+		StartTests.Press(KeyCode.D);
+		Assert.Equal("Apple", menu.transform.Find("Pages/Abilities/Abilities 1").GetComponent<Text>().text);
 
 		StartTests.Press(KeyCode.Return);
 		Assert.Equal(1, Time.timeScale);
 		Assert.Null(Engine.activeMenu);
 		Assert.True(Engine.armin.playerControl);
+	}
+
+	[Fact]
+	public void TheJournalOpensAgainWithTheTimeSinceTheStart()
+	{
+		StartTests.Press(KeyCode.Return);
+		Text time = GameObject.Find("Play Time").GetComponent<Text>();
+		Assert.Equal("0:00:00", time.text);
+		StartTests.Press(KeyCode.Return);
+		Player.Frames(120);
+		StartTests.Press(KeyCode.Return);
+		Assert.Equal("0:00:02", time.text);
 	}
 }
