@@ -1,5 +1,6 @@
 // Stand-in for the engine's scene manager, UnityEvent, UI text, PlayableDirector, the EventSystems
-// namespace and the Animator. Scenes come from the builders registered with Player.
+// namespace and the Animator. Scenes come from the builders registered with Player. PlayableDirector.signals
+// is the stand-in's own: the timeline a director plays, set by the host.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -107,14 +108,38 @@ namespace UnityEngine.Playables
 {
 	public enum PlayState { Paused, Playing }
 
-	/// <summary>Plays its timeline: nothing moves, but it plays for its duration and then stops.</summary>
+	/// <summary>Plays its timeline on scaled time: each signal's call once the director's time reaches it, Playing until the last.</summary>
 	public class PlayableDirector : Behaviour
 	{
-		float startedAt = -1;
-		public double duration = 1;
-		public PlayState state => startedAt >= 0 && Time.time - startedAt < duration ? PlayState.Playing : PlayState.Paused;
-		public void Play() => startedAt = Time.time;
-		public void Stop() => startedAt = -1;
+		/// <summary>Stand-in only, not an engine API: the timeline, as its signals in time order, each the time it
+		/// fires and the call it makes, where the engine reads them from the director's playable asset and the
+		/// objects bound to its tracks. The host sets them as scene data.</summary>
+		public readonly List<(double time, UnityAction call)> signals = new List<(double, UnityAction)>();
+		int next;
+		public double time;
+		public PlayState state { get; private set; }
+		public double duration => signals.Count == 0 ? 0 : signals[signals.Count - 1].time;
+		/// <summary>From the start; a director already playing goes on.</summary>
+		public void Play()
+		{
+			if (state == PlayState.Playing) return;
+			time = 0;
+			next = 0;
+			state = PlayState.Playing;
+		}
+		public void Stop()
+		{
+			state = PlayState.Paused;
+			time = 0;
+		}
+		/// <summary>The director's update, once a frame after Update and the coroutines.</summary>
+		internal void Tick()
+		{
+			if (state != PlayState.Playing) return;
+			time += Time.deltaTime;
+			while (next < signals.Count && signals[next].time <= time) signals[next++].call();
+			if (time >= duration) Stop();
+		}
 	}
 }
 

@@ -92,7 +92,7 @@ namespace UnityEngine
 			for (int i = 0; i < count; i++) Frame();
 		}
 
-		/// <summary>One frame: Start, the fixed steps with physics, Update, coroutines, animators, LateUpdate, OnGUI, destroys, then a pending scene load.</summary>
+		/// <summary>One frame: Start, the fixed steps with physics, Update, coroutines, animators, directors, LateUpdate, OnGUI, destroys, then a pending scene load.</summary>
 		public static void Frame()
 		{
 			Time.BeginFrame();
@@ -110,6 +110,7 @@ namespace UnityEngine
 			Each("Update");
 			RunCoroutines();
 			foreach (Animator a in ActiveObjectsOfType(typeof(Animator))) Guard(a.Tick);
+			foreach (Playables.PlayableDirector d in ActiveObjectsOfType(typeof(Playables.PlayableDirector))) Guard(d.Tick);
 			Each("LateUpdate");
 			GUI.Reset();
 			Each("OnGUI");
