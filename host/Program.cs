@@ -150,6 +150,10 @@ public static class Program {
             if (digits.Length > 0) {
                 lines.Add("Money digits show " + digits);
             }
+            string flags = string.Join(", ", GameSystem.data.questFlagLog.Where(f => f.Value).Select(f => f.Key.title));
+            if (flags.Length > 0) {
+                lines.Add("Quest flags set: " + flags);
+            }
             foreach (Life e in UnityEngine.Object.FindObjectsOfType<Life>().Where(l => l.gameObject != armin)) {
                 Vector3 ep = e.transform.position;
                 SpriteRenderer bar = e.GetComponentInChildren<EnemyHealthBar>()?.GetComponent<SpriteRenderer>();
@@ -171,7 +175,9 @@ public static class Program {
             if (music.clip != null) {
                 lines.Add("Music " + music.clip.name + (music.isPlaying ? " playing" : " stopped"));
             }
-            foreach (MonoBehaviour s in UnityEngine.Object.FindObjectsOfType<Scarecrow>().Concat<MonoBehaviour>(UnityEngine.Object.FindObjectsOfType<GoatPlatform>())) {
+            foreach (MonoBehaviour s in UnityEngine.Object.FindObjectsOfType<Scarecrow>().Concat<MonoBehaviour>(UnityEngine.Object.FindObjectsOfType<GoatPlatform>())
+                .Concat(UnityEngine.Object.FindObjectsOfType<Doggo>()).Concat(UnityEngine.Object.FindObjectsOfType<OutsideDoggo>())
+                .Concat(UnityEngine.Object.FindObjectsOfType<Breadman>()).Concat(UnityEngine.Object.FindObjectsOfType<FloatingBook>())) {
                 lines.Add(string.Format("{0} at ({1:F2}, {2:F2}) showing {3}", s.name, s.transform.position.x, s.transform.position.y, s.GetComponent<TelnorixAnimator>().GetSheet()?.name));
             }
         }

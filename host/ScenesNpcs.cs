@@ -1,12 +1,14 @@
 using Retro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.Playables;
 
 /// <summary>
-/// The living scene: the prologue's mist and slide ("02_Prologue"); the town folk, its dogs, a crow,
-/// the merchant and the forge's work table ("03_Town"); the dog of the tavern, the scene Doggo names
-/// ("03_c04_Tavern"); a hall of torches with its lights, dhusts, shade and book gag
-/// ("07_Athenaeum_Hall"). And the effect pool every gameplay scene holds.
+/// The living scene: the prologue's mist and slide ("02_Prologue"); the town folk, its dogs and the
+/// commotion's cutscene, a crow, the merchant and the forge's work table ("03_Town"); the dog of the
+/// tavern, the scene Doggo names, his feeding and the bread man ("03_c04_Tavern"); a hall of torches
+/// with its lights, dhusts, shade and book gag ("07_Athenaeum_Hall"). And the effect pool every
+/// gameplay scene holds.
 /// </summary>
 public static partial class Scenes {
 
@@ -62,24 +64,34 @@ public static partial class Scenes {
         Townsfolk("Townswoman", null, -4, Citizen.CitizenMode.Patrol);
         Townsfolk("Old Man", null, -5, Citizen.CitizenMode.Idle);
 
-        Doggo fuji = Dog("Fuji", null, 4, Doggo.DoggoMode.PatrolPoints);
+        // Fuji stays put until the commotion sends him running along his points to the tavern's door.
+        Doggo fuji = Dog("Fuji", null, 4, Doggo.DoggoMode.Idle);
+        fuji.speed = 2;
         fuji.tolerance = 0.3f;
         fuji.patrolPoints = Add<PatrolPointsHandler>(Obj("Fuji Points"));
         fuji.patrolPoints.target = GameObject.Find("Armin").transform;
-        foreach (float x in new[] { 4f, 5f, 6f }) {
+        foreach (float x in new[] { 4f, 10f }) {
             fuji.patrolPoints.points.Add(At(Obj("Point", fuji.patrolPoints.transform), x).transform);
         }
         DoggoTrigger trigger = Add<DoggoTrigger>(Area("Doggo Trigger", 7, new Vector2(1, 1)));
         trigger.director = Add<PlayableDirector>(trigger.gameObject);
         trigger.doggo = fuji.transform;
         trigger.commotionFlag = Flag("Commotion");
+        trigger.doggoInTavern = Resources.Load<EventSequence>("Sequences/Doggo In Tavern");
 
         GameObject outside = Actor("Outside Doggo", null, 8);
         OutsideDoggo outsideDoggo = Add<OutsideDoggo>(outside);
         LoadSheets(outsideDoggo, "Sheets/OutsideDoggo");
         outsideDoggo.animator = outside.GetComponent<TelnorixAnimator>();
+        outsideDoggo.animator.mySheet = outsideDoggo.sit;
         outsideDoggo.chaseFuji = Resources.Load<QuestFlag>("Quests/Flags/Chase Fuji");
         outsideDoggo.commotionFlag = Flag("Commotion");
+
+        // The commotion: the camera on Fuji, who runs to the tavern's door, the dog outside it
+        // running after him; both gone in, the camera back on Armin, and the sequence that sets the
+        // flag.
+        Timeline(trigger.director, (0, trigger.SetCameraToDoggo), (0, fuji.OnTrigger), (1, fuji.StartRunToTavern), (1, outsideDoggo.Run),
+            (4.5, fuji.EndRunToTavern), (4.5, () => fuji.gameObject.SetActive(false)), (4.5, () => outside.SetActive(false)), (4.5, trigger.PlaySequence));
 
         GameObject crow = Actor("Crow", null, 1);
         crow.transform.position += new Vector3(0, 0.6f);
@@ -102,11 +114,26 @@ public static partial class Scenes {
         Instances(new Color(0.35f, 0.25f, 0.15f), "Music/Tavern", null);
         Ground("Floor", new Vector2(0, -0.5f), new Vector2(40, 0.4f));
         Door("Door to 03_Town", new Vector2(-3, -0.34f), Town, "Door to 03_c04_Tavern", false);
-        Dog("Fuji", null, 2, Doggo.DoggoMode.Patrol);
+        // Touching the dog that caused the commotion promises him a return with food.
+        Doggo fuji = Dog("Fuji", null, 2, Doggo.DoggoMode.Patrol);
+        BoxCollider2D box = Add<BoxCollider2D>(fuji.gameObject);
+        box.isTrigger = true;
+        box.size = new Vector2(0.3f, 0.3f);
+        fuji.GetComponent<SequencePlayer>().sequences.Add(Resources.Load<EventSequence>("Sequences/Fuji In Tavern"));
         DoggoTrigger2 trigger = Add<DoggoTrigger2>(Area("Doggo Trigger 2", 2, new Vector2(1, 1)));
         trigger.director = Add<PlayableDirector>(trigger.gameObject);
         trigger.feedFuji = Flag("Feed Fuji");
         trigger.returnToTavern = Flag("Return To Tavern");
+        trigger.mySequence = Resources.Load<EventSequence>("Sequences/Feed Fuji");
+        // The feeding: Fuji back in the tavern, and the sequence that sets the flag.
+        Timeline(trigger.director, (0, () => fuji.gameObject.SetActive(true)), (0.5, trigger.PlaySequence));
+
+        // The baker throws Armin a loaf, up and to his left.
+        GameObject breadman = Npc("Bread Man", 5, "Bread_Man");
+        breadman.GetComponent<TelnorixAnimator>().mySheet = Resources.Load<Sheet>("Sheets/Breadman/s_idle");
+        GameObject loaf = Drop("Bread Loaf", breadman.transform);
+        Add<ItemDrop>(loaf).item = Item("Bread Loaf");
+        Add<Breadman>(breadman).item = loaf;
     }
 
     /// <summary>
@@ -141,13 +168,25 @@ public static partial class Scenes {
         Add<Shade>(shade);
 
         GameObject gag = Area("Gag Trigger", 5, new Vector2(1, 1));
-        Add<GagTrigger>(gag).director = Add<PlayableDirector>(gag);
+        PlayableDirector director = Add<GagTrigger>(gag).director = Add<PlayableDirector>(gag);
         Add<SequencePlayer>(gag).sequences.Add(Resources.Load<EventSequence>("Sequences/Book Gag"));
         GameObject book = Actor("Floating Book", null, 6);
-        Add<FloatingBook>(book).animator = book.GetComponent<TelnorixAnimator>();
+        FloatingBook floating = Add<FloatingBook>(book);
+        LoadSheets(floating, "Sheets/FloatingBook");
+        TelnorixAnimator animator = floating.animator = book.GetComponent<TelnorixAnimator>();
+        animator.mySheet = floating.fly;
+        // The gag: the flying book pulls something out, puts it away and flies on.
+        Timeline(director, (0, () => animator.Play(floating.pull_out)), (1, () => animator.Play(floating.put_away)), (2, () => animator.Play(floating.fly, true)));
     }
 
     // ================================================================ parts
+
+    /// <summary>
+    /// The director's timeline: the calls its signals make, at their times, in time order.
+    /// </summary>
+    static void Timeline(PlayableDirector director, params (double time, UnityAction call)[] signals) {
+        director.signals.AddRange(signals);
+    }
 
     static Citizen Townsfolk(string name, Transform parent, float x, Citizen.CitizenMode mode) {
         Citizen citizen = Add<Citizen>(Actor(name, parent, x));

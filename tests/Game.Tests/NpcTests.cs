@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The living scene as the host builds it: the town folk and dogs, the tavern dog, the torches of
-/// the hall, the jump dust, the merchant's and the forge's menus.
+/// The living scene as the host builds it: the town folk and dogs, the tavern dog, the bread man,
+/// the torches and the book gag of the hall, the jump dust, the merchant's and the forge's menus.
 /// </summary>
 public class NpcTests
 {
@@ -70,30 +70,33 @@ public class NpcTests
 		Assert.Equal("s_walk", Sheet(tourist.gameObject));
 	}
 
+	static bool Flag(string name)
+	{
+		return GameSystem.data.CheckQuestFlag(Resources.Load<QuestFlag>("QuestFlags/" + name));
+	}
+
 	[Fact]
-	public void TouringDogWrapsAndFujiRunsAlongItsPatrolPoints()
+	public void TouringDogWrapsAndTheTownTriggerPlaysFujisRunToTheTavernWithTheCameraOnHimThenSetsTheCommotion()
 	{
 		Load("03_Town");
 		AssertWraps(GameObject.Find("Tour Dog").transform, 300);
 
-		// The run to the tavern, as the commotion's timeline starts it.
-		Doggo fuji = GameObject.Find("Fuji").GetComponent<Doggo>();
-		fuji.StartRunToTavern();
-		Assert.Equal(4, fuji.transform.position.x, 2);
-		Assert.Same(fuji.transform, Engine.camera.GetComponent<CameraScript>().focus);
+		GameObject fuji = GameObject.Find("Fuji");
+		CameraScript camera = Engine.camera.GetComponent<CameraScript>();
+		Walk(KeyCode.RightArrow, 6.5f);
 		Player.Frames(70);
-		Assert.Equal(5, fuji.transform.position.x, 1);
-		for (int i = 0; i < 360 && fuji.transform.position.x < 5.95f; i++)
-		{
-			Player.Frame();
-		}
-		Assert.Equal(6, fuji.transform.position.x, 1);
-		fuji.EndRunToTavern();
-		Assert.Same(Engine.armin.transform, Engine.camera.GetComponent<CameraScript>().focus);
+		Assert.Same(fuji.transform, camera.focus);
+		Assert.Equal("s_walk", Sheet(fuji));
+		Assert.Equal("run", Sheet(GameObject.Find("Outside Doggo")));
+		CombatTests.Until(() => !fuji.activeSelf);
+		Assert.Equal(10, fuji.transform.position.x, 1);
+		Assert.Same(Engine.armin.transform, camera.focus);
+		LootTests.Read("The dog ran into the tavern! What a commotion in there.");
+		Assert.True(Flag("Commotion"));
 	}
 
 	[Fact]
-	public void TavernDogShowsOnlyBetweenTheCommotionAndTheReturnAndWandersWithoutPatrolPoints()
+	public void TheTavernDogShowsAfterTheCommotionWandersAndWhenArminComesBackIsFed()
 	{
 		Load("03_c04_Tavern");
 		Assert.Null(GameObject.Find("Fuji"));
@@ -104,11 +107,51 @@ public class NpcTests
 		Player.Frames(300);
 		Assert.NotEqual(2, fuji.position.x);
 		Assert.Null(GameObject.Find("Doggo Trigger 2"));
+		Walk(KeyCode.RightArrow, 3.6f);
+		LootTests.Read("So you're the one behind all that barking. Skin and bones... I'll come back with something for you.");
+		Assert.True(Flag("Return To Tavern"));
 
-		GameSystem.data.SetQuestFlag(Resources.Load<QuestFlag>("QuestFlags/Return To Tavern"), true);
 		Load("03_c04_Tavern");
 		Assert.Null(GameObject.Find("Fuji"));
-		Assert.NotNull(GameObject.Find("Doggo Trigger 2"));
+		Walk(KeyCode.RightArrow, 1.5f);
+		Player.Frames(10);
+		Assert.NotNull(GameObject.Find("Fuji"));
+		LootTests.Read("There you are, Fuji. The cook saved you a bowl. Eat up, boy.");
+		Assert.True(Flag("Feed Fuji"));
+		Player.Frame();
+		Assert.Null(GameObject.Find("Doggo Trigger 2"));
+	}
+
+	[Fact]
+	public void TheBreadManThrowsALoafArminCatchesAndEats()
+	{
+		Load("03_c04_Tavern");
+		Walk(KeyCode.RightArrow, 4.6f);
+		StartTests.Press(KeyCode.UpArrow, 2);
+		CombatTests.Until(() => GameSystem.data.CountItem("Bread Loaf") == 1);
+		LootTests.Read("It's a Bread Loaf!");
+		LootTests.Read("A whole loaf, still warm. Restores 100 health and 100 energy.");
+
+		Life life = Engine.player.GetComponent<Life>();
+		life.health = 10;
+		Player.Frames(30);
+		InputDriver.Hold(KeyCode.D);
+		Player.Frames(12);
+		StartTests.Press(KeyCode.Z);
+		Player.Frames(40);
+		InputDriver.Release(KeyCode.D);
+		Assert.Equal(100, life.health);
+	}
+
+	[Fact]
+	public void TheGagTriggerPlaysTheFloatingBooksGag()
+	{
+		Load("07_Athenaeum_Hall");
+		GameObject book = GameObject.Find("Floating Book");
+		Walk(KeyCode.RightArrow, 4.6f);
+		CombatTests.Until(() => Sheet(book) == "pull_out");
+		CombatTests.Until(() => Sheet(book) == "put_away");
+		CombatTests.Until(() => Sheet(book) == "fly");
 	}
 
 	[Fact]
