@@ -151,6 +151,10 @@ public static class Program {
             if (digits.Length > 0) {
                 lines.Add("Money digits show " + digits);
             }
+            string flags = string.Join(", ", GameSystem.data.questFlagLog.Where(f => f.Value).Select(f => f.Key.title));
+            if (flags.Length > 0) {
+                lines.Add("Quest flags set: " + flags);
+            }
             foreach (Life e in UnityEngine.Object.FindObjectsOfType<Life>().Where(l => l.gameObject != armin)) {
                 Vector3 ep = e.transform.position;
                 SpriteRenderer bar = e.GetComponentInChildren<EnemyHealthBar>()?.GetComponent<SpriteRenderer>();
@@ -172,13 +176,26 @@ public static class Program {
             if (music.clip != null) {
                 lines.Add("Music " + music.clip.name + (music.isPlaying ? " playing" : " stopped"));
             }
-            foreach (MonoBehaviour s in UnityEngine.Object.FindObjectsOfType<Scarecrow>().Concat<MonoBehaviour>(UnityEngine.Object.FindObjectsOfType<OutsideArrow>()).Concat(UnityEngine.Object.FindObjectsOfType<GoatPlatform>())) {
+            // The props, the living scene, and the boss fight's quill and dust: the frame shown times a parry.
+            Type[] props = { typeof(Scarecrow), typeof(OutsideArrow), typeof(GoatPlatform), typeof(Citizen), typeof(Doggo), typeof(OutsideDoggo), typeof(PerchCrow),
+                typeof(Torch), typeof(Breadman), typeof(FloatingBook), typeof(HarrietteQuill), typeof(DustCloud), typeof(DustFall) };
+            foreach (MonoBehaviour s in props.SelectMany(UnityEngine.Object.FindObjectsOfType).Cast<MonoBehaviour>()) {
                 TelnorixAnimator animator = s.GetComponent<TelnorixAnimator>();
                 lines.Add(string.Format("{0} at ({1:F2}, {2:F2}) showing {3}, frame {4}", s.name, s.transform.position.x, s.transform.position.y, animator.GetSheet()?.name, animator.GetCurrentFrame()));
+            }
+            foreach (Bookcase b in UnityEngine.Object.FindObjectsOfType<Bookcase>()) {
+                lines.Add(b.name + " " + b.myState + (b.ledges.activeSelf ? ", its shelves can be climbed" : ""));
+            }
+            foreach (HarrietteHealth h in UnityEngine.Object.FindObjectsOfType<HarrietteHealth>()) {
+                lines.Add("Harriette's health books: " + string.Join(", ", h.books.Select(book => book.GetSheet()?.name)));
             }
         }
         foreach (ButtonPrompt p in UnityEngine.Object.FindObjectsOfType<ButtonPrompt>()) {
             lines.Add("Button prompt " + p.button + ": sprite " + p.buttonSprite.sprite?.name + (p.backgroundSprite.enabled ? " on its key cap" : ", no key cap"));
+        }
+        // The prompts drawn as a bare sprite over a chest or someone to talk to.
+        foreach (SpriteRenderer r in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.name == "ButtonPrompt" && r.GetComponent<ButtonPrompt>() == null)) {
+            lines.Add("Button prompt over " + r.transform.parent.name + ": sprite " + r.sprite?.name);
         }
         // The map's animated tiles and layers, the cubes of the recorder's sample, the frame counters.
         foreach (TileAnimator t in UnityEngine.Object.FindObjectsOfType<TileAnimator>()) {
