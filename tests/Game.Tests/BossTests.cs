@@ -43,6 +43,7 @@ public class BossTests
 		Assert.Equal(0.66f, GameObject.Find("Arena").transform.position.y, 2);
 		Until(() => harriette.bookcases[3].myState == Bookcase.BookcaseState.Foreground, 120);
 		Assert.True(harriette.dustFall.activeSelf);
+		Assert.Contains("Bookcase 3 Foreground, its shelves can be climbed", Program.Screen());
 
 		// Her summons gone while she floats, she throws her quill along the floor; Armin guards as it
 		// comes.
@@ -55,6 +56,7 @@ public class BossTests
 		BoxCollider2D quill = null;
 		Until(() => (quill = harriette.quill.GetComponentInChildren<BoxCollider2D>()) != null
 			&& Mathf.Abs(quill.bounds.center.x - Engine.player.transform.position.x) < 0.6f, 300);
+		Assert.Contains("Harriette Quill at (", Program.Screen());
 		int health = life.health, arminHealth = armin.health;
 		InputDriver.Hold(KeyCode.DownArrow);
 		StartTests.Press(KeyCode.X);

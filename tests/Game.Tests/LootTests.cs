@@ -42,6 +42,7 @@ public class LootTests
 		StartTests.Press(KeyCode.RightArrow, 12);
 		Player.Frames(5);
 		Assert.True(chest.transform.Find("ButtonPrompt").gameObject.activeSelf);
+		Assert.Contains("Button prompt over Chest: sprite", Program.Screen());
 		StartTests.Press(KeyCode.UpArrow);
 		Until(() => Engine.systemSequencePlayer.isPlaying, 60);
 

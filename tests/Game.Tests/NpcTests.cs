@@ -54,6 +54,7 @@ public class NpcTests
 	public void TouringCitizenWalksPastABoundWrapsAndStandsWhileItsSequencePlays()
 	{
 		Load("03_Town");
+		Assert.Contains("Old Man at (-5.00, -0.14) showing s_idle", Program.Screen());
 		Transform tourist = GameObject.Find("Tourist").transform;
 		AssertWraps(tourist, 400);
 
