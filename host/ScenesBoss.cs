@@ -62,6 +62,8 @@ public static partial class Scenes {
         foreach (GameObject dust in new[] { harriette.dustFall, harriette.dustFall2 }) {
             dust.GetComponent<TelnorixAnimator>().mySheet = Resources.Load<Retro.Sheet>("Sheets/DustFall/s_fall");
             Add<DustFall>(dust);
+            // Harriette shows it when she lands.
+            dust.SetActive(false);
         }
         harriette.quill = Effect("Harriette Quill", -0.05f);
         harriette.quill.layer = LayerMask.NameToLayer("Projectile");

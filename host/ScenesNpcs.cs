@@ -68,6 +68,8 @@ public static partial class Scenes {
         Doggo fuji = Dog("Fuji", null, 4, Doggo.DoggoMode.Idle);
         fuji.speed = 2;
         fuji.tolerance = 0.3f;
+        // Once the commotion has sent him into the tavern, he is no longer in the town.
+        Add<QuestToggle>(fuji.gameObject).bannedFlags.Add(Flag("Commotion"));
         fuji.patrolPoints = Add<PatrolPointsHandler>(Obj("Fuji Points"));
         fuji.patrolPoints.target = GameObject.Find("Armin").transform;
         foreach (float x in new[] { 4f, 10f }) {

@@ -83,7 +83,7 @@ public class TelnorixAnimator : MonoBehaviour {
         frameRate = fps;
         looping = loop;
         nextSheet = null;
-        if (sheet == mySheet && !restart && playing) {
+        if (sheet == mySheet && !restart && playing && begun) {
             return;
         }
         Begin(sheet, start, Mathf.Min(end, sheet.spriteList.Count - 1));
@@ -109,6 +109,17 @@ public class TelnorixAnimator : MonoBehaviour {
         nextSheet = second;
         nextFrameRate = secondFps;
         nextLooping = loop;
+    }
+
+    /// <summary>
+    /// A sheet set in the scene that no script has played yet plays looping from the start. That
+    /// play leaves begun unset, so a script's first play of the same sheet starts it afresh.
+    /// </summary>
+    void Start() {
+        if (!begun && mySheet != null) {
+            Play(mySheet, frameRate, true);
+            begun = false;
+        }
     }
 
     private float OwnFrameRate() {

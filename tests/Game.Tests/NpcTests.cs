@@ -94,6 +94,20 @@ public class NpcTests
 		Assert.Same(Engine.armin.transform, camera.focus);
 		LootTests.Read("The dog ran into the tavern! What a commotion in there.");
 		Assert.True(Flag("Commotion"));
+
+		Load("03_Town");
+		Assert.Null(GameObject.Find("Fuji"));
+	}
+
+	[Fact]
+	public void TheOutsideDogSitsThroughItsPresetSheet()
+	{
+		Load("03_Town");
+		string Look() => Program.Screen().Split('\n').Single(l => l.Contains("Outside Doggo at"));
+		string first = Look();
+		Assert.Contains("showing sit, frame 0", first);
+		Player.Frames(10);
+		Assert.NotEqual(first, Look());
 	}
 
 	[Fact]
