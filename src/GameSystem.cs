@@ -525,7 +525,7 @@ public class GameData
     {
         oldQuestFlags = new Dictionary<string, bool>(questFlags);
         oldItemsCollected = new Dictionary<string, int>(itemsCollected);
-        oldInventory = new List<InventoryItem>(inventory);
+        oldInventory = inventory.ConvertAll(i => new InventoryItem(i.item, i.quantity));
     }
 
     public void ResetLevel()

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Insignia;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -78,7 +79,12 @@ public class CombatTests
 	[Fact]
 	public void AHedgehogsDashTakesArminToZeroTheBarFollowsAndRetryRestoresTheLevel()
 	{
+		// Two apples carried into the level, one eaten there.
+		Load(1.5f, -1);
+		ItemData apple = new ItemData(GameSystem.data.allItemsByName["Apple"]);
+		GameSystem.data.inventory.Add(new InventoryItem(apple, 2));
 		GameObject hedgehog = Load(1.5f, -1);
+		GameSystem.data.ConsumeItem(apple);
 		Life life = Engine.player.GetComponent<Life>();
 		HUD hud = GameObject.Find("HUD").GetComponent<HUD>();
 		life.health = 10;
@@ -100,6 +106,7 @@ public class CombatTests
 		Assert.Equal(100, Engine.player.GetComponent<Life>().health);
 		Assert.False(hedgehog);
 		Assert.Equal(1.5f, GameObject.Find("Hedgehog").transform.position.x, 3);
+		Assert.Equal(2, GameSystem.data.inventory.Single().quantity);
 	}
 
 	[Fact]
