@@ -60,7 +60,7 @@ public class UIMoneyScript : MonoBehaviour {
         }
 
 		// updateTime is reset on every change, so fading starts only after 1.5 s without a change.
-		if(Time.time - updateTime > 1.5f) {
+		if(Engine.activeMenu == null && Time.time - updateTime > 1.5f) {
 			coinSprite.color = new Color(1, 1, 1, Helpers.Step(coinSprite.color.a, 0, 0.2f, 3));
 			for(int i = 0; i < renderers.Count; i++) {
 				renderers[i].color = new Color(1,1,1, Helpers.Step(renderers[i].color.a, 0, 0.33f, 5));
