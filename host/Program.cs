@@ -171,7 +171,7 @@ public static class Program {
                 lines.Add(particles + " energy particles, " + coins + " coins flying or lying");
             }
             Vector3 c = Camera.main.transform.position;
-            lines.Add(string.Format("Camera at ({0:F2}, {1:F2})", c.x, c.y));
+            lines.Add(string.Format("Camera at ({0:F2}, {1:F2}), z {2:F2}", c.x, c.y, c.z));
             AudioSource music = GameObject.Find("Music").GetComponent<AudioSource>();
             if (music.clip != null) {
                 lines.Add("Music " + music.clip.name + (music.isPlaying ? " playing" : " stopped"));

@@ -140,9 +140,9 @@ public class CameraScript : MonoBehaviour {
     private void DoShake()
     {
         // Skipped while the game is paused so the camera does not jitter with time stopped. The
-        // position takes z from the focus, not from the saved camera offset.
+        // camera keeps its saved depth offset from the focus.
         if (Time.timeScale != 0) {
-            transform.position = focus.position + new Vector3(Random.Range(-shakeIntensity, shakeIntensity), Random.Range(-shakeIntensity, shakeIntensity) + activeOffset);
+            transform.position = focus.position + new Vector3(Random.Range(-shakeIntensity, shakeIntensity), Random.Range(-shakeIntensity, shakeIntensity) + activeOffset, m_OffsetZ);
         }
     }
 

@@ -69,9 +69,9 @@ public class InteractionTests
 		Assert.Equal("Elder_Confused", Portrait("Right_Bookmark"));
 		Proceed();
 
-		// The Message shakes the camera (a shaking camera stands at its focus's depth), then the popup rises.
+		// The Message shakes the camera (keeping its depth behind Armin), then the popup rises.
 		Assert.True(Until(() => Bubble("Off you go!")));
-		Assert.Equal(0, Camera.main.transform.position.z);
+		Assert.Equal(-10, Camera.main.transform.position.z);
 		Assert.False(GameSystem.data.CheckQuestFlag(met));
 		Assert.True(Until(() => Engine.armin.playerControl));
 		Assert.True(GameSystem.data.CheckQuestFlag(met));
