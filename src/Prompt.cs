@@ -124,9 +124,9 @@ public class Prompt : MonoBehaviour, Interactable
 	{
 		if (Engine.IsArmin(col) && CanInteract())
 		{
-			// The button hint is shown only for prompts the player triggers by hand;
+			// The button hint is shown only for prompts the player triggers by hand that have one;
 			// collision-triggered prompts never show it.
-			if (!triggerOnCollision)
+			if (!triggerOnCollision && buttonPrompt != null)
 			{
 				if (!Engine.armin.acting)
 				{
@@ -155,7 +155,7 @@ public class Prompt : MonoBehaviour, Interactable
 	{
 		if (Engine.IsArmin(col))
 		{
-			if (!triggerOnCollision)
+			if (!triggerOnCollision && buttonPrompt != null)
 			{
 				buttonPrompt.gameObject.SetActive(false);
 			}

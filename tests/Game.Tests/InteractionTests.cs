@@ -84,6 +84,14 @@ public class InteractionTests
 		Assert.Equal("Elder_Neutral", Portrait("Right_Bookmark"));
 		Proceed();
 		Assert.True(Until(() => Engine.armin.playerControl));
+
+		// Back in the level, the elder's prompt without a ButtonPrompt child is pressed all the same.
+		SceneManager.LoadScene(Scenes.Interaction);
+		Player.Frame();
+		UnityEngine.Object.DestroyImmediate(GameObject.Find("Elder").transform.Find("Prompt/ButtonPrompt").gameObject);
+		StartTests.Press(KeyCode.RightArrow, 40);
+		StartTests.Press(KeyCode.UpArrow);
+		Assert.True(Until(() => GameObject.Find("TextArea").GetComponent<Text>().text == "East, along the river."));
 	}
 
 	[Fact]
