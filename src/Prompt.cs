@@ -246,9 +246,10 @@ public class Prompt : MonoBehaviour, Interactable
 	public void SetInteractability(bool val)
 	{
 		// Turning a collision-triggered prompt back on waits retriggerDelay seconds (5 by
-		// default), so it cannot fire again at once while the player is still inside.
+		// default), so it cannot fire again at once while the player is still inside; turning it
+		// off meanwhile cancels that wait.
 		if(val == true && triggerOnCollision) { StartCoroutine(DelayInteractability()); }
-		else { interactability = val; }
+		else { StopAllCoroutines(); interactability = val; }
 	}
 
 	private System.Collections.IEnumerator DelayInteractability()
