@@ -76,7 +76,8 @@ public class Chest : MonoBehaviour, Interactable {
 
 	void OnTriggerStay2D (Collider2D col) {
         // Does not check the collider is the player, so any overlapping body can toggle the
-        // prompt; buttonPrompt must exist here.
+        // prompt, when there is one.
+        if (buttonPrompt == null) return;
         if (!Engine.armin.acting && !open) {
             if (!buttonPrompt.gameObject.activeSelf)
                 buttonPrompt.gameObject.SetActive(true);
@@ -88,7 +89,8 @@ public class Chest : MonoBehaviour, Interactable {
     void OnTriggerExit2D (Collider2D col) {
 		// Removal skipped once open, since an opened chest is never queued.
 		if (Engine.IsArmin(col) && !open) {
-            buttonPrompt.gameObject.SetActive(false);
+            if (buttonPrompt != null)
+                buttonPrompt.gameObject.SetActive(false);
 			Engine.RemoveInteractionFromQueue(this);
 		}
 	}

@@ -63,9 +63,12 @@ public class LootTests
 		Assert.Equal(2, GameSystem.data.CountItem("Apple"));
 		Assert.False(Engine.systemSequencePlayer.isPlaying);
 
+		// Loaded again, the chest shows open; without its ButtonPrompt child, Armin walks over it all the same.
 		SceneManager.LoadScene(Scenes.LootLevel);
-		Player.Frames(3);
+		Player.Frame();
 		chest = UnityEngine.Object.FindObjectOfType<Chest>();
+		UnityEngine.Object.DestroyImmediate(chest.transform.Find("ButtonPrompt").gameObject);
+		StartTests.Press(KeyCode.RightArrow, 12);
 		Assert.Same(chest.s_open, chest.GetComponent<TelnorixAnimator>().mySheet);
 	}
 
