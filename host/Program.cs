@@ -183,6 +183,13 @@ public static class Program {
                 TelnorixAnimator animator = s.GetComponent<TelnorixAnimator>();
                 lines.Add(string.Format("{0} at ({1:F2}, {2:F2}) showing {3}, frame {4}", s.name, s.transform.position.x, s.transform.position.y, animator.GetSheet()?.name, animator.GetCurrentFrame()));
             }
+            // The dust the effect pool plays, and how it is flipped.
+            foreach (AnimationEffect e in UnityEngine.Object.FindObjectsOfType<AnimationEffect>()) {
+                TelnorixAnimator animator = e.GetComponent<TelnorixAnimator>();
+                SpriteRenderer r = animator.GetSpriteRenderer();
+                lines.Add(string.Format("Effect at ({0:F2}, {1:F2}) showing {2}{3}{4}", e.transform.position.x, e.transform.position.y, animator.GetSheet()?.name,
+                    r.flipX ? ", flipped left to right" : "", r.flipY ? ", flipped upside down" : ""));
+            }
             foreach (Bookcase b in UnityEngine.Object.FindObjectsOfType<Bookcase>()) {
                 lines.Add(b.name + " " + b.myState + (b.ledges.activeSelf ? ", its shelves can be climbed" : ""));
             }

@@ -136,9 +136,10 @@ public class AnimationEffectPool : MonoBehaviour
         // Restarted, since a reused instance may still hold this sheet, played to its end.
         instance.GetComponent<TelnorixAnimator>().Play(animation, instance.GetComponent<TelnorixAnimator>().frameRate, false, true);
 
-        // Copies the parent's scale so the effect faces the same way; the flip flags are passed in
-        // but not read here.
+        // Copies the parent's scale so the effect faces the same way, then flips it as asked.
         instance.localScale = parent.transform.localScale;
+        instance.GetComponent<TelnorixAnimator>().GetSpriteRenderer().flipX = flipHorizontal;
+        instance.GetComponent<TelnorixAnimator>().GetSpriteRenderer().flipY = flipVertical;
     }
 
     public void Despawn(Transform t)

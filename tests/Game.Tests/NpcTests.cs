@@ -200,7 +200,7 @@ public class NpcTests
 	}
 
 	[Fact]
-	public void EachJumpRaisesDustFromTheEffectPool()
+	public void EachJumpRaisesDustFromTheEffectPoolAndASkidRaisesItFlipped()
 	{
 		Load("03_Town");
 		Player.Frames(30);
@@ -215,6 +215,11 @@ public class NpcTests
 			Assert.False(dust.activeSelf);
 		}
 		Assert.Equal(1, pool.childCount);
+
+		// Running left, then pressing right: the skid's dust is flipped left to right.
+		StartTests.Press(KeyCode.LeftArrow, 40);
+		StartTests.Press(KeyCode.RightArrow);
+		Assert.Contains(pool.Cast<Transform>(), t => t.gameObject.activeSelf && Sheet(t.gameObject) == "s_skid_dust" && t.GetComponent<SpriteRenderer>().flipX);
 	}
 
 	[Fact]
