@@ -133,10 +133,10 @@ namespace UnityStandardAssets._2D
 			}
 			if(h == Helpers.H_Input.Right && ph == Helpers.H_Input.None) {
 				// Stores the fresh-press time that the next double-tap check compares against.
-				pressedRight = Time.fixedUnscaledTime;
+				pressedRight = Time.unscaledTime;
 			} 
 			if(h == Helpers.H_Input.Left && ph == Helpers.H_Input.None) {
-				pressedLeft = Time.fixedUnscaledTime;
+				pressedLeft = Time.unscaledTime;
 			} 
 			// Runs again after the fresh-press stamps so a completed double tap cannot pair with
 			// the next tap. Taps at 0.00 and 0.15 set both times to -0.85, so a tap at 0.25 is 1.1
