@@ -1150,8 +1150,8 @@ public class ArminBehaviour : MonoBehaviour
                 SetItemVisibility(false);
                 itemGet = false;
             }
-            else if (Time.time - itemGetTime > .15f) itemRenderer.transform.localPosition = new Vector3(0, 0.36f);
             else if (Time.time - itemGetTime > .5f) itemRenderer.transform.localPosition = new Vector3(0, 0.4f);
+            else if (Time.time - itemGetTime > .15f) itemRenderer.transform.localPosition = new Vector3(0, 0.36f);
             else if (Time.time - itemGetTime > .0f) itemRenderer.transform.localPosition = new Vector3(0, 0.38f);
             
         }
