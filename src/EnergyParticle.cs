@@ -64,6 +64,8 @@ public class EnergyParticle : MonoBehaviour {
 		dieTime = 0;
 
 		body.velocity = v;
+		// Back to the pool's gravity, which a run without yield changes.
+		body.gravityScale = 0.04f;
 
 		initTarget = t;
 
