@@ -98,6 +98,10 @@ public class Engine : MonoBehaviour {
         }
     }
 
+    void OnDestroy () {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     void Awake() {
 
         // The first instance survives scene loads; any later copy placed in a scene destroys
@@ -121,7 +125,7 @@ public class Engine : MonoBehaviour {
         Application.targetFrameRate = 120;
 
         // Start runs once on the surviving instance, so this handler is added only once and later
-        // scenes are set up from here.
+        // scenes are set up from here; OnDestroy takes it off again.
         SceneManager.sceneLoaded += OnSceneLoaded;
 
        itemSpriteLookup = new Dictionary<string, Sprite>();
