@@ -178,6 +178,7 @@ public class Engine : MonoBehaviour {
         particleTexture = new Texture2D(1, 1);
         particleTexture.filterMode = FilterMode.Point;
         particleTexture.SetPixel(0, 0, Color.white);
+        particleTexture.Apply();
 
         // The pools are rebuilt on every scene load because the containers are new scene objects
         // destroyed on the next load.
