@@ -124,9 +124,9 @@ public class Prompt : MonoBehaviour, Interactable
 	{
 		if (Engine.IsArmin(col) && CanInteract())
 		{
-			// The button hint is shown only for prompts the player triggers by hand;
+			// The button hint is shown only for prompts the player triggers by hand that have one;
 			// collision-triggered prompts never show it.
-			if (!triggerOnCollision)
+			if (!triggerOnCollision && buttonPrompt != null)
 			{
 				if (!Engine.armin.acting)
 				{
@@ -155,7 +155,7 @@ public class Prompt : MonoBehaviour, Interactable
 	{
 		if (Engine.IsArmin(col))
 		{
-			if (!triggerOnCollision)
+			if (!triggerOnCollision && buttonPrompt != null)
 			{
 				buttonPrompt.gameObject.SetActive(false);
 			}
@@ -246,9 +246,10 @@ public class Prompt : MonoBehaviour, Interactable
 	public void SetInteractability(bool val)
 	{
 		// Turning a collision-triggered prompt back on waits retriggerDelay seconds (5 by
-		// default), so it cannot fire again at once while the player is still inside.
+		// default), so it cannot fire again at once while the player is still inside; turning it
+		// off meanwhile cancels that wait.
 		if(val == true && triggerOnCollision) { StartCoroutine(DelayInteractability()); }
-		else { interactability = val; }
+		else { StopAllCoroutines(); interactability = val; }
 	}
 
 	private System.Collections.IEnumerator DelayInteractability()

@@ -69,9 +69,9 @@ public class InteractionTests
 		Assert.Equal("Elder_Confused", Portrait("Right_Bookmark"));
 		Proceed();
 
-		// The Message shakes the camera (a shaking camera stands at its focus's depth), then the popup rises.
+		// The Message shakes the camera (keeping its depth behind Armin), then the popup rises.
 		Assert.True(Until(() => Bubble("Off you go!")));
-		Assert.Equal(0, Camera.main.transform.position.z);
+		Assert.Equal(-10, Camera.main.transform.position.z);
 		Assert.False(GameSystem.data.CheckQuestFlag(met));
 		Assert.True(Until(() => Engine.armin.playerControl));
 		Assert.True(GameSystem.data.CheckQuestFlag(met));
@@ -84,6 +84,14 @@ public class InteractionTests
 		Assert.Equal("Elder_Neutral", Portrait("Right_Bookmark"));
 		Proceed();
 		Assert.True(Until(() => Engine.armin.playerControl));
+
+		// Back in the level, the elder's prompt without a ButtonPrompt child is pressed all the same.
+		SceneManager.LoadScene(Scenes.Interaction);
+		Player.Frame();
+		UnityEngine.Object.DestroyImmediate(GameObject.Find("Elder").transform.Find("Prompt/ButtonPrompt").gameObject);
+		StartTests.Press(KeyCode.RightArrow, 40);
+		StartTests.Press(KeyCode.UpArrow);
+		Assert.True(Until(() => GameObject.Find("TextArea").GetComponent<Text>().text == "East, along the river."));
 	}
 
 	[Fact]
