@@ -244,6 +244,9 @@ public class Bookmoth : MonoBehaviour
 	public void Respawn()
 	{
 		gameObject.SetActive(true);
+		dying = false;
+		dieTime = 0f;
+		SetState(MothState.Wait, true);
 		reader.Play(s_hide, 8f, true);
 		Life l = GetComponent<Life>();
 		l.health = l.maxHealth;

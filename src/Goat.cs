@@ -221,10 +221,14 @@ public class Goat : MonoBehaviour
     
     public void Respawn() {
     	gameObject.SetActive(true);
+    	dying = false;
+    	dieTime = 0.0f;
+    	body.isKinematic = false;
+    	SetState(GState.Patrol, true);
     	animator.Play(s_idle,8,true);
     	Life enemyInfo = GetComponent<Life>();
-    	// Respawning refills both health and energy to their maximums.
-    	enemyInfo.health = enemyInfo.maxHealth;
+    	// Respawning refills both health and energy to their maximums, and the Life is alive again.
+    	enemyInfo.Revive();
     	enemyInfo.energy = enemyInfo.maxEnergy;
     }
     

@@ -189,9 +189,11 @@ public class Hedgehog : MonoBehaviour
     public void Respawn()
     {
         gameObject.SetActive(true);
+        dying = false;
+        dieTime = 0f;
         animator.Play(s_idle, 3f);
         Life life = GetComponent<Life>();
-        life.health = life.maxHealth;
+        life.Revive();
         life.energy = life.maxEnergy;
     }
 

@@ -293,8 +293,11 @@ public class Wolverine : MonoBehaviour
 	public void Respawn()
 	{
 		gameObject.SetActive(true);
+		dying = false;
+		dieTime = 0;
+		SetState(WState.Idle, true);
 		animator.Play(s_idle, 8, true);
-		life.health = life.maxHealth;
+		life.Revive();
 		life.energy = life.maxEnergy;
 	}
 

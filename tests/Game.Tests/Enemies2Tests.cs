@@ -122,6 +122,34 @@ public class Enemies2Tests
 		AssertDiedIntoEnergy(moth, 3);
 	}
 
+	/// <summary>Each enemy that Respawn brings back after its death comes back whole, dies again
+	/// and, brought back again, goes for Armin.</summary>
+	[Fact]
+	public void AnEnemyRespawnedAfterItDiedGoesForArminAgainAndDiesAgain()
+	{
+		var enemies = new (Func<GameObject> build, Action<GameObject> respawn)[] {
+			(() => Scenes.Hedgehog(new Vector2(1.2f, -0.12f)), g => g.GetComponent<Hedgehog>().Respawn()),
+			(() => Scenes.Goat(new Vector2(1.5f, 0.15f)), g => g.GetComponent<Goat>().Respawn()),
+			(() => Scenes.Wolverine(new Vector2(1.2f, 0.14f)), g => g.GetComponent<Wolverine>().Respawn()),
+			(() => Scenes.Bookmoth(new Vector2(1.4f, 0.2f)), g => g.GetComponent<Bookmoth>().Respawn()),
+		};
+		foreach (var (build, respawn) in enemies)
+		{
+			GameObject enemy = Load(build);
+			Life life = enemy.GetComponent<Life>();
+			for (int death = 0; death < 2; death++)
+			{
+				life.health = 1;
+				Fight(enemy, () => !enemy.activeSelf);
+				respawn(enemy);
+				Assert.Equal(life.maxHealth, life.health);
+			}
+			int health = Armin.health;
+			Until(() => Armin.health < health, 300);
+			Assert.True(Armin.health < health, enemy.name);
+		}
+	}
+
 	[Fact]
 	public void TheDhustSpawnsComesToArminSlashesHimAndFallsAtTheThirdHitInARow()
 	{
