@@ -355,7 +355,7 @@ public class Goat : MonoBehaviour
 	    				platform.Fall();
 	    			}
 			     	// On ground: Pre-land or land
-			     	if(!hasJumped|| !animator.IsPlayingSheet(s_jump_t)) {
+			     	if(!hasJumped && !animator.IsPlayingSheet(s_jump_t)) {
 			     		animator.PlayTransition(s_jump_t,8,s_jump,8,true,false);
 			     		hasJumped = true;
 			     	} else if(hasJumped && TimeSinceObjective()> 0.2f) {

@@ -51,6 +51,21 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void TheGoatOnItsLedgeJumpsDownAtArminBelowAndLands()
+	{
+		SceneManager.LoadScene(Scenes.EnemiesLevel);
+		Player.Frames(20);
+		Engine.player.transform.position = new Vector3(9.8f, 0);
+		Goat goat = GameObject.Find("Goat").GetComponent<Goat>();
+		TelnorixAnimator animator = goat.GetComponent<TelnorixAnimator>();
+
+		// Down on the floor from its fall, it lands: it does not take off again.
+		Until(() => animator.GetSheet() == goat.s_fall);
+		Until(() => animator.GetSheet() != goat.s_fall);
+		Assert.Same(goat.s_land, animator.GetSheet());
+	}
+
+	[Fact]
 	public void TheScarecrowTakesArminsHitsAndAParriedArrowBreaksItForGood()
 	{
 		Load(() => {
