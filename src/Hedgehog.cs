@@ -140,6 +140,8 @@ public class Hedgehog : MonoBehaviour
     {
         SetState(HedgehogState.Hurt);
         SetObjective(HedgehogObjective.None);
+        // The objective may have been None already, which SetObjective leaves as it was.
+        objectiveComplete = false;
         FaceArmin();
         // 1 when facing right, -1 when facing left, so the knockback below always pushes away from
         // the player.

@@ -103,6 +103,28 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AHitMeetingItsDashKnocksTheHedgehogBackAndAHitFromBehindAfterItsDazeHurtsItInFull()
+	{
+		GameObject hedgehog = Load(1.5f, -1);
+		Hedgehog script = hedgehog.GetComponent<Hedgehog>();
+		TelnorixAnimator animator = hedgehog.GetComponent<TelnorixAnimator>();
+		Until(() => hedgehog.transform.position.x < 0.9f);
+		StartTests.Press(KeyCode.X);
+		Until(() => animator.GetSheet() == script.s_knockback);
+
+		// Armin walks on past it while it flies, lands and lies dazed, facing where he was; up, it
+		// patrols and doesn't see him. He turns, steps up and swings: it takes the whole hurt.
+		while (Engine.player.transform.position.x < hedgehog.transform.position.x + 0.3f) StartTests.Press(KeyCode.RightArrow, 2);
+		Until(() => animator.GetSheet() == script.s_idle);
+		hedgehog.GetComponent<Life>().health = 20;
+		while (Engine.player.transform.position.x > hedgehog.transform.position.x + 0.25f) StartTests.Press(KeyCode.LeftArrow);
+		StartTests.Press(KeyCode.X);
+		Until(() => animator.GetSheet() == script.s_hurt && !animator.paused);
+		Player.Frames(5);
+		Assert.Same(script.s_hurt, animator.GetSheet());
+	}
+
+	[Fact]
 	public void OnTheLedgeOfTheEnemiesLevelArminTakesTheHedgehogsSpinesAndItTakesNone()
 	{
 		SceneManager.LoadScene(Scenes.EnemiesLevel);
