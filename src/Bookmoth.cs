@@ -152,6 +152,10 @@ public class Bookmoth : MonoBehaviour
 		{
 			DoCast();
 		}
+		else if (myState.Equals(MothState.Hurt))
+		{
+			DoHurt();
+		}
 	}
 
 	public void SetState(MothState newState)
@@ -181,6 +185,8 @@ public class Bookmoth : MonoBehaviour
 				body.gravityScale = 0f;
 				body.velocity = Vector3.Normalize (Engine.player.transform.position + new Vector3 (0f, -0.045f) - transform.position) * 3f;
 				myState = MothState.Cast;
+			} else if (newState.Equals (MothState.Hurt)) {
+				myState = MothState.Hurt;
 			}
 		
 			stateTime = Time.time;
@@ -268,6 +274,11 @@ public class Bookmoth : MonoBehaviour
 
 	public void DoHurt()
 	{
+		// The hurt lasts as long as the sheet TakeDamage plays, then the moth flies on.
+		if (!reader.IsPlaying())
+		{
+			SetState (MothState.Fly);
+		}
 	}
 
 	public void DoCast()

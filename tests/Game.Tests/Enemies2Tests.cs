@@ -118,6 +118,10 @@ public class Enemies2Tests
 		Until(() => Armin.health < 100, 300);
 		Assert.Equal(90, Armin.health);
 
+		// Hurt, it flies on once its hurt has played.
+		Fight(moth, () => moth.GetComponent<Life>().health < 30);
+		Until(() => animator.mySheet == script.s_fly, 60);
+		Assert.Same(script.s_fly, animator.mySheet);
 		Fight(moth, () => !moth.activeSelf);
 		AssertDiedIntoEnergy(moth, 3);
 	}
