@@ -389,12 +389,12 @@ public class Bookmoth : MonoBehaviour
 		{
 			if(!props.x)
 			{
-				force.x = body.velocity.x;
+				force.x = props.setAbsolute ? body.velocity.x : 0f;
 			}
 			
 			if(!props.y)
 			{
-				force.y = body.velocity.y;
+				force.y = props.setAbsolute ? body.velocity.y : 0f;
 			}
 			if(props.setAbsolute)
 			{

@@ -39,11 +39,11 @@ public class GenericActor : MonoBehaviour
 			{
 				if (!props.x)
 				{
-					vector.x = this.rigidBody.velocity.x;
+					vector.x = (props.setAbsolute ? this.rigidBody.velocity.x : 0f);
 				}
 				if (!props.y)
 				{
-					vector.y = this.rigidBody.velocity.y;
+					vector.y = (props.setAbsolute ? this.rigidBody.velocity.y : 0f);
 				}
 				if (props.setAbsolute)
 				{

@@ -604,10 +604,10 @@ public class Goat : MonoBehaviour
         // Only the flagged axes take the frame force. Unflagged axes keep their current velocity.
         if(props.x || props.y) {
             if(!props.x) {
-                force.x = body.velocity.x;
+                force.x = props.setAbsolute ? body.velocity.x : 0f;
             }
             if(!props.y) {
-                force.y = body.velocity.y;
+                force.y = props.setAbsolute ? body.velocity.y : 0f;
             }
             
             if(props.setAbsolute) {

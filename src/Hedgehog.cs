@@ -735,11 +735,11 @@ public class Hedgehog : MonoBehaviour
             // flagged axes.
             if (!props.x)
             {
-                forceVector.x = body.velocity.x;
+                forceVector.x = props.setAbsolute ? body.velocity.x : 0f;
             }
             if (!props.y)
             {
-                forceVector.y = body.velocity.y;
+                forceVector.y = props.setAbsolute ? body.velocity.y : 0f;
             }
             if (props.setAbsolute)
             {

@@ -834,11 +834,11 @@ public class Wolverine : MonoBehaviour
 		// Only flagged axes are driven; the other keeps its current velocity.
 		if (props.x || props.y) {
 			if (!props.x) {
-				f.x = my_rigidBody.velocity.x;
+				f.x = props.setAbsolute ? my_rigidBody.velocity.x : 0f;
 			} 
 			
 			if (!props.y) {
-				f.y = my_rigidBody.velocity.y;
+				f.y = props.setAbsolute ? my_rigidBody.velocity.y : 0f;
 			} 
 
 			if (props.setAbsolute) {
