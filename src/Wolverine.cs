@@ -696,9 +696,9 @@ public class Wolverine : MonoBehaviour
 	{
 		RaycastHit2D ground;
 
-		// The ray points forward and down, so it finds the floor just ahead; with no floor the
-		// enemy will not step off a ledge.
-		if (facingRight) {
+		// The ray points toward the destination and down, so it finds the floor just ahead of the
+		// step, facing that way or not; with no floor the enemy will not step off a ledge.
+		if (destination.x > transform.position.x) {
 			ground = Physics2D.Raycast(
 				transform.position, 
 				new Vector2(0.6f, -0.5f),
