@@ -152,6 +152,10 @@ public class Bookmoth : MonoBehaviour
 		{
 			DoCast();
 		}
+		else if (myState.Equals(MothState.Hurt))
+		{
+			DoHurt();
+		}
 	}
 
 	public void SetState(MothState newState)
@@ -181,6 +185,8 @@ public class Bookmoth : MonoBehaviour
 				body.gravityScale = 0f;
 				body.velocity = Vector3.Normalize (Engine.player.transform.position + new Vector3 (0f, -0.045f) - transform.position) * 3f;
 				myState = MothState.Cast;
+			} else if (newState.Equals (MothState.Hurt)) {
+				myState = MothState.Hurt;
 			}
 		
 			stateTime = Time.time;
@@ -244,6 +250,9 @@ public class Bookmoth : MonoBehaviour
 	public void Respawn()
 	{
 		gameObject.SetActive(true);
+		dying = false;
+		dieTime = 0f;
+		SetState(MothState.Wait, true);
 		reader.Play(s_hide, 8f, true);
 		Life l = GetComponent<Life>();
 		l.health = l.maxHealth;
@@ -265,6 +274,11 @@ public class Bookmoth : MonoBehaviour
 
 	public void DoHurt()
 	{
+		// The hurt lasts as long as the sheet TakeDamage plays, then the moth flies on.
+		if (!reader.IsPlaying())
+		{
+			SetState (MothState.Fly);
+		}
 	}
 
 	public void DoCast()
@@ -375,12 +389,12 @@ public class Bookmoth : MonoBehaviour
 		{
 			if(!props.x)
 			{
-				force.x = body.velocity.x;
+				force.x = props.setAbsolute ? body.velocity.x : 0f;
 			}
 			
 			if(!props.y)
 			{
-				force.y = body.velocity.y;
+				force.y = props.setAbsolute ? body.velocity.y : 0f;
 			}
 			if(props.setAbsolute)
 			{

@@ -221,10 +221,14 @@ public class Goat : MonoBehaviour
     
     public void Respawn() {
     	gameObject.SetActive(true);
+    	dying = false;
+    	dieTime = 0.0f;
+    	body.isKinematic = false;
+    	SetState(GState.Patrol, true);
     	animator.Play(s_idle,8,true);
     	Life enemyInfo = GetComponent<Life>();
-    	// Respawning refills both health and energy to their maximums.
-    	enemyInfo.health = enemyInfo.maxHealth;
+    	// Respawning refills both health and energy to their maximums, and the Life is alive again.
+    	enemyInfo.Revive();
     	enemyInfo.energy = enemyInfo.maxEnergy;
     }
     
@@ -351,7 +355,7 @@ public class Goat : MonoBehaviour
 	    				platform.Fall();
 	    			}
 			     	// On ground: Pre-land or land
-			     	if(!hasJumped|| !animator.IsPlayingSheet(s_jump_t)) {
+			     	if(!hasJumped && !animator.IsPlayingSheet(s_jump_t)) {
 			     		animator.PlayTransition(s_jump_t,8,s_jump,8,true,false);
 			     		hasJumped = true;
 			     	} else if(hasJumped && TimeSinceObjective()> 0.2f) {
@@ -600,10 +604,10 @@ public class Goat : MonoBehaviour
         // Only the flagged axes take the frame force. Unflagged axes keep their current velocity.
         if(props.x || props.y) {
             if(!props.x) {
-                force.x = body.velocity.x;
+                force.x = props.setAbsolute ? body.velocity.x : 0f;
             }
             if(!props.y) {
-                force.y = body.velocity.y;
+                force.y = props.setAbsolute ? body.velocity.y : 0f;
             }
             
             if(props.setAbsolute) {

@@ -140,6 +140,8 @@ public class Hedgehog : MonoBehaviour
     {
         SetState(HedgehogState.Hurt);
         SetObjective(HedgehogObjective.None);
+        // The objective may have been None already, which SetObjective leaves as it was.
+        objectiveComplete = false;
         FaceArmin();
         // 1 when facing right, -1 when facing left, so the knockback below always pushes away from
         // the player.
@@ -189,9 +191,11 @@ public class Hedgehog : MonoBehaviour
     public void Respawn()
     {
         gameObject.SetActive(true);
+        dying = false;
+        dieTime = 0f;
         animator.Play(s_idle, 3f);
         Life life = GetComponent<Life>();
-        life.health = life.maxHealth;
+        life.Revive();
         life.energy = life.maxEnergy;
     }
 
@@ -731,11 +735,11 @@ public class Hedgehog : MonoBehaviour
             // flagged axes.
             if (!props.x)
             {
-                forceVector.x = body.velocity.x;
+                forceVector.x = props.setAbsolute ? body.velocity.x : 0f;
             }
             if (!props.y)
             {
-                forceVector.y = body.velocity.y;
+                forceVector.y = props.setAbsolute ? body.velocity.y : 0f;
             }
             if (props.setAbsolute)
             {

@@ -293,8 +293,11 @@ public class Wolverine : MonoBehaviour
 	public void Respawn()
 	{
 		gameObject.SetActive(true);
+		dying = false;
+		dieTime = 0;
+		SetState(WState.Idle, true);
 		animator.Play(s_idle, 8, true);
-		life.health = life.maxHealth;
+		life.Revive();
 		life.energy = life.maxEnergy;
 	}
 
@@ -693,9 +696,9 @@ public class Wolverine : MonoBehaviour
 	{
 		RaycastHit2D ground;
 
-		// The ray points forward and down, so it finds the floor just ahead; with no floor the
-		// enemy will not step off a ledge.
-		if (facingRight) {
+		// The ray points toward the destination and down, so it finds the floor just ahead of the
+		// step, facing that way or not; with no floor the enemy will not step off a ledge.
+		if (destination.x > transform.position.x) {
 			ground = Physics2D.Raycast(
 				transform.position, 
 				new Vector2(0.6f, -0.5f),
@@ -831,11 +834,11 @@ public class Wolverine : MonoBehaviour
 		// Only flagged axes are driven; the other keeps its current velocity.
 		if (props.x || props.y) {
 			if (!props.x) {
-				f.x = my_rigidBody.velocity.x;
+				f.x = props.setAbsolute ? my_rigidBody.velocity.x : 0f;
 			} 
 			
 			if (!props.y) {
-				f.y = my_rigidBody.velocity.y;
+				f.y = props.setAbsolute ? my_rigidBody.velocity.y : 0f;
 			} 
 
 			if (props.setAbsolute) {
