@@ -1,15 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Unknown is the first member, so a default QuestStatus value is Unknown.
-/// </summary>
-public enum QuestStatus
-{
-	Unknown,
-	Started,
-	Completed
-}
-
 public interface Interactable
 {
 	BoxCollider2D GetCollider ();
@@ -27,21 +17,4 @@ public interface Interactable
 	void Execute ();
 
 	void Refresh (bool important, bool triggerOnCollision);
-}
-
-public interface UIActionable
-{
-	void Up ();
-
-	void Down ();
-
-	void Left ();
-
-	void Right ();
-
-	void Forward ();
-
-	void Back ();
-
-	bool CanReceiveFocus ();
 }

@@ -1,0 +1,9 @@
+/// <summary>
+/// Unknown is the first member, so a default QuestStatus value is Unknown.
+/// </summary>
+public enum QuestStatus
+{
+	Unknown,
+	Started,
+	Completed
+}
