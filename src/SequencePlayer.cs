@@ -157,8 +157,7 @@ public class SequencePlayer : MonoBehaviour
 			triggerCount = 0;
 		}
 		oldSequence = currentSequence;
-		bool flag2 = currentSequence.triggerOnCollision;
-		triggerOnCollision = flag2;
+		triggerOnCollision = currentSequence.triggerOnCollision;
 		if (currentSequence.repeatable || triggerCount == 0)
 		{
 			// Only a sequence that leaves the player in control may start while another sequence
