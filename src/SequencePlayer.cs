@@ -95,15 +95,15 @@ public class SequencePlayer : MonoBehaviour
 	{
 		if (triggerOnCollision && Engine.IsArmin(col))
 		{
-			bool flag = true;
+			bool allowed = true;
 			// A missing required flag means the sequence is always allowed; the lookup indexes the
 			// flag log directly, so an unknown flag key is not defaulted.
 			if (currentSequence.requiredFlag != null)
 			{
-				flag = GameSystem.data.questFlagLog[currentSequence.requiredFlag];
+				allowed = GameSystem.data.questFlagLog[currentSequence.requiredFlag];
 			}
 
-			if (flag)
+			if (allowed)
 			{
 				// With a given flag, a sequence plays once until the flag is set, then only again
 				// if it is repeatable.
@@ -483,12 +483,12 @@ public class SequencePlayer : MonoBehaviour
 		// when several are unlocked.
 		for(int i = sequences.Count - 1; i >= 0; i--)
 		{
-			bool flag = sequences[i].requiredFlag == null;
-			if(!flag)
+			bool allowed = sequences[i].requiredFlag == null;
+			if(!allowed)
 			{
-				flag = GameSystem.data.CheckQuestFlag(sequences[i].requiredFlag);
+				allowed = GameSystem.data.CheckQuestFlag(sequences[i].requiredFlag);
 			}
-			if(flag)
+			if(allowed)
 			{
 				currentSequence = sequences[i];
 				BeginSequence();
@@ -528,12 +528,12 @@ public class SequencePlayer : MonoBehaviour
 		// Same backwards priority as OnInteraction; nothing changes while a sequence is playing.
 		for(int i = sequences.Count - 1; i >= 0; i--)
 		{
-			bool flag = sequences[i].requiredFlag == null;
-			if(!flag)
+			bool allowed = sequences[i].requiredFlag == null;
+			if(!allowed)
 			{
-				flag = GameSystem.data.CheckQuestFlag(sequences[i].requiredFlag);
+				allowed = GameSystem.data.CheckQuestFlag(sequences[i].requiredFlag);
 			}
-			if(flag && !isPlaying)
+			if(allowed && !isPlaying)
 			{
 				currentSequence = sequences[i];
 				triggerOnCollision = currentSequence.triggerOnCollision;
