@@ -702,9 +702,9 @@ public class ArminBehaviour : MonoBehaviour
 
         // A 0.14-wide box from 0.26 to 0.32 below the pivot; this character's own colliders are
         // ignored. A hit also clears hasJumped.
-        Vector2 agi = new Vector2(transform.position.x - 0.07f, transform.position.y - 0.26f);
-        Vector2 dbu = new Vector2(transform.position.x + 0.07f, transform.position.y - 0.32f);
-        Collider2D[] cols = Physics2D.OverlapAreaAll(agi, dbu, whatIsGround);
+        Vector2 pointA = new Vector2(transform.position.x - 0.07f, transform.position.y - 0.26f);
+        Vector2 pointB = new Vector2(transform.position.x + 0.07f, transform.position.y - 0.32f);
+        Collider2D[] cols = Physics2D.OverlapAreaAll(pointA, pointB, whatIsGround);
 
         for (int i = 0; i < cols.Length; i++)
         {
@@ -721,9 +721,9 @@ public class ArminBehaviour : MonoBehaviour
     {
         // A narrower box reaching deeper, to 0.39, detects ground just below; like IsGrounded it
         // clears hasJumped.
-        Vector2 agi = new Vector2(transform.position.x - 0.05f, transform.position.y - 0.26f);
-        Vector2 dbu = new Vector2(transform.position.x + 0.05f, transform.position.y - 0.39f);
-        Collider2D[] touchedGround = Physics2D.OverlapAreaAll(agi, dbu, whatIsGround);
+        Vector2 pointA = new Vector2(transform.position.x - 0.05f, transform.position.y - 0.26f);
+        Vector2 pointB = new Vector2(transform.position.x + 0.05f, transform.position.y - 0.39f);
+        Collider2D[] touchedGround = Physics2D.OverlapAreaAll(pointA, pointB, whatIsGround);
 
         for (int i = 0; i < touchedGround.Length; i++)
         {
@@ -747,9 +747,9 @@ public class ArminBehaviour : MonoBehaviour
         // colliders parented to it are ignored.
         if (!grounded)
         {
-            Vector2 agi = new Vector2(transform.position.x - 0.085f, transform.position.y + 0.03f);
-            Vector2 dbu = new Vector2(transform.position.x, transform.position.y - 0.08f);
-            Collider2D[] cols = Physics2D.OverlapAreaAll(agi, dbu, 1 << LayerMask.NameToLayer("Walls"));
+            Vector2 pointA = new Vector2(transform.position.x - 0.085f, transform.position.y + 0.03f);
+            Vector2 pointB = new Vector2(transform.position.x, transform.position.y - 0.08f);
+            Collider2D[] cols = Physics2D.OverlapAreaAll(pointA, pointB, 1 << LayerMask.NameToLayer("Walls"));
             for (int i = 0; i < cols.Length; i++)
             {
                 if (cols[i].gameObject != gameObject)
@@ -769,9 +769,9 @@ public class ArminBehaviour : MonoBehaviour
     {
         if (!grounded)
         {
-            Vector2 agi = new Vector2(transform.position.x, transform.position.y + 0.03f);
-            Vector2 dbu = new Vector2(transform.position.x + 0.085f, transform.position.y - 0.08f);
-            Collider2D[] cols = Physics2D.OverlapAreaAll(agi, dbu, 1 << LayerMask.NameToLayer("Walls"));
+            Vector2 pointA = new Vector2(transform.position.x, transform.position.y + 0.03f);
+            Vector2 pointB = new Vector2(transform.position.x + 0.085f, transform.position.y - 0.08f);
+            Collider2D[] cols = Physics2D.OverlapAreaAll(pointA, pointB, 1 << LayerMask.NameToLayer("Walls"));
             for (int i = 0; i < cols.Length; i++)
             {
                 if (cols[i].gameObject != gameObject)
@@ -789,9 +789,9 @@ public class ArminBehaviour : MonoBehaviour
 
     private bool IsTouchingWall()
     {
-        Vector2 agi = new Vector2(transform.position.x - 0.085f, transform.position.y - 0.04f);
-        Vector2 dbu = new Vector2(transform.position.x + 0.085f, transform.position.y - 0.3f);
-        Collider2D[] cols = Physics2D.OverlapAreaAll(agi, dbu, 1 << LayerMask.NameToLayer("Walls"));
+        Vector2 pointA = new Vector2(transform.position.x - 0.085f, transform.position.y - 0.04f);
+        Vector2 pointB = new Vector2(transform.position.x + 0.085f, transform.position.y - 0.3f);
+        Collider2D[] cols = Physics2D.OverlapAreaAll(pointA, pointB, 1 << LayerMask.NameToLayer("Walls"));
         for (int i = 0; i < cols.Length; i++)
         {
             if (cols[i].gameObject != gameObject)
@@ -810,9 +810,9 @@ public class ArminBehaviour : MonoBehaviour
     {
         // Any collider tagged Ledge on the Walls layer in this box becomes the ledge; with
         // several, the last one found wins.
-        Vector2 agi = new Vector2(transform.position.x - 0.09f, transform.position.y + 0.1f);
-        Vector2 dbu = new Vector2(transform.position.x + 0.09f, transform.position.y - 0.08f);
-        Collider2D[] cols = Physics2D.OverlapAreaAll(agi, dbu, 1 << LayerMask.NameToLayer("Walls"));
+        Vector2 pointA = new Vector2(transform.position.x - 0.09f, transform.position.y + 0.1f);
+        Vector2 pointB = new Vector2(transform.position.x + 0.09f, transform.position.y - 0.08f);
+        Collider2D[] cols = Physics2D.OverlapAreaAll(pointA, pointB, 1 << LayerMask.NameToLayer("Walls"));
         bool found = false;
         for (int i = 0; i < cols.Length; i++)
         {
