@@ -1030,15 +1030,15 @@ public class ArminBehaviour : MonoBehaviour
         return false;
     }
 
-    public void updateButtons(V_Input v, bool prv, H_Input h, bool prh, bool jump_, bool z, bool z_d, bool c, H_Input dt)
+    public void updateButtons(V_Input v, bool prv, H_Input h, bool prh, bool jump_, bool attack, bool attackDown, bool roll_, H_Input dt)
     {
         // Input is ignored while control is off or the quick menu is open.
         if (playerControl && !Engine.quickMenu.IsOpen())
         {
             move_v = v;
             move_h = h;
-            attack_pressed = z_d;
-            roll = c;
+            attack_pressed = attackDown;
+            roll = roll_;
             jump = jump_;
             pressed_h = prh;
             pressed_v = prv;

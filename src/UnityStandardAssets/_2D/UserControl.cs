@@ -12,9 +12,9 @@ namespace UnityStandardAssets._2D
     {
         private ArminBehaviour m_Character;
         private bool m_Jump;
-		private bool z_d;
+		private bool attackDown;
 		private bool lastRight = false;
-		bool c = false;
+		bool roll = false;
 
 		private Helpers.H_Input h;
 		private Helpers.V_Input v;
@@ -43,8 +43,8 @@ namespace UnityStandardAssets._2D
 			//FAAAAST!
 			Engine.fast = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown("Jump") || UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown("Attack") || Input.GetKeyDown(InputConfig.config.jumpKey)  || Input.GetKeyDown(InputConfig.config.attackKey);
 
-			z_d = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown("Attack") || Input.GetKeyDown(InputConfig.config.attackKey);
-			c = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown("Roll") || Input.GetKeyDown(InputConfig.config.rollKey);
+			attackDown = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown("Attack") || Input.GetKeyDown(InputConfig.config.attackKey);
+			roll = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown("Roll") || Input.GetKeyDown(InputConfig.config.rollKey);
 			m_Jump =  UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown("Jump") || Input.GetKeyDown(InputConfig.config.jumpKey);
 
 			// FIND HORIZONTAL INPUTS
@@ -123,9 +123,9 @@ namespace UnityStandardAssets._2D
 
             // Must run before ph and pv are overwritten at the end, since the pressed flags and
             // the double tap compare against the previous frame.
-            m_Character.updateButtons(v, pressed_v, h, pressed_h, m_Jump, attack, z_d, c, doubleTap);	
+            m_Character.updateButtons(v, pressed_v, h, pressed_h, m_Jump, attack, attackDown, roll, doubleTap);	
 
-			Engine.UpdateButtons (pressed_v, pressed_h, c, m_Jump, spells, rations, cycleSpellLeft, cycleSpellRight);
+			Engine.UpdateButtons (pressed_v, pressed_h, roll, m_Jump, spells, rations, cycleSpellLeft, cycleSpellRight);
 
 			if(doubleTap != Helpers.H_Input.None) {
 				pressedRight = Time.unscaledTime - 1;
