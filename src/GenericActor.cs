@@ -26,31 +26,31 @@ public class GenericActor : MonoBehaviour
 
 	public void ApplyFrameProperties(Properties props)
 	{
-		Vector3 vector = new Vector3(props.force.x, props.force.y);
+		Vector3 force = new Vector3(props.force.x, props.force.y);
 		if (this.rigidBody != null)
 		{
 			// Force is authored facing right and mirrored when facing left.
 			if (!this.facingRight)
 			{
-				vector.x = -vector.x;
+				force.x = -force.x;
 			}
 			// Unset axes keep current velocity, so setAbsolute changes only the flagged axis.
 			if (props.x || props.y)
 			{
 				if (!props.x)
 				{
-					vector.x = (props.setAbsolute ? this.rigidBody.velocity.x : 0f);
+					force.x = (props.setAbsolute ? this.rigidBody.velocity.x : 0f);
 				}
 				if (!props.y)
 				{
-					vector.y = (props.setAbsolute ? this.rigidBody.velocity.y : 0f);
+					force.y = (props.setAbsolute ? this.rigidBody.velocity.y : 0f);
 				}
 				if (props.setAbsolute)
 				{
-					this.rigidBody.velocity = vector;
+					this.rigidBody.velocity = force;
 					return;
 				}
-				this.rigidBody.AddForce(vector);
+				this.rigidBody.AddForce(force);
 			}
 		}
 	}
