@@ -51,7 +51,7 @@ public class ArminPrompt : MonoBehaviour
 	{
 		// Y is rounded to two decimals so the 0.01 bob snaps to whole hundredths instead of
 		// drifting sub-pixel.
-		base.transform.position = new Vector3(base.transform.parent.position.x, (float)Math.Round((double)(base.transform.parent.position.y + 0.38f + Mathf.Sin(Time.time * 5f) * 0.01f), 2), this.init.z);
+		base.transform.position = new Vector3(base.transform.parent.position.x, (float)Math.Round(base.transform.parent.position.y + 0.38f + Mathf.Sin(Time.time * 5f) * 0.01f, 2), this.init.z);
 	}
 
 	public void SetLit(bool l)
