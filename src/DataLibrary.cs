@@ -8,7 +8,7 @@ using UnityEngine;
 [Serializable]
 public class DataLibrary : ScriptableObject
 {
-	public void UpdateAllReferences(global::Insignia.Item[] allI, Sprite[] allS, Quest[] allQ, QuestFlag[] allQF, Design[] allD)
+	public void UpdateAllReferences(Item[] allI, Sprite[] allS, Quest[] allQ, QuestFlag[] allQF, Design[] allD)
 	{
 		// Stores the given arrays as they are; callers own their contents.
 		this.allItems = allI;
@@ -18,7 +18,7 @@ public class DataLibrary : ScriptableObject
 		this.allDesigns = allD;
 	}
 
-	public global::Insignia.Item[] allItems;
+	public Item[] allItems;
 
 	public Sprite[] allItemSprites;
 

@@ -44,7 +44,7 @@ public class ForgeMenu : MonoBehaviour
 		this.resultLabel.text = string.Empty;
 		this.resultSprite.sprite = null;
 		// Takes the materials list; quantities here are decremented as a preview only until Forge.
-		this.inventoryItems = GameSystem.data.GetAllInventoryItemsOfType(global::Insignia.Item.ItemType.Material, true);
+		this.inventoryItems = GameSystem.data.GetAllInventoryItemsOfType(Item.ItemType.Material, true);
 		for (int i = 0; i < this.labels.Count; i++)
 		{
 			if (this.inventoryItems.Count > i)
@@ -363,7 +363,7 @@ public class ForgeMenu : MonoBehaviour
 
 	private List<InventoryItem> inventoryItems;
 
-	private global::Insignia.Item result;
+	private Item result;
 
 	private List<Text> allLabels;
 
