@@ -271,29 +271,17 @@ public class ForgeMenu : MonoBehaviour
 	public void InstantiateAllLabels()
 	{
 		this.allLabels = new List<Text>();
-		using (List<Text>.Enumerator enumerator = this.labels.GetEnumerator())
+		foreach (Text text in this.labels)
 		{
-			while (enumerator.MoveNext())
-			{
-				Text item = enumerator.Current;
-				this.allLabels.Add(item);
-			}
+			this.allLabels.Add(text);
 		}
-		using (List<Text>.Enumerator enumerator = this.values.GetEnumerator())
+		foreach (Text text in this.values)
 		{
-			while (enumerator.MoveNext())
-			{
-				Text item2 = enumerator.Current;
-				this.allLabels.Add(item2);
-			}
+			this.allLabels.Add(text);
 		}
-		using (List<Text>.Enumerator enumerator = this.materialLabels.GetEnumerator())
+		foreach (Text text in this.materialLabels)
 		{
-			while (enumerator.MoveNext())
-			{
-				Text item3 = enumerator.Current;
-				this.allLabels.Add(item3);
-			}
+			this.allLabels.Add(text);
 		}
 		this.allLabels.Add(this.resultLabel);
 		this.allLabels.Add(this.pageIndex);
