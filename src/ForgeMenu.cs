@@ -304,8 +304,7 @@ public class ForgeMenu : MonoBehaviour
 		this.textOpacity.Update();
 		foreach (Text text in this.allLabels)
 		{
-			Text text2 = text;
-			text2.color = new Color(text2.color.r, text2.color.g, text2.color.b, this.textOpacity.value);
+			text.color = new Color(text.color.r, text.color.g, text.color.b, this.textOpacity.value);
 		}
 	}
 
