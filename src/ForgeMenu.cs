@@ -291,12 +291,14 @@ public class ForgeMenu : MonoBehaviour
 
 	public void HideAllLabels()
 	{
-		(this.textOpacity = new SimpleAnimation(1f, 0f, 0.5f, SimpleAnimation.AnimationFunction.Linear, false, true, 5)).Animate(true);
+		this.textOpacity = new SimpleAnimation(1f, 0f, 0.5f, SimpleAnimation.AnimationFunction.Linear, false, true, 5);
+		this.textOpacity.Animate(true);
 	}
 
 	public void ShowAllLabels()
 	{
-		(this.textOpacity = new SimpleAnimation(0f, 1f, 0.5f, SimpleAnimation.AnimationFunction.Linear, false, true, 5)).Animate(true);
+		this.textOpacity = new SimpleAnimation(0f, 1f, 0.5f, SimpleAnimation.AnimationFunction.Linear, false, true, 5);
+		this.textOpacity.Animate(true);
 	}
 
 	public void UpdateAllLabels()
