@@ -54,8 +54,8 @@ public class PauseMenu : MonoBehaviour {
 		deaths.text = GameSystem.data.deaths.ToString();
 		// Float division avoids integer truncation to zero: 3 of 12 flags gives 25. No quest flags
 		// divides by zero.
-		int itemValue = (int)(((float)GetTotalCompleteQuestFlags() / (float)GameSystem.sLib.allQuestFlags.Length) * 100);
-		percentage.text = itemValue.ToString() + "%";
+		int percent = (int)(((float)GetTotalCompleteQuestFlags() / GameSystem.sLib.allQuestFlags.Length) * 100);
+		percentage.text = percent.ToString() + "%";
 	}
 
 	public void RefreshTime(){
