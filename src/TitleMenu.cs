@@ -155,13 +155,13 @@ public class TitleMenu : MonoBehaviour {
 		else if (CrossPlatformInputManager.GetAxisRaw("Vertical") > 0.2f || Input.GetKey(InputConfig.config.upKey)){ v = Helpers.V_Input.Up;}
 		else { v = Helpers.V_Input.None;}
 		
-		bool _a_ 	= CrossPlatformInputManager.GetButtonDown("Attack");
+		bool attack = CrossPlatformInputManager.GetButtonDown("Attack");
 		
 		// A press counts only when the direction differs from last frame's, so holding moves once.
 		pressed_h = (!h.Equals(Helpers.H_Input.None) && !h.Equals(ph)) ? true : false;
 		pressed_v = (!v.Equals(Helpers.V_Input.None) && !v.Equals(pv)) ? true : false;
 		
-		SetButtons(pressed_v,pressed_h,_a_,m_Jump);
+		SetButtons(pressed_v,pressed_h,attack,m_Jump);
 		m_Jump = false;
 		// Stored after SetButtons so the next frame compares against this one.
 		ph = h;
