@@ -161,10 +161,10 @@ public class UIFocus : MonoBehaviour, UIActionable {
 	}
 
 	/// <summary>
-	/// For wiring from Inspector events. GameObject.Find sees only active objects, so o must name
-	/// an active object in the scene.
+	/// For wiring from Inspector events. GameObject.Find sees only active objects, so objectName must
+	/// name an active object in the scene.
 	/// </summary>
-	public void Message(string o, string f) {
-		GameObject.Find(o).SendMessage(f);
+	public void Message(string objectName, string methodName) {
+		GameObject.Find(objectName).SendMessage(methodName);
 	}
 }
