@@ -66,7 +66,7 @@ public class EquipmentPage : MonoBehaviour
 
 		animator.TurnPage(Engine.lastBumper);
 
-		// Unlike the abilities page, the content is rebuilt each time the page is enabled.
+		// As on the other journal pages, the content is rebuilt each time the page is enabled.
 		SetupPage();
 	}
 
