@@ -44,7 +44,7 @@ public class ForgeMenu : MonoBehaviour
 		this.resultLabel.text = string.Empty;
 		this.resultSprite.sprite = null;
 		// Takes the materials list; quantities here are decremented as a preview only until Forge.
-		this.inventoryItems = GameSystem.data.GetAllInventoryItemsOfType(global::Insignia.Item.ItemType.Material, true);
+		this.inventoryItems = GameSystem.data.GetAllInventoryItemsOfType(Item.ItemType.Material, true);
 		for (int i = 0; i < this.labels.Count; i++)
 		{
 			if (this.inventoryItems.Count > i)
@@ -271,29 +271,17 @@ public class ForgeMenu : MonoBehaviour
 	public void InstantiateAllLabels()
 	{
 		this.allLabels = new List<Text>();
-		using (List<Text>.Enumerator enumerator = this.labels.GetEnumerator())
+		foreach (Text text in this.labels)
 		{
-			while (enumerator.MoveNext())
-			{
-				Text item = enumerator.Current;
-				this.allLabels.Add(item);
-			}
+			this.allLabels.Add(text);
 		}
-		using (List<Text>.Enumerator enumerator = this.values.GetEnumerator())
+		foreach (Text text in this.values)
 		{
-			while (enumerator.MoveNext())
-			{
-				Text item2 = enumerator.Current;
-				this.allLabels.Add(item2);
-			}
+			this.allLabels.Add(text);
 		}
-		using (List<Text>.Enumerator enumerator = this.materialLabels.GetEnumerator())
+		foreach (Text text in this.materialLabels)
 		{
-			while (enumerator.MoveNext())
-			{
-				Text item3 = enumerator.Current;
-				this.allLabels.Add(item3);
-			}
+			this.allLabels.Add(text);
 		}
 		this.allLabels.Add(this.resultLabel);
 		this.allLabels.Add(this.pageIndex);
@@ -303,12 +291,14 @@ public class ForgeMenu : MonoBehaviour
 
 	public void HideAllLabels()
 	{
-		(this.textOpacity = new SimpleAnimation(1f, 0f, 0.5f, SimpleAnimation.AnimationFunction.Linear, false, true, 5)).Animate(true);
+		this.textOpacity = new SimpleAnimation(1f, 0f, 0.5f, SimpleAnimation.AnimationFunction.Linear, false, true, 5);
+		this.textOpacity.Animate(true);
 	}
 
 	public void ShowAllLabels()
 	{
-		(this.textOpacity = new SimpleAnimation(0f, 1f, 0.5f, SimpleAnimation.AnimationFunction.Linear, false, true, 5)).Animate(true);
+		this.textOpacity = new SimpleAnimation(0f, 1f, 0.5f, SimpleAnimation.AnimationFunction.Linear, false, true, 5);
+		this.textOpacity.Animate(true);
 	}
 
 	public void UpdateAllLabels()
@@ -316,8 +306,7 @@ public class ForgeMenu : MonoBehaviour
 		this.textOpacity.Update();
 		foreach (Text text in this.allLabels)
 		{
-			Text text2 = text;
-			text2.color = new Color(text2.color.r, text2.color.g, text2.color.b, this.textOpacity.value);
+			text.color = new Color(text.color.r, text.color.g, text.color.b, this.textOpacity.value);
 		}
 	}
 
@@ -363,7 +352,7 @@ public class ForgeMenu : MonoBehaviour
 
 	private List<InventoryItem> inventoryItems;
 
-	private global::Insignia.Item result;
+	private Item result;
 
 	private List<Text> allLabels;
 
