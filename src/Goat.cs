@@ -557,7 +557,7 @@ public class Goat : MonoBehaviour
     	// The probe is a thin box 0.4 wide, from 0.42 to 0.48 below the centre.
     	Vector2 corner = new Vector2(transform.position.x-0.2f, transform.position.y-0.42f);
     	Vector2 far = new Vector2(transform.position.x+0.2f, transform.position.y-0.48f);
-    	Collider2D[] rayHits = Physics2D.OverlapAreaAll(corner,far,(int)m_WhatIsGround);
+    	Collider2D[] rayHits = Physics2D.OverlapAreaAll(corner,far,m_WhatIsGround);
     	
     	for (int i = 0; i < rayHits.Length; i++)
     	{
