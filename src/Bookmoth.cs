@@ -244,7 +244,7 @@ public class Bookmoth : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.125f);
 		gameObject.SetActive(false);
-		GameObject.Find("GameEngine").GetComponent<Engine>().ExplodeIntoScene(transform.transform.gameObject, 10);
+		GameObject.Find("GameEngine").GetComponent<Engine>().ExplodeIntoScene(transform.gameObject, 10);
 	}
 
 	public void Respawn()

@@ -141,7 +141,7 @@ public class Dhust : MonoBehaviour
 
 	private float GetDistanceFromArmin()
 	{
-		return Vector2.Distance(transform.position, armin.gameObject.transform.position);
+		return Vector2.Distance(transform.position, armin.position);
 	}
 
 	private void DoSpawn()

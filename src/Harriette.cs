@@ -248,7 +248,7 @@ public class Harriette : MonoBehaviour {
     }
 
     private float GetDistanceToArmin() {
-        return Vector2.Distance(transform.position, armin.transform.position);
+        return Vector2.Distance(transform.position, armin.position);
     }
 
     void Look() {
