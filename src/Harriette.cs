@@ -1081,21 +1081,21 @@ public class Harriette : MonoBehaviour {
     }
 
     void Flip() {
-        Vector3 fake = transform.localScale;
-        fake.x *= -1;
-        transform.localScale = fake;
+        Vector3 scale = transform.localScale;
+        scale.x *= -1;
+        transform.localScale = scale;
     }
 
     void FaceLeft() {
-        Vector3 fake = transform.localScale;
-        fake.x = 1;
-        transform.localScale = fake;
+        Vector3 scale = transform.localScale;
+        scale.x = 1;
+        transform.localScale = scale;
     }
 
     void FaceRight() {
-        Vector3 fake = transform.localScale;
-        fake.x = -1;
-        transform.localScale = fake;
+        Vector3 scale = transform.localScale;
+        scale.x = -1;
+        transform.localScale = scale;
     }
 
     void FaceArmin() {
