@@ -437,9 +437,9 @@ public class Harriette : MonoBehaviour {
             }
 
             // This is the whole seconds of accumulated dirty time. A run starts at 3, 6, 9 and so
-            // on. Entering Idle resets both timestamps, so dis returns to 0.
-            int dis = (int)(dirtyTime - dirtySetTime);
-            if (dis % 3 == 0 && dis != 0) {
+            // on. Entering Idle resets both timestamps, so dirtySeconds returns to 0.
+            int dirtySeconds = (int)(dirtyTime - dirtySetTime);
+            if (dirtySeconds % 3 == 0 && dirtySeconds != 0) {
                 targetPosition = armin.position;
                 opportunity = true;
                 SetState(HarriState.Run);
