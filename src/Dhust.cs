@@ -52,9 +52,9 @@ public class Dhust : MonoBehaviour
 			// within 0.16 units so it halts before the 0.32 slash range.
 			if (reader.mySheet == s_idle && GetDistanceFromArmin() > 0.16f)
 			{
-				Vector2 lookAt = transform.position;
-				lookAt.x = Helpers.Step(lookAt.x, armin.position.x, 1f / 60f, 1);
-				transform.position = lookAt;
+				Vector2 position = transform.position;
+				position.x = Helpers.Step(position.x, armin.position.x, 1f / 60f, 1);
+				transform.position = position;
 			}
 		}
 	}
