@@ -123,10 +123,10 @@ public class Citizen : MonoBehaviour
 	{
 		if (Mathf.Abs(base.transform.position.x - this.destination) > 0.05f)
 		{
-			// num is the sign, +1 or -1; at 8 fps and speed 1 a step moves 0.008.
-			float num = (base.transform.position.x - this.destination) / Mathf.Abs(base.transform.position.x - this.destination);
-			base.transform.position -= new Vector3(num * this.frameRate * 0.001f * this.speed, 0f);
-			if (num < 0f)
+			// sign is +1 or -1; at 8 fps and speed 1 a step moves 0.008.
+			float sign = (base.transform.position.x - this.destination) / Mathf.Abs(base.transform.position.x - this.destination);
+			base.transform.position -= new Vector3(sign * this.frameRate * 0.001f * this.speed, 0f);
+			if (sign < 0f)
 			{
 				this.FaceLeft();
 				return;
