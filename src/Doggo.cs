@@ -75,10 +75,9 @@ public class Doggo : MonoBehaviour
 				return;
 			case Doggo.DoggoState.Walk:
 			{
-				Doggo.DoggoMode doggoMode = this.mode;
-				if (doggoMode != Doggo.DoggoMode.Tour && doggoMode != Doggo.DoggoMode.Idle)
+				if (this.mode != Doggo.DoggoMode.Tour && this.mode != Doggo.DoggoMode.Idle)
 				{
-					if (doggoMode == Doggo.DoggoMode.Patrol)
+					if (this.mode == Doggo.DoggoMode.Patrol)
 					{
 						// Patrol stays within 1.5 of the start on X and moves at least 0.32.
 						this.destination = this.startPosition + new Vector2(UnityEngine.Random.Range(-1.5f, 1.5f), 0f);
@@ -87,7 +86,7 @@ public class Doggo : MonoBehaviour
 							this.destination += new Vector2((UnityEngine.Random.Range(0f, 1f) > 0.5f) ? 0.32f : -0.32f, 0f);
 						}
 					}
-					else if (doggoMode == Doggo.DoggoMode.PatrolPoints)
+					else if (this.mode == Doggo.DoggoMode.PatrolPoints)
 					{
 						// Each new walk in PatrolPoints mode advances to the next point first.
 						this.patrolPoints.AdvanceNextPoint();
