@@ -142,11 +142,11 @@ public class Doggo : MonoBehaviour
 	{
 		if (Vector2.Distance(base.transform.position, this.destination) > 0.05f)
 		{
-			Vector2 normalized = (this.destination - (Vector2)base.transform.position).normalized;
+			Vector2 direction = (this.destination - (Vector2)base.transform.position).normalized;
 			// Fixed 0.02 per physics step times speed, independent of frame rate.
-			base.transform.position += (Vector3)normalized * 0.02f * this.speed;
+			base.transform.position += (Vector3)direction * 0.02f * this.speed;
 			// Sprite art faces the other way, so moving right uses FaceLeft.
-			if (normalized.x > 0f)
+			if (direction.x > 0f)
 			{
 				this.FaceLeft();
 				return;
