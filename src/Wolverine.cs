@@ -674,14 +674,14 @@ public class Wolverine : MonoBehaviour
 
 	public void Throw()
 	{
-		float h = 5.5f;
+		float speed = 5.5f;
 		Vector3 v,u;
 
 		// The arc starts 0.32 above the enemy and ends 0.16 below the target, with gravity passed
 		// as a positive value.
 		Helpers.solve_ballistic_arc(
 			transform.position + new Vector3(0, 0.32f), 
-			h, 
+			speed, 
 			targetPos + new Vector3(0, -0.16f), 
 			-Physics2D.gravity.y, 
 			out v, 
