@@ -75,10 +75,9 @@ public class Doggo : MonoBehaviour
 				return;
 			case Doggo.DoggoState.Walk:
 			{
-				Doggo.DoggoMode doggoMode = this.mode;
-				if (doggoMode != Doggo.DoggoMode.Tour && doggoMode != Doggo.DoggoMode.Idle)
+				if (this.mode != Doggo.DoggoMode.Tour && this.mode != Doggo.DoggoMode.Idle)
 				{
-					if (doggoMode == Doggo.DoggoMode.Patrol)
+					if (this.mode == Doggo.DoggoMode.Patrol)
 					{
 						// Patrol stays within 1.5 of the start on X and moves at least 0.32.
 						this.destination = this.startPosition + new Vector2(UnityEngine.Random.Range(-1.5f, 1.5f), 0f);
@@ -87,7 +86,7 @@ public class Doggo : MonoBehaviour
 							this.destination += new Vector2((UnityEngine.Random.Range(0f, 1f) > 0.5f) ? 0.32f : -0.32f, 0f);
 						}
 					}
-					else if (doggoMode == Doggo.DoggoMode.PatrolPoints)
+					else if (this.mode == Doggo.DoggoMode.PatrolPoints)
 					{
 						// Each new walk in PatrolPoints mode advances to the next point first.
 						this.patrolPoints.AdvanceNextPoint();
@@ -143,11 +142,11 @@ public class Doggo : MonoBehaviour
 	{
 		if (Vector2.Distance(base.transform.position, this.destination) > 0.05f)
 		{
-			Vector2 normalized = (this.destination - (Vector2)base.transform.position).normalized;
+			Vector2 direction = (this.destination - (Vector2)base.transform.position).normalized;
 			// Fixed 0.02 per physics step times speed, independent of frame rate.
-			base.transform.position += (Vector3)normalized * 0.02f * this.speed;
+			base.transform.position += (Vector3)direction * 0.02f * this.speed;
 			// Sprite art faces the other way, so moving right uses FaceLeft.
-			if (normalized.x > 0f)
+			if (direction.x > 0f)
 			{
 				this.FaceLeft();
 				return;

@@ -248,7 +248,7 @@ public class Harriette : MonoBehaviour {
     }
 
     private float GetDistanceToArmin() {
-        return Vector2.Distance(transform.position, armin.transform.position);
+        return Vector2.Distance(transform.position, armin.position);
     }
 
     void Look() {
@@ -437,9 +437,9 @@ public class Harriette : MonoBehaviour {
             }
 
             // This is the whole seconds of accumulated dirty time. A run starts at 3, 6, 9 and so
-            // on. Entering Idle resets both timestamps, so dis returns to 0.
-            int dis = (int)(dirtyTime - dirtySetTime);
-            if (dis % 3 == 0 && dis != 0) {
+            // on. Entering Idle resets both timestamps, so dirtySeconds returns to 0.
+            int dirtySeconds = (int)(dirtyTime - dirtySetTime);
+            if (dirtySeconds % 3 == 0 && dirtySeconds != 0) {
                 targetPosition = armin.position;
                 opportunity = true;
                 SetState(HarriState.Run);
@@ -1081,21 +1081,21 @@ public class Harriette : MonoBehaviour {
     }
 
     void Flip() {
-        Vector3 fake = transform.localScale;
-        fake.x *= -1;
-        transform.localScale = fake;
+        Vector3 scale = transform.localScale;
+        scale.x *= -1;
+        transform.localScale = scale;
     }
 
     void FaceLeft() {
-        Vector3 fake = transform.localScale;
-        fake.x = 1;
-        transform.localScale = fake;
+        Vector3 scale = transform.localScale;
+        scale.x = 1;
+        transform.localScale = scale;
     }
 
     void FaceRight() {
-        Vector3 fake = transform.localScale;
-        fake.x = -1;
-        transform.localScale = fake;
+        Vector3 scale = transform.localScale;
+        scale.x = -1;
+        transform.localScale = scale;
     }
 
     void FaceArmin() {
